@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Business : Buyable
+{
+    public int Diamonds;
+
+    public int Chips;
+}

@@ -1,0 +1,4 @@
+public class Manager : Buyable
+{
+    public double Value;
+}

@@ -1,0 +1,10 @@
+public class iOSReviewRequest
+{
+    public iOSReviewRequest()
+    {
+    }
+
+    public static void Request()
+    {
+    }
+}
