@@ -39,7 +39,7 @@ public class CSConfirm : MonoBehaviour
     }
 
     /***************************************/
-    public void Show(string message, Action<object> confirmFunction, object param, Action<object> cancelFunction = null)
+    public void Show(string message, Action<object> confirmFunction, object param = null, Action<object> cancelFunction = null)
     {
         if (cancelFunction != null)
         {

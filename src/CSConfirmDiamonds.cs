@@ -59,7 +59,7 @@ public class CSConfirmDiamonds : MonoBehaviour
     }
 
     /***************************************/
-    public void Show(string message, bool twoButton, Action<object> confirmFunction, object param, Action<object> cancelFunction = null)
+    public void Show(string message, bool twoButton, Action<object> confirmFunction, object param = null, Action<object> cancelFunction = null)
     {
         _goTwoButtons.SetActive(twoButton);
         _goOneButton.SetActive(!twoButton);

@@ -30,9 +30,9 @@ public class RoomConveyorItemController : MonoBehaviour
         this._poleaImage.sprite = ImageBank.Instance.GetProductPulley();
     }
 
-    public void SetEnabled(bool toEnable)
+    public void SetEnabled(bool enabled)
     {
-        this._itemImage.enabled = this._poleaImage.enabled = toEnable;
+        this._itemImage.enabled = this._poleaImage.enabled = enabled;
     }
     
     public void TurnOnLight()

@@ -671,7 +671,7 @@ public class GeneratorController : MonoBehaviour
     }
 
     // NOTE: This methoh doesn't only resume workcycles
-    public double ResumeGameGenerator(double timeTravel = 0, bool returnValue = false)
+    public double ResumeGameGenerator(double timeTravel = 0, bool updateClick = false)
     {
         // NOTE: Negative time cannot be processed. Don't even try it Bro.
         if (timeTravel < 0) {
@@ -782,7 +782,7 @@ public class GeneratorController : MonoBehaviour
 
         NewLevelController.AdMultiplier = 0;
 
-        if (!returnValue) {
+        if (!updateClick) {
             NewLevelController.CurrentAmount += totalProfit;
             NewLevelController.TotalAmount += lCurrentAmount;
             NewLevelController.TotalAmountInPause += lTotalAmount;

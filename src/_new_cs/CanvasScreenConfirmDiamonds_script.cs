@@ -39,7 +39,7 @@ public class CanvasScreenConfirmDiamonds_script : MonoBehaviour {
 		_buttonShopText.text = Language.GetText ("POPUP_NODIAMONDS_SHOP");
 	}
 	
-	public void Show (string message, Action<System.Object> confirmFunction, System.Object param, Action<System.Object> cancelFunction = null, Action<System.Object> shopFunction = null) {
+	public void Show (string message, Action<System.Object> confirmFunction, System.Object param = null, Action<System.Object> cancelFunction = null, Action<System.Object> shopFunction = null) {
 		_textMessage.text = message;
 		
 		_buttonYes.onClick.AddListener(delegate() {

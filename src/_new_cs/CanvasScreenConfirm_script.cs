@@ -39,7 +39,7 @@ public class CanvasScreenConfirm_script : MonoBehaviour {
 		_myGO.SetActive(false);
 	}
 	
-	public void Show (string message, Action<System.Object> confirmFunction, System.Object param, Action<System.Object> cancelFunction = null) {
+	public void Show (string message, Action<System.Object> confirmFunction = null, System.Object param = null, Action<System.Object> cancelFunction = null) {
 		if (cancelFunction != null) {
 			hasCallback = true;
 		}

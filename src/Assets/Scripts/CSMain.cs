@@ -277,7 +277,7 @@ public class CSMain : MonoBehaviour {
         }
     }
 
-    public void GeneratorAdUpgrade(int index, int upNum) {
+    public void GeneratorAdUpgrade(int index, int upNum = 0) {
         if (index == -1) {
             var nGenerators = NewLevelController.instance.ArrGenerators.Length;
 

@@ -8,7 +8,6 @@ using System.IO;
 using System.Text;
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
-using TreasureHunt;
 using EasyMobile;
 
 public class NewLevelController : MonoBehaviour
@@ -23,6 +22,7 @@ public class NewLevelController : MonoBehaviour
     private const int TIME_RE_UPDATE_RANKING = 10; //10 Mejor
     public const int MAXADSMULTIPLIER = 500;
     private const string LEADERBOARD_CASHSECOND = "YOUR_LEADERBOARD_ID";
+    public static class MULTIPLIER { public const int MULT_1 = 1, MULT_10 = 10, MULT_100 = 100, FULL = 0, MAX = -1; } // GlobalMultiplier values: FULL = all affordable ("MAX"), MAX = up to the next achievement ("LvL")
 
     #endregion
     [HideInInspector]

@@ -734,7 +734,7 @@ public class ShopController : MonoBehaviour
         {
             if (MainController.instance.currentScene == Renmera_script.LEVELS.EVENT)
             {
-                CSConfirm.Instance.Show(Language.GetText("NOT_ENOUGH_DIAMONDS"));
+                CSConfirm.Instance.Show(Language.GetText("NOT_ENOUGH_DIAMONDS"), delegate { });
             }
             else
             {
@@ -746,7 +746,7 @@ public class ShopController : MonoBehaviour
         string textToUse = Language.GetText("POPUP_NODIAMONDS", neededShopProduct.rewardNum.ToString()) + " " + Language.GetText("POPUP_NODIAMONDS_2", neededShopProduct.price);
         if (MainController.instance.currentScene == Renmera_script.LEVELS.EVENT)
         {
-            CSConfirmDiamonds.Instance.Show(textToUse, allowHardCurrency: true, delegate
+            CSConfirmDiamonds.Instance.Show(textToUse, twoButton: true, delegate
             {
                 InAppPurchasesUnity.instance.BuyShopProduct(neededShopProduct.identifier);
             });
@@ -850,7 +850,7 @@ public class ShopController : MonoBehaviour
                     }
                     else if (EventController.instance.currentLevelsEvent[MainController.instance.levelID].CalculateBonds(true) >= 10.0)
                     {
-                        CSMain.instance.EventProgressGUI.SellEmpire(enable: false);
+                        CSMain.instance.EventProgressGUI.SellEmpire(reset: false);
                         _liveOpNoRestartText = Language.GetText("POPUP_BUYNORESET", Renmera_script.niceNumber(AccountManager_Script.AvailableClients, true, true, false, string.Empty, false));
                         _liveOPNoRestart = true;
                         product.AddItem("No cash reset", "reset", 1);

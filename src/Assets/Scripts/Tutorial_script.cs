@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 public class Tutorial_script : MonoBehaviour {
     
     public static Tutorial_script instance;
+    public enum TUTsteps : byte { PLAY_AGAIN = 34 } // a step slot no tutorial panel uses
 
     private GameObject _myGO;
 

@@ -94,8 +94,11 @@ public class AnalyticController : MonoBehaviour {
         AVOID_ROBBERY,
         NOTIFICATION,
         VIDEO_AD_MULTIPLIER,
-        MINIGAME_DOUBLE_BENEFIT
+        MINIGAME_DOUBLE_BENEFIT,
+        EXIT_EVENT
     };
+
+    public enum EnumAds : byte { BOOSTER = 1 };
 
     public enum gameEventInfo : byte
     {
@@ -682,7 +685,7 @@ public class AnalyticController : MonoBehaviour {
         DDNA.Instance.RecordEvent(optionsEvent);
     }
 
-    public void EventAction(gameEventAction type, int value, string xtraValue = "")
+    public void EventAction(gameEventAction type, int value = 1, string xtraValue = "")
     {
         optionsEvent = new DeltaDNA.GameEvent(EVENT_ID.gameEvents.ToString())
         .AddParam("uniqueServerID", _MainController.PData.Profile.beuid)

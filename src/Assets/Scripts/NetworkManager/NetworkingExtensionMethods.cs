@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Common.Contexts;
-using Server;
 using RalreTro.ClientModels;
 
 /// <summary>

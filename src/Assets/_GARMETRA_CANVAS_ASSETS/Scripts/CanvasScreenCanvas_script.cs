@@ -190,7 +190,7 @@ public class CanvasScreenCanvas_script : MonoBehaviour
         BackEndManager.onNewRankingAlert += EnableNewAlertRanking;
 
         AccountManager_Script.onNewMenuAlert += NewMenuAlertAnimation;
-        Buyable_script.onNewMenuAlert += NewMenuAlertAnimation;
+        BuyableController.onNewMenuAlert += NewMenuAlertAnimation;
 
         InvokeRepeating("CustomUpdate", 5f, 1);
 
@@ -767,6 +767,6 @@ public class CanvasScreenCanvas_script : MonoBehaviour
         BackEndManager.onNewRankingAlert -= EnableNewAlertRanking;
 
         AccountManager_Script.onNewMenuAlert -= NewMenuAlertAnimation;
-        Buyable_script.onNewMenuAlert -= NewMenuAlertAnimation;
+        BuyableController.onNewMenuAlert -= NewMenuAlertAnimation;
     }
 }

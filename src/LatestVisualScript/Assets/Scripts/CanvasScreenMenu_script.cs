@@ -82,7 +82,7 @@ public class CanvasScreenMenu_script : MonoBehaviour {
 		_myButtonProfile.onClick.AddListener(() => {ButtonProfile();});
 
 		AccountManager_Script.onNewCashAlert += NewUpdateAlertAnimation;
-		Buyable_script.onNewCashAlert += NewUpdateAlertAnimation;
+		BuyableController.onNewCashAlert += NewUpdateAlertAnimation;
 		AccountManager_Script.onNewBondsAlert += NewUpdateAlertAnimation;
 		AccountManager_Script.onNewBondsAlert += CanvasScreenCash_script.Instance.EnableAlertBonds;
 		AccountManager_Script.onNewSellEmpireAlert += NewSellEmpireAlertAnimation;
@@ -307,7 +307,7 @@ public class CanvasScreenMenu_script : MonoBehaviour {
 
 	void OnDestroy () {
 		AccountManager_Script.onNewCashAlert -= NewUpdateAlertAnimation;
-		Buyable_script.onNewCashAlert -= NewUpdateAlertAnimation;
+		BuyableController.onNewCashAlert -= NewUpdateAlertAnimation;
 		AccountManager_Script.onNewBondsAlert -= NewUpdateAlertAnimation;
 		AccountManager_Script.onNewBondsAlert -= CanvasScreenCash_script.Instance.EnableAlertBonds;
 		AccountManager_Script.onNewSellEmpireAlert -= NewSellEmpireAlertAnimation;

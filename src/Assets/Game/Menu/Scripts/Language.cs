@@ -87,6 +87,11 @@ public class Language : MonoBehaviour
 		return _langStrings[code].Replace("{XXX}", replaceword);
 	}
 
+	public static string GetText(string code, object[] replacewords)
+	{
+		return GetText(code, replacewords[0].ToString());
+	}
+
 	public static string GetText(string code, string[] keys, string[] values){
 
 		string retString = GetText (code);

@@ -54,7 +54,7 @@ public class EventModel
         return null;
     }
 
-    public double CalculateBonds(bool getNewBondsToClaim)
+    public double CalculateBonds(bool getNewBondsToClaim = true)
     {
         this._availableBonds = Math.Round(150.0 * Math.Sqrt(NewLevelController.TotalAmount / 1000000000000000.0));
         bool flag = getNewBondsToClaim;

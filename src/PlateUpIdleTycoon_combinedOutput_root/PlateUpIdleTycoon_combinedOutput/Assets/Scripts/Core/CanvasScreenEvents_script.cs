@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using UnityEngine.Serialization;
-using ClientModels;
 using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
-using ClientModels;
 using System.Linq.Expressions;
 
 public class CanvasScreenHelp_script : MonoBehaviour

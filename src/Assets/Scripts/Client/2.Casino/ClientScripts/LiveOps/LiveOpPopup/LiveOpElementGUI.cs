@@ -1,10 +1,6 @@
-using Common.ResponseModels;
-using LiveOps.Payload;
 using UnityEngine;
 using UnityEngine.UI;
-using Common.Helpers;
 using System.Text;
-using Server;
 
 public class LiveOpElementGUI : MonoBehaviour {
     //Basic information

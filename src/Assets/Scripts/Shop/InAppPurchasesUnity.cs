@@ -1,0 +1,419 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using System;
+using System.Collections.Generic;
+
+// In-app purchases through Unity IAP: the six diamond packs of the shop (CanvasScreenShop_script / CSShop)
+// and the live-op offers paid with real money (LiveOp.price.iap_id). A paid purchase is kept in
+// PData.pendingIAP (transaction id -> product id) until its reward has been given, so that a purchase
+// the game could not deliver at once is delivered later by CheckPendingIAPs.
+public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
+
+	private static InAppPurchasesUnity _instance;
+	public static InAppPurchasesUnity instance {
+		get {
+			if (_instance == null) {
+				GameObject go = new GameObject("InAppPurchasesUnity");
+				DontDestroyOnLoad(go);
+				go.AddComponent<InAppPurchasesUnity>();
+			}
+			return _instance;
+		}
+	}
+
+	// Not serialized (no [Serializable]): shopItems stays null until the store has answered.
+	public class ShopItem {
+		public string identifier;
+		public string price;
+		public int rewardNum;
+		public string tier;
+
+		public ShopItem(string identifier, int rewardNum, string tier) {
+			this.identifier = identifier;
+			this.rewardNum = rewardNum;
+			this.tier = tier;
+			this.price = string.Empty;
+		}
+	}
+
+	public const string DIAMONDS_PACK1 = "com.galrenix.mag.diamonds2";
+	public const string DIAMONDS_PACK2 = "com.galrenix.mag.diamonds5";
+	public const string DIAMONDS_PACK3 = "com.galrenix.mag.diamonds10";
+	public const string DIAMONDS_PACK4 = "com.galrenix.mag.diamonds20b";
+	public const string DIAMONDS_PACK5 = "com.galrenix.mag.diamonds50b";
+	public const string DIAMONDS_PACK6 = "com.galrenix.mag.diamonds60b";
+
+	// The packs in shop order: product id, diamonds given, price tier.
+	private static readonly string[] PACK_IDS = { DIAMONDS_PACK1, DIAMONDS_PACK2, DIAMONDS_PACK3, DIAMONDS_PACK4, DIAMONDS_PACK5, DIAMONDS_PACK6 };
+	private static readonly int[] PACK_DIAMONDS = { 20, 55, 115, 250, 700, 1600 };
+	private static readonly string[] PACK_TIERS = { "IAP_TIER2", "IAP_TIER5", "IAP_TIER10", "IAP_TIER20", "IAP_TIER50", "IAP_TIER60" };
+	private const int MAX_TIER = 60;
+
+	[HideInInspector]
+	public ShopItem[] shopItems;
+	[HideInInspector]
+	public Dictionary<string, int> Tiers;				// price tier -> price in cents (USD)
+	[HideInInspector]
+	public Dictionary<string, string> ShopLiveOpPrice;	// live-op iap_id -> localized price
+
+	public event Action onUpdateShopPrices;
+
+	private static IStoreController _storeController;
+	private static IExtensionProvider _storeExtensionProvider;
+
+	private bool _initializing;
+	private bool _initRequestedByPlayer;
+	private List<string> _liveOpProductIds = new List<string>();
+	private Dictionary<string, Product> _pendingProducts = new Dictionary<string, Product>();
+	private HashSet<string> _deliveredTransactions = new HashSet<string>();
+
+	void Awake() {
+		if (_instance == null) {
+			_instance = this;
+			if (transform.parent == null) {
+				DontDestroyOnLoad(gameObject);
+			}
+		}
+		else if (_instance != this) {
+			Destroy(this);
+			return;
+		}
+		shopItems = null;
+		Tiers = BuildTiers();
+		ShopLiveOpPrice = new Dictionary<string, string>();
+	}
+
+	void Start() {
+		if (_storeController == null) {
+			Initialize(false);
+		}
+	}
+
+	#region Store
+
+	public bool IsInitialized() {
+		return _storeController != null && _storeExtensionProvider != null;
+	}
+
+	/// <summary>Asks the store for the products and their prices; onUpdateShopPrices is raised when they are known.</summary>
+	public void InitializePurchasing() {
+		Initialize(true);
+	}
+
+	private void Initialize(bool byPlayer) {
+		_initRequestedByPlayer |= byPlayer;
+
+		if (IsInitialized()) {
+			FillPrices();
+			PricesUpdated();
+			return;
+		}
+		if (_initializing) {
+			return;
+		}
+		_initializing = true;
+
+		ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+		for (int i = 0; i < PACK_IDS.Length; i++) {
+			builder.AddProduct(PACK_IDS[i], ProductType.Consumable);
+		}
+		_liveOpProductIds = GetLiveOpProductIds();
+		for (int i = 0; i < _liveOpProductIds.Count; i++) {
+			builder.AddProduct(_liveOpProductIds[i], ProductType.Consumable);
+		}
+		ConsoleOutPut("[IAP] initializing, " + (PACK_IDS.Length + _liveOpProductIds.Count) + " products");
+		UnityPurchasing.Initialize(this, builder);
+	}
+
+	public void OnInitialized(IStoreController controller, IExtensionProvider extensions) {
+		_storeController = controller;
+		_storeExtensionProvider = extensions;
+		_initializing = false;
+
+		ConsoleOutPut("[IAP] store initialized");
+		FillPrices();
+		if (_initRequestedByPlayer) {
+			Renmera_script.ShowLoader(false);
+		}
+		PricesUpdated();
+	}
+
+	public void OnInitializeFailed(InitializationFailureReason error) {
+		OnInitializeFailed(error, null);
+	}
+
+	public void OnInitializeFailed(InitializationFailureReason error, string message) {
+		_initializing = false;
+		ConsoleOutPut("[IAP] store initialization failed: " + error + (string.IsNullOrEmpty(message) ? "" : " " + message));
+		if (_initRequestedByPlayer) {
+			_initRequestedByPlayer = false;
+			Renmera_script.PopupAndLogError("no_operation", "IAP initialization failed: " + error);
+		}
+	}
+
+	private void PricesUpdated() {
+		_initRequestedByPlayer = false;
+		if (onUpdateShopPrices != null) {
+			onUpdateShopPrices();
+		}
+	}
+
+	private void FillPrices() {
+		ShopItem[] items = new ShopItem[PACK_IDS.Length];
+		for (int i = 0; i < PACK_IDS.Length; i++) {
+			items[i] = new ShopItem(PACK_IDS[i], PACK_DIAMONDS[i], PACK_TIERS[i]);
+			items[i].price = GetPrice(PACK_IDS[i], PACK_TIERS[i]);
+		}
+		shopItems = items;
+
+		for (int i = 0; i < _liveOpProductIds.Count; i++) {
+			string price = GetPrice(_liveOpProductIds[i], null);
+			if (!string.IsNullOrEmpty(price)) {
+				ShopLiveOpPrice[_liveOpProductIds[i]] = price;
+			}
+		}
+	}
+
+	// The store's localized price, or the tier's dollar price when the store doesn't give one.
+	private string GetPrice(string productId, string tier) {
+		Product product = _storeController != null ? _storeController.products.WithID(productId) : null;
+		if (product != null && product.metadata != null && !string.IsNullOrEmpty(product.metadata.localizedPriceString)) {
+			return product.metadata.localizedPriceString;
+		}
+		if (!string.IsNullOrEmpty(tier) && Tiers.ContainsKey(tier)) {
+			return "$" + (Tiers[tier] / 100f).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+		}
+		return string.Empty;
+	}
+
+	// App Store price tiers in US cents: tier n costs n dollars less a cent up to tier 50, then 5 dollars more per tier.
+	private static Dictionary<string, int> BuildTiers() {
+		Dictionary<string, int> tiers = new Dictionary<string, int>();
+		for (int n = 1; n <= MAX_TIER; n++) {
+			tiers["IAP_TIER" + n] = n <= 50 ? n * 100 - 1 : 4999 + (n - 50) * 500;
+		}
+		return tiers;
+	}
+
+	private List<string> GetLiveOpProductIds() {
+		List<string> ids = new List<string>();
+		MainController main = MainController.instance;
+		if (main != null && main.BackEnd != null && main.BackEnd.availableLiveOps != null) {
+			foreach (RalreTro.ClientModels.LiveOp liveOp in main.BackEnd.availableLiveOps) {
+				AddLiveOpProductId(ids, liveOp);
+			}
+		}
+		if (LiveOpsController.instance != null) {
+			AddLiveOpProductId(ids, LiveOpsController.instance.currentLiveOp);
+		}
+		return ids;
+	}
+
+	private static void AddLiveOpProductId(List<string> ids, RalreTro.ClientModels.LiveOp liveOp) {
+		if (liveOp == null || liveOp.price == null || string.IsNullOrEmpty(liveOp.price.iap_id)) {
+			return;
+		}
+		if (Array.IndexOf(PACK_IDS, liveOp.price.iap_id) < 0 && !ids.Contains(liveOp.price.iap_id)) {
+			ids.Add(liveOp.price.iap_id);
+		}
+	}
+
+	#endregion
+
+	#region Purchase
+
+	public void BuyShopProduct(string identifier) {
+		if (!IsInitialized()) {
+			ConsoleOutPut("[IAP] BuyShopProduct " + identifier + ": the store is not initialized");
+			Renmera_script.PopupAndLogError("no_operation", "IAP store not initialized");
+			Initialize(false);
+			return;
+		}
+
+		Product product = _storeController.products.WithID(identifier);
+		if (product == null || !product.availableToPurchase) {
+			ConsoleOutPut("[IAP] BuyShopProduct " + identifier + ": the product is not available");
+			Renmera_script.PopupAndLogError("no_operation", "IAP product not available: " + identifier);
+			return;
+		}
+
+		ConsoleOutPut("[IAP] purchasing " + identifier);
+		MainController.instance.doingIAP = true;
+		Renmera_script.ShowLoader(true);
+		_storeController.InitiatePurchase(product);
+	}
+
+	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
+		Product product = args.purchasedProduct;
+		string productId = product.definition.id;
+		string transaction = string.IsNullOrEmpty(product.transactionID) ? productId + "_" + DateTime.UtcNow.Ticks : product.transactionID;
+
+		ConsoleOutPut("[IAP] purchase paid: " + productId + ", transaction " + transaction);
+
+		if (_deliveredTransactions.Contains(transaction)) {
+			FinishPurchaseFlow();
+			return PurchaseProcessingResult.Complete;
+		}
+
+		PlayerData pdata = MainController.instance.PData;
+		if (pdata.pendingIAP == null) {
+			pdata.pendingIAP = new Dictionary<string, string>();
+		}
+		pdata.pendingIAP[transaction] = productId;
+
+		if (Deliver(transaction, productId)) {
+			FinishPurchaseFlow();
+			return PurchaseProcessingResult.Complete;
+		}
+
+		// Kept for CheckPendingIAPs: the store is told once the reward has been given.
+		_pendingProducts[transaction] = product;
+		FinishPurchaseFlow();
+		return PurchaseProcessingResult.Pending;
+	}
+
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason) {
+		string productId = product != null && product.definition != null ? product.definition.id : string.Empty;
+		ConsoleOutPut("[IAP] purchase failed: " + productId + ", " + failureReason);
+		FinishPurchaseFlow();
+
+		if (failureReason != PurchaseFailureReason.UserCancelled) {
+			Renmera_script.PopupAndLogError("no_operation", "IAP purchase failed: " + productId + " " + failureReason);
+		}
+	}
+
+	private void FinishPurchaseFlow() {
+		if (MainController.instance != null) {
+			MainController.instance.doingIAP = false;
+		}
+		Renmera_script.ShowLoader(false);
+	}
+
+	// Gives the reward of a paid product; false when it can't be given now (it stays pending).
+	private bool Deliver(string transaction, string productId) {
+		MainController main = MainController.instance;
+		if (main == null || main.PData == null) {
+			return false;
+		}
+		PlayerData pdata = main.PData;
+
+		int packIndex = Array.IndexOf(PACK_IDS, productId);
+		if (packIndex >= 0) {
+			int diamonds = PACK_DIAMONDS[packIndex];
+			pdata.Profile.userdata.diamonds += diamonds;
+			RecordSpending(pdata, Tiers[PACK_TIERS[packIndex]]);
+
+			if (AnalyticController.instance != null) {
+				AnalyticController.instance.SaveIAP(pdata.BusinessLevel, "Diamonds " + diamonds, productId);
+			}
+
+			string text = Language.GetText("WORD_CONGRAT") + "\r\n" + Language.GetText("POPUP_BUYDIAMONDS", diamonds.ToString());
+			if (main.currentScene == Renmera_script.LEVELS.HOME) {
+				if (CanvasScreenCanvas_script.Instance != null) {
+					CanvasScreenCanvas_script.Instance.RefreshDiamondsAndBoosters();
+				}
+				if (CanvasScreenMessage_script.Instance != null) {
+					CanvasScreenMessage_script.Instance.Show(text);
+				}
+			}
+			else {
+				if (CSMain.instance != null) {
+					CSMain.instance.RefreshDiamondsAndBoosters();
+				}
+				if (CSMessage.Instance != null) {
+					CSMessage.Instance.Show(text);
+				}
+			}
+		}
+		else if (LiveOpsController.instance != null && LiveOpsController.instance.currentLiveOp != null
+			&& LiveOpsController.instance.currentLiveOp.price != null
+			&& LiveOpsController.instance.currentLiveOp.price.iap_id == productId
+			&& ShopController.Instance != null) {
+			// BuyLiveOP gives the offer's rewards and adds its tier to liveop_howmuch.
+			RecordSpending(pdata, 0);
+			ShopController.Instance.BuyLiveOP();
+		}
+		else {
+			ConsoleOutPut("[IAP] " + productId + " can't be delivered now");
+			return false;
+		}
+
+		pdata.pendingIAP.Remove(transaction);
+		_deliveredTransactions.Add(transaction);
+		pdata.CheckLocalHasPriority();
+		if (main.InternetAvailable && main.BackEnd != null) {
+			main.BackEnd.UpdateUserProfileDB(false);
+		}
+		ConsoleOutPut("[IAP] delivered " + productId + " (transaction " + transaction + ")");
+		return true;
+	}
+
+	private void RecordSpending(PlayerData pdata, int cents) {
+		pdata.Profile.userdata.liveop_spender = 1;
+		pdata.Profile.userdata.liveop_howmuch += cents;
+		pdata.Profile.userdata.liveop_whenspent = Renmera_script.GetSecondsNow();
+	}
+
+	/// <summary>Gives the rewards of the purchases that were paid but not delivered yet (PData.pendingIAP).</summary>
+	public void CheckPendingIAPs() {
+		MainController main = MainController.instance;
+		if (main == null || main.PData == null || main.PData.pendingIAP == null || main.PData.pendingIAP.Count == 0) {
+			return;
+		}
+
+		List<KeyValuePair<string, string>> pending = new List<KeyValuePair<string, string>>(main.PData.pendingIAP);
+		for (int i = 0; i < pending.Count; i++) {
+			string transaction = pending[i].Key;
+			string productId = pending[i].Value;
+			if (_deliveredTransactions.Contains(transaction)) {
+				main.PData.pendingIAP.Remove(transaction);
+			}
+			else if (!Deliver(transaction, productId)) {
+				continue;
+			}
+
+			Product product;
+			if (_pendingProducts.TryGetValue(transaction, out product)) {
+				_pendingProducts.Remove(transaction);
+				if (_storeController != null) {
+					_storeController.ConfirmPendingPurchase(product);
+				}
+			}
+		}
+	}
+
+	/// <summary>Asks the store to send again the purchases of this account that it still owes the game.</summary>
+	public void RestorePurchases() {
+		if (!IsInitialized()) {
+			ConsoleOutPut("[IAP] RestorePurchases: the store is not initialized");
+			Renmera_script.PopupAndLogError("no_operation", "IAP store not initialized");
+			Initialize(false);
+			return;
+		}
+
+		Renmera_script.ShowLoader(true);
+		IAppleExtensions apple = _storeExtensionProvider.GetExtension<IAppleExtensions>();
+		apple.RestoreTransactions((bool result) => {
+			Renmera_script.ShowLoader(false);
+			ConsoleOutPut("[IAP] restore purchases: " + (result ? "done" : "failed"));
+			if (result) {
+				CheckPendingIAPs();
+				Renmera_script.ShowMessage("IAP_RESTORED");
+			}
+			else {
+				Renmera_script.PopupAndLogError("no_operation", "IAP restore failed");
+			}
+		});
+	}
+
+	#endregion
+
+	private void ConsoleOutPut(string message) {
+		if (MainController.instance != null) {
+			MainController.instance.ConsoleOutPut(message, false, "InAppPurchasesUnity");
+		}
+		else {
+			Debug.Log(message);
+		}
+	}
+}
