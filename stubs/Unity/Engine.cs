@@ -289,7 +289,7 @@ namespace UnityEngine
                     StopCoroutines(mb, x => true);
                     if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, Msg(mb).OnDisable); }
                 }
-                foreach (var t in go.transform.children.ToArray()) if (t.gameObject.activeSelf && !t.destroyed) ActiveChanged(t.gameObject, false);
+                foreach (var t in go.transform.children.ToArray()) if (!t.destroyed) ActiveChanged(t.gameObject, false);
             }
         }
 

@@ -298,53 +298,68 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		PlayerData pdata = main.PData;
 
 		int packIndex = Array.IndexOf(PACK_IDS, productId);
-		if (packIndex >= 0) {
-			int diamonds = PACK_DIAMONDS[packIndex];
-			pdata.Profile.userdata.diamonds += diamonds;
-			RecordSpending(pdata, Tiers[PACK_TIERS[packIndex]]);
-
-			if (AnalyticController.instance != null) {
-				AnalyticController.instance.SaveIAP(pdata.BusinessLevel, "Diamonds " + diamonds, productId);
-			}
-
-			string text = Language.GetText("WORD_CONGRAT") + "\r\n" + Language.GetText("POPUP_BUYDIAMONDS", diamonds.ToString());
-			if (main.currentScene == Renmera_script.LEVELS.HOME) {
-				if (CanvasScreenCanvas_script.Instance != null) {
-					CanvasScreenCanvas_script.Instance.RefreshDiamondsAndBoosters();
-				}
-				if (CanvasScreenMessage_script.Instance != null) {
-					CanvasScreenMessage_script.Instance.Show(text);
-				}
-			}
-			else {
-				if (CSMain.instance != null) {
-					CSMain.instance.RefreshDiamondsAndBoosters();
-				}
-				if (CSMessage.Instance != null) {
-					CSMessage.Instance.Show(text);
-				}
-			}
-		}
-		else if (LiveOpsController.instance != null && LiveOpsController.instance.currentLiveOp != null
+		bool isLiveOp = packIndex < 0 && LiveOpsController.instance != null && LiveOpsController.instance.currentLiveOp != null
 			&& LiveOpsController.instance.currentLiveOp.price != null
 			&& LiveOpsController.instance.currentLiveOp.price.iap_id == productId
-			&& ShopController.Instance != null) {
-			// BuyLiveOP gives the offer's rewards and adds its tier to liveop_howmuch.
-			RecordSpending(pdata, 0);
-			ShopController.Instance.BuyLiveOP();
-		}
-		else {
+			&& ShopController.Instance != null;
+		if (packIndex < 0 && !isLiveOp) {
 			ConsoleOutPut("[IAP] " + productId + " can't be delivered now");
 			return false;
 		}
 
+		// The bookkeeping first, so that a purchase is never given twice.
 		pdata.pendingIAP.Remove(transaction);
 		_deliveredTransactions.Add(transaction);
+
+		if (packIndex >= 0) {
+			int diamonds = PACK_DIAMONDS[packIndex];
+			pdata.Profile.userdata.diamonds += diamonds;
+			RecordSpending(pdata, Tiers[PACK_TIERS[packIndex]]);
+			ConsoleOutPut("[IAP] delivered " + productId + ": " + diamonds + " diamonds (transaction " + transaction + ")");
+
+			try {
+				if (AnalyticController.instance != null) {
+					AnalyticController.instance.SaveIAP(pdata.BusinessLevel, "Diamonds " + diamonds, productId);
+				}
+
+				string text = Language.GetText("WORD_CONGRAT") + "\r\n" + Language.GetText("POPUP_BUYDIAMONDS", diamonds.ToString());
+				if (main.currentScene == Renmera_script.LEVELS.HOME) {
+					if (CanvasScreenCanvas_script.Instance != null) {
+						CanvasScreenCanvas_script.Instance.RefreshDiamondsAndBoosters();
+					}
+					if (CanvasScreenMessage_script.Instance != null) {
+						CanvasScreenMessage_script.Instance.Show(text);
+					}
+				}
+				else {
+					if (CSMain.instance != null) {
+						CSMain.instance.RefreshDiamondsAndBoosters();
+					}
+					if (CSMessage.Instance != null) {
+						CSMessage.Instance.Show(text);
+					}
+				}
+			}
+			catch (Exception e) {
+				main.ConsoleOutPut("[IAP] after delivering " + productId + ": " + e.Message, true, "InAppPurchasesUnity", "Deliver");
+			}
+		}
+		else {
+			// BuyLiveOP gives the offer's rewards, shows them and adds its tier to liveop_howmuch.
+			RecordSpending(pdata, 0);
+			ConsoleOutPut("[IAP] delivered live op " + productId + " (transaction " + transaction + ")");
+			try {
+				ShopController.Instance.BuyLiveOP();
+			}
+			catch (Exception e) {
+				main.ConsoleOutPut("[IAP] live op " + productId + ": " + e.Message, true, "InAppPurchasesUnity", "Deliver");
+			}
+		}
+
 		pdata.CheckLocalHasPriority();
 		if (main.InternetAvailable && main.BackEnd != null) {
 			main.BackEnd.UpdateUserProfileDB(false);
 		}
-		ConsoleOutPut("[IAP] delivered " + productId + " (transaction " + transaction + ")");
 		return true;
 	}
 
