@@ -1,25 +1,39 @@
 using System;
 using System.IO;
+using System.Linq;
 using MagnatePlayer;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test: a fresh data folder and a fresh engine, the game started as the player starts it.
+// Each test: a fresh data folder and engine; the game started as the player starts it, offline unless the
+// test starts the game-server stand-in in-process.
 public abstract class Game : IDisposable
 {
-	protected readonly string DataFolder;
+	protected string DataFolder;
 	protected readonly StringWriter Output = new StringWriter();
 	protected Player Player;
+	protected MagnateServer.GameServer Server;
 
 	protected Game()
 	{
-		DataFolder = Path.Combine(Path.GetTempPath(), "magnate-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(DataFolder);
-		Environment.SetEnvironmentVariable("MAGNATE_DATA", DataFolder);
+		UseDataFolder(Path.Combine(Path.GetTempPath(), "magnate-test-" + Guid.NewGuid().ToString("N")));
 		Environment.SetEnvironmentVariable("MAGNATE_SERVER", "http://127.0.0.1:1/");
 		UnityEngine.Debug.Quiet = true;
 		Engine.Reset();
+	}
+
+	protected void UseDataFolder(string folder)
+	{
+		DataFolder = folder;
+		Directory.CreateDirectory(DataFolder);
+		Environment.SetEnvironmentVariable("MAGNATE_DATA", DataFolder);
+	}
+
+	protected void StartServer()
+	{
+		Server = MagnateServer.GameServer.Start(0);
+		Environment.SetEnvironmentVariable("MAGNATE_SERVER", Server.BaseUrl);
 	}
 
 	protected void Boot()
@@ -28,14 +42,40 @@ public abstract class Game : IDisposable
 		Player.Boot();
 	}
 
+	// Quits the running game (its save written) and starts it again on the same data folder.
+	protected void Restart()
+	{
+		Run("quit");
+		Engine.Reset();
+		Boot();
+	}
+
 	protected void Run(params string[] commands)
 	{
 		foreach (string c in commands) Player.Execute(c);
 	}
 
+	protected bool RunUntil(Func<bool> done, float seconds = 10f)
+	{
+		return Engine.RunUntil(done, seconds);
+	}
+
+	protected static T Find<T>(string path) where T : Component
+	{
+		GameObject go = Engine.Find(path);
+		return go == null ? null : go.GetComponents<T>().FirstOrDefault();
+	}
+
+	protected static string TextAt(string path)
+	{
+		UnityEngine.UI.Text text = Find<UnityEngine.UI.Text>(path);
+		return text == null ? null : text.text;
+	}
+
 	public virtual void Dispose()
 	{
 		Engine.Reset();
+		Server?.Stop();
 		try { Directory.Delete(DataFolder, true); } catch (IOException) { }
 	}
 }

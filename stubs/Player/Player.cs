@@ -28,6 +28,8 @@ namespace MagnatePlayer
 
 		public void Boot()
 		{
+			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 			Scenes.Register();
 			Engine.LoadScene(Scenes.HOME);
 			Engine.Step();
@@ -36,7 +38,12 @@ namespace MagnatePlayer
 		// Runs one command; false once the game has quit.
 		public bool Execute(string line)
 		{
-			line = line.Trim();
+			try { return Run(line.Trim()); }
+			catch (Exception e) { output.WriteLine("error: " + e.Message); return !quitted; }
+		}
+
+		bool Run(string line)
+		{
 			if (line.Length == 0 || line.StartsWith("#")) return !quitted;
 			string[] parts = line.Split(new[] { ' ' }, 2);
 			string arg = parts.Length > 1 ? parts[1].Trim() : "";
@@ -68,7 +75,7 @@ namespace MagnatePlayer
 			if (button == null) { output.WriteLine("no button at " + path); return; }
 			if (!go.activeInHierarchy) { output.WriteLine("button " + path + " is not active"); return; }
 			if (!button.interactable) { output.WriteLine("button " + path + " is not interactable"); return; }
-			button.onClick.Invoke();
+			button.OnPointerClick(null);
 			Engine.Step();
 			output.WriteLine("tapped " + path);
 		}

@@ -253,7 +253,7 @@ public class AccountManager_Script : MonoBehaviour
         //The rooms of the board, when the scene does not give them
         if (ArrGeneratorsScript == null || ArrGeneratorsScript.Length == 0)
         {
-            ArrGeneratorsScript = _trBoardContent.GetComponentsInChildren<Generator_Script>();
+            ArrGeneratorsScript = _trBoardContent.GetComponentsInChildren<Generator_Script>(true);
         }
 
         ArrUpgradesScript = _myTransform.Find("/Pool/UpgradeCash").GetComponentsInChildren<BuyableController>();
@@ -749,7 +749,7 @@ public class AccountManager_Script : MonoBehaviour
     {
         if (ArrBusinessScript == null || ArrBusinessScript.Length == 0)
         {
-            ArrBusinessScript = CanvasScreenBusiness_script.Instance._myBusinessScrollTR.GetComponentsInChildren<Business_Script>();
+            ArrBusinessScript = CanvasScreenBusiness_script.Instance._myBusinessScrollTR.GetComponentsInChildren<Business_Script>(true); //the map screen is hidden
         }
         for (int i = 0; i < ArrBusinessScript.Length; i++)
         {
