@@ -91,7 +91,10 @@ public class PlayerData {
 		{ "<ACHIEVEMENT_ID_26>", false },
 		{ "<ACHIEVEMENT_ID_27>", false },
 		{ "<ACHIEVEMENT_ID_28>", false },
-		{ "<ACHIEVEMENT_ID_29>", false }
+		{ "<ACHIEVEMENT_ID_29>", false },
+		{ "YOUR_ACHIEVEMENT_ID_100", false }, { "YOUR_ACHIEVEMENT_ID_300", false }, { "YOUR_ACHIEVEMENT_ID_666", false },
+		{ "YOUR_ACHIEVEMENT_ID_1500", false }, { "YOUR_ACHIEVEMENT_ID_2500", false },
+		{ "CgkIkO6h7_wcEAIQEw", false }, { "CgkIkO6h7_wcEAIQGw", false }
 	};
 	public bool MinigameSelector = true;
 	public string LiveOpCurrentID = string.Empty;
