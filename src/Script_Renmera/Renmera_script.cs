@@ -31,13 +31,14 @@ public class Renmera_script : MonoBehaviour
 		EVENT
 	}
 
-	// Chip (gift) states, as the server keeps them in Chip.status (int): 0 not sent yet,
-	// 1 sent and waiting for its receiver to collect it, 2 collected, 3 expired uncollected
+	// Chip (gift) states, as the server keeps them in Chip.status (int): 0 waiting for its receiver to collect it,
+	// 1 collected (ChipsGUI.CollectChip sets 1 on success and 0 when the chip stays to collect), 2 not sent yet
+	// (a friend's empty send row), 3 expired uncollected
 	public enum CHIP_STATUS
 	{
-		PRE_SEND = 0,
-		WAIT_COLLECT = 1,
-		COLLECTED = 2,
+		WAIT_COLLECT = 0,
+		COLLECTED = 1,
+		PRE_SEND = 2,
 		EXPIRED = 3
 	}
 
@@ -335,9 +336,10 @@ public class Renmera_script : MonoBehaviour
 		return _epoch.AddSeconds(GetSecondsNowFromServer());
 	}
 
+	/// <summary>Today's date (no time of day): the daily-reward and live-op streaks compare it with a stored date plus one day.</summary>
 	public static DateTime GetDateNow()
 	{
-		return DateTime.Now;
+		return DateTime.Today;
 	}
 
 	/// <summary>Seconds since 1970-01-01 UTC; a date of unspecified kind is taken as UTC.</summary>

@@ -19,7 +19,15 @@ namespace MagnatePlayer
 		public static MagnateServer.GameServer StartServerIfNone()
 		{
 			int port = int.TryParse(Environment.GetEnvironmentVariable("MAGNATE_PORT"), out int p) ? p : 5080;
-			try { using (var c = new TcpClient("127.0.0.1", port)) return null; }
+			try
+			{
+				using (var c = new TcpClient("127.0.0.1", port))
+				{
+					if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MAGNATE_SERVER")))
+						Environment.SetEnvironmentVariable("MAGNATE_SERVER", "http://127.0.0.1:" + port + "/");
+					return null;
+				}
+			}
 			catch (SocketException) { }
 			var server = MagnateServer.GameServer.Start(port);
 			Environment.SetEnvironmentVariable("MAGNATE_SERVER", server.BaseUrl);
@@ -119,6 +127,9 @@ namespace MagnatePlayer
 		void Show(GameObject go, string path, int depth)
 		{
 			if (!go.activeSelf) return;
+			// A screen hidden with its Canvas disabled draws nothing (CSMessageDefeat, CSCashUpgrades...).
+			Canvas canvas = go.GetComponents<Canvas>().FirstOrDefault();
+			if (canvas != null && !canvas.enabled) return;
 			output.WriteLine(new string(' ', depth * 2) + go.name + Describe(go));
 			for (int i = 0; i < go.transform.childCount; i++)
 			{

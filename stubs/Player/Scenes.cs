@@ -52,6 +52,16 @@ namespace MagnatePlayer
 			return pool;
 		}
 
+		// Tutorial step N's panel Background/TutorialNPanel (its Text, its PlayButton) in the fields TutorialNPanel and TutorialNText.
+		static void TutorialStep(Tutorial_script tutorial, int step)
+		{
+			Transform panel = tutorial.transform.Find("Background/Tutorial" + step + "Panel");
+			panel.gameObject.SetActive(false);
+			typeof(Tutorial_script).GetField("Tutorial" + step + "Panel").SetValue(tutorial, panel.gameObject);
+			typeof(Tutorial_script).GetField("Tutorial" + step + "Text").SetValue(tutorial, panel.Find("Text").GetComponent<Text>());
+			panel.Find("PlayButton").GetComponent<Button>().onClick.AddListener(() => tutorial.ActionStepTutorial("flag_t" + step));
+		}
+
 		// Sizes the Inspector array FIELD of C with COUNT blank elements (art, colours, objects).
 		static void Size(Component c, string field, int count)
 		{
@@ -76,6 +86,19 @@ namespace MagnatePlayer
 					Size(c, f.Name, count);
 		}
 
+		// The shop's live-op card (Investments/ScrollRect/ScrollContent/LiveOP), with its prize rows and the
+		// positions for one to four rewards, before the shop takes it.
+		static GameObject LiveOpElement(GameObject shop)
+		{
+			LiveOpElementGUI card = shop.transform.Find("Investments/ScrollRect/ScrollContent/LiveOP").gameObject.AddComponent<LiveOpElementGUI>();
+			Size(card, "pegPrizes", 4);
+			Size(card, "OneReward", 1);
+			Size(card, "TwoReward", 2);
+			Size(card, "ThreeReward", 3);
+			Size(card, "FourReward", 4);
+			return shop;
+		}
+
 		// The objects that live through both scenes (DontDestroyOnLoad), built with the first scene only.
 		// MainController hosts BackEndManager, RalreTroAPIRequests, EventController and LiveOpsController.
 		static void BuildPersistent()
@@ -93,7 +116,14 @@ namespace MagnatePlayer
 			Root<SpriteLoader>();
 			Root("PinataMinigame", typeof(PinataMinigameController), typeof(PinataMinigameGUIController), typeof(PinataMinigameInput));
 			Root<LoadingPopUp>();
-			Root<MakeItRainController>("CanvasMiniGameMakeItRain");
+			var rain = new GameObject("CanvasMiniGameMakeItRain");
+			Pool<ScrollBillController>("/CanvasMiniGameMakeItRain/BillPanel/BottomBill_GO/TopParentScroll", 3);
+			Pool<ButtonBillController>("/CanvasMiniGameMakeItRain/BillPanel/BottomBill_GO/TopParentButton", 3);
+			// a flying bill per bill button, the squirrels' two throws and their bill particles (indexed by PlayBillAnimations)
+			Pool<Animator>("/CanvasMiniGameMakeItRain/FlyingBillsPanel", 3);
+			Pool<Animator>("/CanvasMiniGameMakeItRain/Squirrel/Sack", 2);
+			Pool<ParticleSystem>("/CanvasMiniGameMakeItRain/Squirrel", 2);
+			rain.AddComponent<MakeItRainController>();
 		}
 
 		// Components found in both scenes.
@@ -101,7 +131,10 @@ namespace MagnatePlayer
 		{
 			Root<ShopController>();
 			Root<AnalyticController>();
-			Root<Tutorial_script>();
+			Tutorial_script tutorial = Root<Tutorial_script>();
+			// The home steps' panels wired as the scene wires them: closed, their button calling ActionStepTutorial("flag_tN").
+			TutorialStep(tutorial, 1);
+			TutorialStep(tutorial, 18);
 			Root<CanvasScreenSceneSplash>();
 			Root<CanvasScreenConfirm_script>();
 		}
@@ -126,6 +159,9 @@ namespace MagnatePlayer
 			OfficeController office = Child(board, "Office").AddComponent<OfficeController>();
 			Size(office, "_arrayOfficesParentGO", 4);
 			Size(office, "_imgTeamIcon", 4);
+			// the bottom bar's gift and live-op boxes start hidden: the home canvas shows them (and wires the box) when due
+			canvas.transform.Find("BottomPanelButtons/MenuSection/DailyReward").gameObject.SetActive(false);
+			canvas.transform.Find("BottomPanelButtons/MenuSection/LiveOp").gameObject.SetActive(false);
 			canvas.AddComponent<CanvasScreenCanvas_script>();
 
 			var business = new GameObject("CanvasScreenBusiness");
@@ -135,14 +171,28 @@ namespace MagnatePlayer
 
 			Root<CanvasScreenSplash_script>("CanvasScreenSplash");
 			Size(Root<CanvasScreenMenu_script>("CanvasScreenMenu"), "SpriteLevels", 4);
-			Root<CanvasScreenShop_script>("CanvasScreenShop");
+			LiveOpElement(new GameObject("CanvasScreenShop")).AddComponent<CanvasScreenShop_script>();
+			// the investments that UnlockInvestment shows (with their NewAlert) once the one before is bought are hidden at first
+			foreach (string panel in new[] { "PanelMultix12", "PanelMultix27", "PanelMultix99", "PanelMultix501", "PanelTime7d", "PanelTime14d", "PanelChips1000" })
+				Engine.Find("/CanvasScreenShop").transform.Find("Investments/ScrollRect/ScrollContent/" + panel).gameObject.SetActive(false);
 			Root<CanvasScreenCash_script>("CanvasScreenCash");
 			Root<CanvasScreenSellEmpire_script>("CanvasScreenSellEmpire");
 			Root<CanvasScreenSellEmpireCongratz_script>("CanvasScreenSellEmpireCongratz");
 			Root<CanvasScreenRewards_script>("CanvasScreenAchievements");
-			Root<CanvasScreenRankings_script>("CanvasScreenRankings");
+			Pool<RankingElement>("/CanvasScreenRankings/SectionRanking/Base/Top100/ScrollPanel/ScrollContent", 100);
+			Pool<WeeklyRewardElementGUI>("/CanvasScreenRankings/SectionRanking/Base/Top100/ScrollPanel/ScrollContent", 4);
+			Pool<BadgeChallengeGUI>("/CanvasScreenRankings/SectionBadges/Base/Scroll/ScrollPanel/ScrollContent", 10);
+			Engine.Find("/CanvasScreenRankings").AddComponent<CanvasScreenRankings_script>();
 			Root<CanvasScreenPopUpTournamentEnd>();
-			Root<CanvasScreenSocial_script>("CanvasScreenSocial");
+			Pool<ChipsGUI>("/Pool/SendChips", BackEndManager.MAX_NUM_FRIENDS);
+			Pool<ChipsGUI>("/Pool/CollectChips", BackEndManager.MAX_NUM_FRIENDS);
+			Pool<Deal_script>("/CanvasScreenSocial/Background/Base/DealsScreen/DealScroll/ScrollContent", 3);
+			Pool<FriendGUI>("/CanvasScreenSocial/Background/Base/FriendsScreen/FriendsRequestPanel/Scroll/ScrollContent", BackEndManager.MAX_NUM_FRIENDS);
+			Pool<FriendGUI>("/CanvasScreenSocial/Background/Base/FriendsScreen/AddFriendsTab/Scroll/ScrollContent", BackEndManager.MAX_NUM_FRIENDS);
+			// The friend search field: an InputField whose text is the Text the screen reads.
+			GameObject search = Engine.Find("/CanvasScreenSocial").transform.Find("Background/Base/FriendsScreen/AddFriendsTab/SearchText").gameObject;
+			search.AddComponent<InputField>().textComponent = search.AddComponent<Text>();
+			Engine.Find("/CanvasScreenSocial").AddComponent<CanvasScreenSocial_script>();
 			Root<CanvasScreenProfile_script>("CanvasScreenProfile");
 			Root<CanvasScreenNewLevel>();
 			Root<CanvasScreenEvents_script>("CanvasScreenEvents");
@@ -150,7 +200,8 @@ namespace MagnatePlayer
 			Root<CanvasScreenChallengeWin>();
 			Root<CanvasScreenPopupReward>();
 			Root<CanvasScreenPopupWonItem>();
-			Root<CanvasScreenPopupDailyRewards>();
+			Pool<DailyRewardGUI>("/CanvasScreenPopupDailyRewards/ImageMessage", 8);
+			Engine.Find("/CanvasScreenPopupDailyRewards").AddComponent<CanvasScreenPopupDailyRewards>();
 			Root<CanvasScreenChoice_script>("CanvasScreenChoice");
 			Root<CanvasScreenAdvice_script>("CanvasScreenAdvice");
 			Root<CanvasScreenComicIntro_script>("CanvasScreenComicIntro");
@@ -158,17 +209,31 @@ namespace MagnatePlayer
 			Root<CanvasScreenWelcome_script>("CanvasScreenWelcomeMessage");
 			Root<CanvasScreenVideoBonds_script>("CanvasScreenVideoBonds");
 			Root<CanvasScreenRate_script>("CanvasScreenRate");
-			Root<CanvasScreenHelp_script>("CanvasScreenHelp");
+			// The help screen holds the paged help: its pages, and arrows calling MoveStep(-1) and MoveStep(1).
+			CanvasScreenHelp_script help = Root<CanvasScreenHelp_script>("CanvasScreenHelp");
+			help._myGO = Child(help.transform, "Screen");
+			HelpCanvas_Script pages = help._myGO.AddComponent<HelpCanvas_Script>();
+			Size(pages, "ArrTuto", 3);
+			pages.ArrTuto[1].SetActive(false);
+			pages.ArrTuto[2].SetActive(false);
+			pages.ButtonLeft = Child(help._myGO.transform, "ButtonLeft");
+			pages.ButtonLeft.AddComponent<Button>().onClick.AddListener(() => pages.MoveStep(-1));
+			pages.ButtonRight = Child(help._myGO.transform, "ButtonRight");
+			pages.ButtonRight.AddComponent<Button>().onClick.AddListener(() => pages.MoveStep(1));
 			Root<CanvasScreenAdMessageConfirm_script>("CanvasScreenAdMessageConfirm");
 			Root<CanvasScreenConfirmDiamonds_script>("CanvasScreenConfirmDiamonds");
 			Root<CanvasScreenMessage_script>("CanvasScreenMessage");
 			Root<CanvasScreenLiveOp>();
-			Root<CanvasScreenInputText_Script>("CanvasScreenInputText");
+			// the name field shows what is typed in its TextName, which the popup reads
+			GameObject nameField = Root<CanvasScreenInputText_Script>("CanvasScreenInputText").transform.Find("ImageMessage/InputField").gameObject;
+			nameField.GetComponent<InputField>().textComponent = nameField.transform.Find("TextName").GetComponent<Text>();
 
 			Pool<BuyableController>("/Pool/UpgradeCash", 12);
 			Pool<BuyableController>("/Pool/UpgradeBonds", 7);
 			Pool<AchievementController>("/Pool/Achievements", 11);
-			Pool<MainChallengeElementGUI>("/Pool/MainChallenges", 12);
+			// a challenge row's Collect button is off until the challenge is done (SetToCompleted turns it on; Start greys its text)
+			foreach (Transform row in Pool<MainChallengeElementGUI>("/Pool/MainChallenges", 12))
+				row.Find("btnCollect").GetComponent<Button>().interactable = false;
 			Pool<ClaimElementGUI>("/Pool/Events/Claims", 8);
 			Pool<EventLevelGUI>("/Pool/Events/Events", 3);
 		}
@@ -182,14 +247,17 @@ namespace MagnatePlayer
 			Root<CSMain>();
 			Root<CSLoading>();
 			Root<CSMenu>();
-			Root<CSShop>();
+			LiveOpElement(new GameObject("CSShop")).AddComponent<CSShop>();
 			Root<CSCashUpgrades>();
 			Root<CSAchievements>("CanvasScreenAchievements");
 			Root<CSChallenges>();
 			Pool<RankingElementGUI>("/CSRankEventLevel/Background/Base/Top100/ScrollPanel/ScrollContent", 100);
 			Engine.Find("/CSRankEventLevel").AddComponent<CSRankEventLevel>();
 			Root<CSWelcome>("CanvasScreenWelcomeMessage");
-			Root<CSTutorial>();
+			// The tutorial's panels are closed in the scene until ShowTutorial opens them.
+			Transform tutorial = Root<CSTutorial>().transform;
+			tutorial.Find("Background/Tutorial1_Welcome").gameObject.SetActive(false);
+			tutorial.Find("Background/Tutorial2_SellEmpire").gameObject.SetActive(false);
 			Root<CSEventHelp>();
 			Root<CSLiveOp>();
 			Root<CSAdMessageConfirm>();
@@ -201,7 +269,15 @@ namespace MagnatePlayer
 			Root<CSMessageSold>();
 			Root<CSBackground>("CanvasBackground");
 
-			Pool<GeneratorController>("/Pool/Generators", 10);
+			// Each generator row holds its conveyor's five items, as the home rooms do.
+			Transform generators = Engine.Find("/Pool")?.transform.Find("Generators") ?? new GameObject("Pool").transform.Find("Generators");
+			for (int i = 0; i < 10; i++)
+			{
+				GameObject row = Child(generators, "GeneratorController" + i);
+				Transform conveyor = Child(row.transform, "_conveyorTransform").transform;
+				for (int j = 0; j < 5; j++) Child(conveyor, "Item" + j).AddComponent<RoomConveyorItemController>();
+				row.AddComponent<GeneratorController>();
+			}
 			Pool<BuyableController>("/Pool/UpgradeCash", 16);
 			Pool<BuyableController>("/Pool/UpgradeBonds", 7);
 			Pool<AchievementController>("/Pool/Achievements", 11);

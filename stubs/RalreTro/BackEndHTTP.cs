@@ -39,6 +39,7 @@ namespace RalreTro.Internal
         static CancellationTokenSource _killSource = new CancellationTokenSource();
         static volatile string _sessionTicket;
         static volatile bool _loggingIn;
+        static volatile int _generation;
 
         /// <summary>The session of the logged-in player (null before login).</summary>
         public static string SessionTicket { get { return _sessionTicket; } }
@@ -59,6 +60,18 @@ namespace RalreTro.Internal
         {
             BackEndClientAPI.ForgetLogin();
             _sessionTicket = null;
+        }
+
+        /// <summary>
+        /// A new start of the game in this process (UnityEngine.Engine.Reset): no session and no login, and
+        /// the answers of calls still in flight from the last start are dropped.
+        /// </summary>
+        public static void Reset()
+        {
+            _generation++;
+            ClearSession();
+            _loggingIn = false;
+            KillHttpObject();
         }
 
         /// <summary>
@@ -120,10 +133,11 @@ namespace RalreTro.Internal
             string url = BackEndSettings.GetFullUrl(apiEndpoint);
             string body = request == null ? "{}" : JsonConvert.SerializeObject(request, JsonSettings);
             string ticket = sendSession ? _sessionTicket : null;
-            Task.Run(() => SendAsync(apiEndpoint, url, body, ticket, resultCallback, errorCallback, onParsed, onFailed));
+            int generation = _generation;
+            Task.Run(() => SendAsync(apiEndpoint, url, body, ticket, generation, resultCallback, errorCallback, onParsed, onFailed));
         }
 
-        static async Task SendAsync<TResult>(string apiEndpoint, string url, string body, string ticket,
+        static async Task SendAsync<TResult>(string apiEndpoint, string url, string body, string ticket, int generation,
             Action<TResult> resultCallback, Action<BackEndError> errorCallback, Action<TResult> onParsed,
             Action<BackEndError> onFailed)
             where TResult : class
@@ -189,6 +203,8 @@ namespace RalreTro.Internal
                 }
             }
 
+            if (generation != _generation)
+                return; // a call of the last start: its player is gone
             if (error == null && onParsed != null)
                 onParsed(result);
             if (error != null && onFailed != null)

@@ -21,7 +21,7 @@ namespace MagnateServer
             public DateTime created_at;
             public JsonObject userdata = new JsonObject
             {
-                ["multiplier"] = 1, ["diamonds"] = 0, ["admultiplier"] = 1, ["chips"] = 0, ["onlinePriority"] = false
+                ["multiplier"] = 1, ["diamonds"] = 0, ["admultiplier"] = 2, ["chips"] = 0, ["onlinePriority"] = false
             };
             public JsonArray liveops = new JsonArray();
             public string profile = "";
@@ -34,13 +34,13 @@ namespace MagnateServer
         public sealed class Score
         {
             public int id, badge, eventgroup, lastposition;
+            public int row; // where the player's last score put it, counted from 0
             public string username;
             public double amount;
             public long order;
         }
 
-        // Chip status on the server: 0 waiting to be collected, 1 collected (BackEndManager maps them to
-        // Renmera_script.CHIP_STATUS).
+        // Chip status, the game's Renmera_script.CHIP_STATUS: 0 waiting to be collected, 1 collected.
         public const int WaitCollect = 0, Collected = 1;
 
         public sealed class ChipRecord
@@ -330,21 +330,25 @@ namespace MagnateServer
             if (!string.IsNullOrWhiteSpace(username) && (string.IsNullOrEmpty(me.name) || me.name == Guest))
                 me.name = username.Trim();
             var ranking = RankingOf(Data.RankingKey(S(q, "eventid"), now));
-            if (!ranking.TryGetValue(me.id, out var score))
+            // lastposition: the row where the player's previous score put it, counted from 0 (RankingElement compares
+            // it with position - 1); a newcomer's is the row it enters at.
+            bool newcomer = !ranking.TryGetValue(me.id, out var score);
+            if (newcomer)
             {
                 score = new Score { id = me.id, eventgroup = 1 + ranking.Count / GroupSize };
                 ranking[me.id] = score;
             }
             else
             {
-                score.lastposition = PositionIn(ranking, me.id, 0);
+                score.lastposition = score.row;
             }
             score.username = string.IsNullOrWhiteSpace(username) ? me.name : username.Trim();
             score.amount = D(q, "amount");
             score.badge = I(q, "badge");
             score.order = ++_order;
-            if (score.lastposition == 0)
-                score.lastposition = PositionIn(ranking, me.id, 0);
+            score.row = PositionIn(ranking, me.id, 0) - 1;
+            if (newcomer)
+                score.lastposition = score.row;
             return new JsonObject { ["eventgroup"] = score.eventgroup };
         }
 

@@ -133,6 +133,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             EventSystems.EventSystem.current = null;
             Purchasing.FakeStore.Reset();
+            RalreTro.Internal.BackEndHTTP.Reset();
         }
 
         public static GameObject Find(string path)

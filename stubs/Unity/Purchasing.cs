@@ -70,7 +70,8 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        internal Product(ProductDefinition definition) { this.definition = definition; metadata = new ProductMetadata("$0.99", definition.id, definition.id, "USD", 0.99m); }
+        // The stand-in has no price list: the store gives no price, and the game falls back on its own.
+        internal Product(ProductDefinition definition) { this.definition = definition; metadata = new ProductMetadata(string.Empty, definition.id, definition.id, string.Empty, 0m); }
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get { return true; } }

@@ -181,6 +181,9 @@ public class AccountManager_Script : MonoBehaviour
             {
                 Debug.Log("**** BYE BYE PLAYER! (PAUSE)");
             }
+            // As the event level does (NewLevelController.OnApplicationPause): the player's data goes to the server.
+            if (_MainController != null && _MainController.BackEnd != null)
+                _MainController.BackEnd.UpdateUserProfileDB(false);
             CustomExitApplication();
         }
         else
@@ -567,10 +570,7 @@ public class AccountManager_Script : MonoBehaviour
             ArrGenerators[i].Icon = "BUSINESS_WORLD_" + index + "_" + i;
 
             if (_MainController.DEBUGGAME)
-            {
                 ArrGenerators[i].CurrentCost = 5;
-                ArrGenerators[i].SupervisorCost = 5;
-            }
 
             if (i == 0)
             {
@@ -1707,7 +1707,7 @@ public class AccountManager_Script : MonoBehaviour
             }
             userDeal.DealId = dealToken;
             userDeal.GeneratorIndex = deal.businesindex;
-            userDeal.Multiplier = Mathf.Max(1, Mathf.RoundToInt(deal.booster));
+            userDeal.Multiplier = Mathf.Max(1, Mathf.RoundToInt(1f + deal.booster)); // "earns booster*100 % more"
             userDeal.ExpireTime = Renmera_script.GetSecondsNow() + deal.duration;
             if (userDeal.GeneratorIndex >= 0 && userDeal.GeneratorIndex < instance.ArrGeneratorsScript.Length)
             {

@@ -578,7 +578,7 @@ public class NewLevelController : MonoBehaviour
             {
                 _MainController.PData.EventLevels[_MainController.levelID].PushNotificationIDs = new int[1];
                 DateTime myDate;
-                myDate = new DateTime();
+                myDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
                 double maxDays = 43200;
                 double thiefTime = _MainController.PData.EventLevels[_MainController.levelID].timeLastSellEmpire + EventController.instance.currentLevelsEvent[_MainController.levelID].currentThieveTime - Renmera_script.GetSecondsNow();

@@ -136,6 +136,9 @@ public class MainController : MonoBehaviour
 		currentScene = level;
 		if (!string.IsNullOrEmpty(levelId))
 			levelID = levelId;
+		// The event level's art follows the theme of the event entered.
+		if (level == Renmera_script.LEVELS.EVENT && ImageBankEvent.Instance != null && PData.EventLevels.ContainsKey(levelID))
+			ImageBankEvent.Instance.GetCurrentLevel();
 
 		if (CanvasScreenSceneSplash.Instance != null)
 			CanvasScreenSceneSplash.Instance.LoadSceneBackground(level);
@@ -268,6 +271,7 @@ public class MainController : MonoBehaviour
 			if (DEBUGLOG)
 				Debug.Log("[MainController] New player");
 			PData = new PlayerData();
+			RecoverProfile();
 		}
 	}
 

@@ -99,6 +99,7 @@ public class RalreTroController : MonoBehaviour {
 	}
 	private static bool CheckInternetConnection() {
 		try { 
+            _webRequest = (HttpWebRequest)WebRequest.Create(BackEndSettings.GetFullUrl("health"));
             using (var response = (HttpWebResponse)_webRequest.GetResponse())
                 return response.StatusCode < HttpStatusCode.OK || (int)response.StatusCode >= 299 ? false : true;
 		} catch {

@@ -58,12 +58,13 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 
 	public event Action onUpdateShopPrices;
 
-	private static IStoreController _storeController;
-	private static IExtensionProvider _storeExtensionProvider;
+	private IStoreController _storeController;
+	private IExtensionProvider _storeExtensionProvider;
 
 	private bool _initializing;
 	private bool _initRequestedByPlayer;
 	private List<string> _liveOpProductIds = new List<string>();
+	private Dictionary<string, string> _liveOpTiers = new Dictionary<string, string>();	// live-op iap_id -> price tier
 	private Dictionary<string, Product> _pendingProducts = new Dictionary<string, Product>();
 	private HashSet<string> _deliveredTransactions = new HashSet<string>();
 
@@ -167,7 +168,9 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		shopItems = items;
 
 		for (int i = 0; i < _liveOpProductIds.Count; i++) {
-			string price = GetPrice(_liveOpProductIds[i], null);
+			string tier;
+			_liveOpTiers.TryGetValue(_liveOpProductIds[i], out tier);
+			string price = GetPrice(_liveOpProductIds[i], tier);
 			if (!string.IsNullOrEmpty(price)) {
 				ShopLiveOpPrice[_liveOpProductIds[i]] = price;
 			}
@@ -209,12 +212,13 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		return ids;
 	}
 
-	private static void AddLiveOpProductId(List<string> ids, RalreTro.ClientModels.LiveOp liveOp) {
+	private void AddLiveOpProductId(List<string> ids, RalreTro.ClientModels.LiveOp liveOp) {
 		if (liveOp == null || liveOp.price == null || string.IsNullOrEmpty(liveOp.price.iap_id)) {
 			return;
 		}
 		if (Array.IndexOf(PACK_IDS, liveOp.price.iap_id) < 0 && !ids.Contains(liveOp.price.iap_id)) {
 			ids.Add(liveOp.price.iap_id);
+			_liveOpTiers[liveOp.price.iap_id] = liveOp.price.tier;
 		}
 	}
 

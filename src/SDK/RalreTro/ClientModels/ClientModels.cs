@@ -37,8 +37,7 @@ namespace RalreTro.ClientModels{
     }
 
     //---------- Chips (gifts between friends)
-    // status as the server keeps it: 0 waiting to be collected, 1 collected (BackEndManager maps it to
-    // Renmera_script.CHIP_STATUS).
+    // status: Renmera_script.CHIP_STATUS (0 waiting to be collected, 1 collected).
     [Serializable]
     public class Chip : BackEndRequestCommon
     {

@@ -142,6 +142,49 @@ public class BackEndManager : MonoBehaviour
 		return true;
 	}
 
+	// The queue keeps one waiting call per function (a newer call takes the place of the waiting one and its
+	// callbacks), so the calls that each carry their own item (a chip to send or collect, a challenge's progress)
+	// go one after another: the next is queued when the one before has answered.
+	private readonly Dictionary<RalreTroAPIRequests.CallFunctions, Queue<Action>> _itemCalls = new Dictionary<RalreTroAPIRequests.CallFunctions, Queue<Action>>();
+
+	private bool AddItemCall(RalreTroAPIRequests.CallFunctions function, object request, Action<object> result, Action<BackEndError> error = null)
+	{
+		if (!_MainController.InternetAvailable || API == null || API.QueueIsLocked)
+			return false;
+		Queue<Action> waiting;
+		if (!_itemCalls.TryGetValue(function, out waiting))
+			_itemCalls[function] = waiting = new Queue<Action>();
+		waiting.Enqueue(() =>
+		{
+			bool queued = AddCall(function, request, (object r) =>
+			{
+				try { result(r); }
+				finally { NextItemCall(function); }
+			}, (BackEndError e) =>
+			{
+				try { if (error != null) error(e); }
+				finally { NextItemCall(function); }
+			});
+			if (!queued)
+			{
+				if (error != null) error(null);
+				NextItemCall(function);
+			}
+		});
+		if (waiting.Count == 1)
+			waiting.Peek()();
+		return true;
+	}
+
+	private void NextItemCall(RalreTroAPIRequests.CallFunctions function)
+	{
+		Queue<Action> waiting = _itemCalls[function];
+		if (waiting.Count > 0)
+			waiting.Dequeue();
+		if (waiting.Count > 0)
+			waiting.Peek()();
+	}
+
 	private static bool IsOK(object result)
 	{
 		CommonResult common = result as CommonResult;
@@ -180,6 +223,12 @@ public class BackEndManager : MonoBehaviour
 	// Logged in: the server's clock, then the player's data and everything the screens show.
 	private void OnLoginDone(int user_id)
 	{
+		if (this == null)
+		{
+			// The BackEndManager of a start of the game that has ended.
+			RalreTroController.onLoginDone -= OnLoginDone;
+			return;
+		}
 		_loggedIn = true;
 		_MainController.PData.Profile.id = user_id;
 		_MainController.PData.ID = user_id;
@@ -727,23 +776,11 @@ public class BackEndManager : MonoBehaviour
 		Challenge challenge = MainUserChallengesList.Find((Challenge c) => c.challengeid == challengeId);
 		if (challenge != null)
 			challenge.currentvalue = value;
-		AddCall(RalreTroAPIRequests.CallFunctions.UPDATE_USER_CHALLENGE, new UpdateChallengeRequest { beuid = MyBeuid, eventid = eventId, challengeid = challengeId, value = value }, (object result) => { });
+		AddItemCall(RalreTroAPIRequests.CallFunctions.UPDATE_USER_CHALLENGE, new UpdateChallengeRequest { beuid = MyBeuid, eventid = eventId, challengeid = challengeId, value = value }, (object result) => { });
 	}
 	#endregion
 
 	#region Chips
-	// The server keeps a chip waiting as 0 and collected as 1; the social screen reads Renmera_script.CHIP_STATUS.
-	private static void ChipStatusFromServer(List<Chip> chips)
-	{
-		for (int i = 0; chips != null && i < chips.Count; i++)
-		{
-			if (chips[i].status == 0)
-				chips[i].status = (int)Renmera_script.CHIP_STATUS.WAIT_COLLECT;
-			else if (chips[i].status == 1)
-				chips[i].status = (int)Renmera_script.CHIP_STATUS.COLLECTED;
-		}
-	}
-
 	/// <summary>
 	/// The chips sent to the player and the last one the player sent each friend (onChipsLoaded).
 	/// </summary>
@@ -759,8 +796,6 @@ public class BackEndManager : MonoBehaviour
 			}
 			ReceivedChips = response.received != null ? response.received : new List<Chip>();
 			SentChips = response.sent != null ? response.sent : new List<Chip>();
-			ChipStatusFromServer(ReceivedChips);
-			ChipStatusFromServer(SentChips);
 			if (onChipsLoaded != null)
 				onChipsLoaded();
 			if (callback != null) callback(true);
@@ -781,11 +816,12 @@ public class BackEndManager : MonoBehaviour
 		{
 			// The bots are not on the server: their chip is sent at once.
 			KeepSentChip(chip);
+			StartBotChips(chip.destiny_id);
 			if (callback != null) callback(1);
 			return;
 		}
 		chip.sender_id = _MainController.PData.Profile.id;
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND, chip, (object result) =>
+		bool queued = AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND, chip, (object result) =>
 		{
 			string word = ResultWord(result);
 			if (word == RESULT_OK)
@@ -809,6 +845,21 @@ public class BackEndManager : MonoBehaviour
 			callback(-1);
 	}
 
+	// A bot answers the first chip the player sends it with a chip to collect (PData.NextBotChip*, 0 until then);
+	// after each collect, the social screen sets its next one a day later.
+	private void StartBotChips(int botId)
+	{
+		PlayerData pData = _MainController.PData;
+		double now = Renmera_script.GetSecondsNowFromServer();
+		if (botId == Magnatus.id && pData.NextBotChipMagnatus == 0) pData.NextBotChipMagnatus = now;
+		else if (botId == BillRates.id && pData.NextBotChipBillRates == 0) pData.NextBotChipBillRates = now;
+		else if (botId == MarkZuckthebill.id && pData.NextBotChipMarkZuckthebill == 0) pData.NextBotChipMarkZuckthebill = now;
+		else if (botId == SteveBots.id && pData.NextBotChipSteveBots == 0) pData.NextBotChipSteveBots = now;
+		else if (botId == QueenIsabot.id && pData.NextBotChipQueenIsabot == 0) pData.NextBotChipQueenIsabot = now;
+		else if (botId == Robofeller.id && pData.NextBotChipRobofeller == 0) pData.NextBotChipRobofeller = now;
+		else if (botId == Squirrel.id && pData.NextBotChipSquirrel == 0) pData.NextBotChipSquirrel = now;
+	}
+
 	private void KeepSentChip(Chip chip)
 	{
 		SentChips.RemoveAll((Chip c) => c.destiny_id == chip.destiny_id);
@@ -828,6 +879,7 @@ public class BackEndManager : MonoBehaviour
 			if (IsBot(ids[i]))
 			{
 				KeepSentChip(new Chip { destiny_id = ids[i], sender_id = _MainController.PData.Profile.id, numchips = CanvasScreenSocial_script.CHIPS_SEND_REWARD, status = (int)Renmera_script.CHIP_STATUS.WAIT_COLLECT, time_expires = now + Renmera_script.TIME_NEXT_CHIP, time_collect_expires = now + Renmera_script.TIME_EXPIRE_COLLECT });
+				StartBotChips(ids[i]);
 				botChips++;
 			}
 			else
@@ -853,7 +905,6 @@ public class BackEndManager : MonoBehaviour
 			int sent = response != null ? response.numsent : 0;
 			if (response != null && response.chips != null)
 			{
-				ChipStatusFromServer(response.chips);
 				for (int i = 0; i < response.chips.Count; i++)
 					KeepSentChip(response.chips[i]);
 			}
@@ -871,7 +922,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void CollectChip(int chipId, Action<bool> callback)
 	{
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_COLLECT, new CollectChipRequest { id = chipId }, (object result) =>
+		bool queued = AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_COLLECT, new CollectChipRequest { id = chipId }, (object result) =>
 		{
 			bool ok = IsOK(result);
 			if (ok)
@@ -1078,7 +1129,11 @@ public class BackEndManager : MonoBehaviour
 		{
 			GetDealsResult response = result as GetDealsResult;
 			if (response != null && response.deals != null)
+			{
 				availableDealList = response.deals;
+				if (CanvasScreenSocial_script.instance != null)
+					CanvasScreenSocial_script.instance.LoadDeals();
+			}
 		});
 	}
 
