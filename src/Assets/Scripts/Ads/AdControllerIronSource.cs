@@ -4,17 +4,7 @@ using UnityEngine;
 // and onRewardedVideoAdShowFailedEvent themselves, then call doAdReward(): one of the two events answers.
 public class AdControllerIronSource : MonoBehaviour {
 
-	private static AdControllerIronSource _instance;
-	public static AdControllerIronSource Instance {
-		get {
-			if (_instance == null) {
-				GameObject go = new GameObject("AdControllerIronSource");
-				DontDestroyOnLoad(go);
-				go.AddComponent<AdControllerIronSource>();
-			}
-			return _instance;
-		}
-	}
+	public static AdControllerIronSource Instance;
 
 	public string appKeyAndroid = "magnate_android";
 	public string appKeyIOS = "magnate_ios";
@@ -28,16 +18,8 @@ public class AdControllerIronSource : MonoBehaviour {
 	private bool _initialized;
 
 	void Awake() {
-		if (_instance == null) {
-			_instance = this;
-			if (transform.parent == null) {
-				DontDestroyOnLoad(gameObject);
-			}
-		}
-		else if (_instance != this) {
-			Destroy(this);
-			return;
-		}
+		Instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	void Start() {
@@ -45,13 +27,13 @@ public class AdControllerIronSource : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		if (_instance != this) {
+		if (Instance != this) {
 			return;
 		}
 		IronSourceEvents.onRewardedVideoAvailabilityChangedEvent -= RewardedVideoAvailabilityChanged;
 		IronSourceEvents.onRewardedVideoAdRewardedEvent -= RewardedVideoRewarded;
 		IronSourceEvents.onRewardedVideoAdShowFailedEvent -= RewardedVideoShowFailed;
-		_instance = null;
+		Instance = null;
 	}
 
 	void OnApplicationPause(bool isPaused) {

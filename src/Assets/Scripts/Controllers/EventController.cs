@@ -237,6 +237,7 @@ public class EventController : MonoBehaviour
     {
         if (_myEventLevelsController.ContainsKey(eventID))
         {
+            UpdateEvents();
             _myEventLevelsController[eventID].OnEventFinished();
         }
     }

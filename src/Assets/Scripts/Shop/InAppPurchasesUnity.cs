@@ -9,17 +9,7 @@ using System.Collections.Generic;
 // the game could not deliver at once is delivered later by CheckPendingIAPs.
 public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 
-	private static InAppPurchasesUnity _instance;
-	public static InAppPurchasesUnity instance {
-		get {
-			if (_instance == null) {
-				GameObject go = new GameObject("InAppPurchasesUnity");
-				DontDestroyOnLoad(go);
-				go.AddComponent<InAppPurchasesUnity>();
-			}
-			return _instance;
-		}
-	}
+	public static InAppPurchasesUnity instance;
 
 	// Not serialized (no [Serializable]): shopItems stays null until the store has answered.
 	public class ShopItem {
@@ -69,16 +59,8 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	private HashSet<string> _deliveredTransactions = new HashSet<string>();
 
 	void Awake() {
-		if (_instance == null) {
-			_instance = this;
-			if (transform.parent == null) {
-				DontDestroyOnLoad(gameObject);
-			}
-		}
-		else if (_instance != this) {
-			Destroy(this);
-			return;
-		}
+		instance = this;
+		DontDestroyOnLoad(gameObject);
 		shopItems = null;
 		Tiers = BuildTiers();
 		ShopLiveOpPrice = new Dictionary<string, string>();

@@ -5,39 +5,14 @@ using System.Collections;
 // picture) downloaded. The coroutine leaves the result in sp; a blank sprite when the picture can't be had.
 public class SpriteLoader : MonoBehaviour {
 
-	private static SpriteLoader _instance;
-	public static SpriteLoader instance {
-		get {
-			if (_instance == null) {
-				GameObject go = new GameObject("SpriteLoader");
-				DontDestroyOnLoad(go);
-				go.AddComponent<SpriteLoader>();
-			}
-			return _instance;
-		}
-	}
+	public static SpriteLoader instance;
 
 	[HideInInspector]
 	public Sprite sp;
 
 	void Awake() {
-		if (_instance == null) {
-			_instance = this;
-			if (transform.parent == null) {
-				DontDestroyOnLoad(gameObject);
-			}
-		}
-		else if (_instance != this) {
-			Destroy(this);
-			return;
-		}
-		sp = null;
-	}
-
-	void OnDestroy() {
-		if (_instance == this) {
-			_instance = null;
-		}
+		instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	public IEnumerator LoadSprite(object image) {
