@@ -21,6 +21,9 @@ public abstract class Game : IDisposable
 		Environment.SetEnvironmentVariable("MAGNATE_SERVER", "http://127.0.0.1:1/");
 		UnityEngine.Debug.Quiet = true;
 		Engine.Reset();
+		// The game subscribes each scene's AnalyticController to the static login event and never takes it off
+		// (one login per process in the game): the earlier tests' games must not answer this one's login.
+		typeof(RalreTroController).GetField("onLoginDone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	protected void UseDataFolder(string folder)
