@@ -35,18 +35,13 @@ public class EventTests : Game
 	static PDataEventLevelModel Level { get { return MainController.instance.PData.EventLevels[EventId]; } }
 	static EventModel Event { get { return EventController.instance.currentLevelsEvent[EventId]; } }
 
-	static bool Shown(string path)
-	{
-		GameObject go = Engine.Find(path);
-		return go != null && go.activeInHierarchy;
-	}
 
 	// The player starts the game with the server running, taps Play and opens the Events screen.
 	void OpenEvents()
 	{
 		StartServer();
 		Boot();
-		Assert.True(RunUntil(() => Shown("/CanvasScreenSplash/BackGround_HOME/PlayButton"), 15), "no Play button");
+		Assert.True(RunUntil(() => Active("/CanvasScreenSplash/BackGround_HOME/PlayButton"), 15), "no Play button");
 		Run("tap /CanvasScreenSplash/BackGround_HOME/PlayButton");
 		Assert.True(RunUntil(() => EventController.instance.currentLevelsEvent.ContainsKey(EventId) && Event.isLoaded, 40), "the event was not loaded");
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/EventButton");
@@ -108,7 +103,7 @@ public class EventTests : Game
 	{
 		OpenEvents();
 		MakePremium();
-		Assert.False(Shown(Card + "btnJoin"));
+		Assert.False(Active(Card + "btnJoin"));
 		Assert.Equal("50", TextAt(Card + "btnJoinPremium/EventPrice/txtEventPrice"));
 
 		MainController.instance.PData.Profile.userdata.diamonds = 20;
@@ -260,12 +255,12 @@ public class EventTests : Game
 		Assert.True(NewLevelController.instance.ArrGenerators[0].SupervisorActive);
 		Run("tap /CSMain/BottomPanelButtons/MenuSection/EventButton");
 		Assert.Equal(Renmera_script.LEVELS.HOME, MainController.instance.currentScene);
-		Assert.True(RunUntil(() => Shown("/Canvas/BottomPanelButtons/MenuSection/EventButton"), 10));
+		Assert.True(RunUntil(() => Active("/Canvas/BottomPanelButtons/MenuSection/EventButton"), 10));
 
 		// An hour away from the event.
 		Level.TimeOnPause -= 3600;
 		Run("wait 3", "tap /Canvas/BottomPanelButtons/MenuSection/EventButton");
-		Assert.True(RunUntil(() => Shown(Card + "btnEnter"), 5), "no Enter button");
+		Assert.True(RunUntil(() => Active(Card + "btnEnter"), 5), "no Enter button");
 		Run("tap " + Card + "btnEnter");
 		Assert.True(RunUntil(() => CSWelcome.Instance != null && CSWelcome.Instance.IsActive(), 15), "no welcome back");
 		Assert.True(NewLevelController.TotalAmountInPause > 0);
@@ -281,7 +276,7 @@ public class EventTests : Game
 		Level.Claims.Add("EV_OPEN_1", Event.ExportChallengeRewards("EV_OPEN_1"));
 		Level.NewClaims = true;
 		Run("tap /CSMain/BottomPanelButtons/MenuSection/EventButton");
-		Assert.True(RunUntil(() => Shown("/Canvas/BottomPanelButtons/MenuSection/EventButton"), 10));
+		Assert.True(RunUntil(() => Active("/Canvas/BottomPanelButtons/MenuSection/EventButton"), 10));
 
 		// The server ends the event.
 		System.Text.Json.Nodes.JsonObject ev = Server.State.Data.FindEvent(EventId);
@@ -306,12 +301,12 @@ public class EventTests : Game
 		Run("tap /CanvasScreenEvents/Title/SectionEvents/Claims");
 		var claims = (ClaimElementGUI[])typeof(CanvasScreenEvents_script).GetField("_claimElementsGO", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(CanvasScreenEvents_script.Instance);
 		string claim = PathOf(claims[0].transform);
-		Assert.True(Shown(claim), Output.ToString());
+		Assert.True(Active(claim), Output.ToString());
 		Assert.Contains("10", TextAt(claim + "/ClaimRewardBackground/ClaimRewardValue"));
 		Run("tap " + claim + "/ClaimButton");
 		Assert.Equal(diamonds + 110, MainController.instance.PData.Profile.userdata.diamonds);
 		Assert.False(Level.Claims.ContainsKey("EV_OPEN_1"));
-		Assert.False(Shown(claim));
+		Assert.False(Active(claim));
 		Run("tap " + claim + "/ClaimButton");
 		Assert.Equal(diamonds + 110, MainController.instance.PData.Profile.userdata.diamonds);
 		Assert.Empty(errors);

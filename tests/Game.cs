@@ -63,6 +63,27 @@ public abstract class Game : IDisposable
 		return Engine.RunUntil(done, seconds);
 	}
 
+	protected const string Play = "tap /CanvasScreenSplash/BackGround_HOME/PlayButton";
+
+	protected static PlayerData PData { get { return MainController.instance.PData; } }
+
+	protected static bool Active(string path)
+	{
+		GameObject go = Engine.Find(path);
+		return go != null && go.activeInHierarchy;
+	}
+
+	// Boots HOME, waits for the level to load, lets SETUP change the save and taps Play (the tutorial done, unless told).
+	protected void StartHome(bool tutorialDone = true, Action setup = null)
+	{
+		Boot();
+		Xunit.Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading, 10f));
+		if (tutorialDone)
+			for (int i = 0; i < Tutorial_script.instance.tutorialStepsState.Length; i++) Tutorial_script.instance.tutorialStepsState[i] = true;
+		setup?.Invoke();
+		Run(Play);
+	}
+
 	protected static T Find<T>(string path) where T : Component
 	{
 		GameObject go = Engine.Find(path);

@@ -12,13 +12,7 @@ public class HomeTests : Game
 	const string Menu = "/CanvasScreenMenu/";
 
 	static AccountManager_Script Level { get { return AccountManager_Script.instance; } }
-	static PlayerData PData { get { return MainController.instance.PData; } }
 
-	static bool Active(string path)
-	{
-		GameObject go = Engine.Find(path);
-		return go != null && go.activeInHierarchy;
-	}
 
 	static bool Interactable(string path)
 	{

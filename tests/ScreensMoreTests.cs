@@ -7,26 +7,9 @@ using Xunit;
 // choice, adviser, help, the remaining investments, the minigame double, profile and settings, name popup, rate, push prompt.
 public class ScreensMoreTests : Game
 {
-	const string Play = "tap /CanvasScreenSplash/BackGround_HOME/PlayButton";
 	const string Board = "/Canvas/BoardGame/Content/";
 	const string Challenges = "/CanvasScreenAchievements/Challenges/ScrollRect/ScrollContent/";
-	static PlayerData PData { get { return MainController.instance.PData; } }
 
-	void Start(bool tutorialDone = true, Action setup = null)
-	{
-		Boot();
-		Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading, 10f));
-		if (tutorialDone)
-			for (int i = 0; i < Tutorial_script.instance.tutorialStepsState.Length; i++) Tutorial_script.instance.tutorialStepsState[i] = true;
-		setup?.Invoke();
-		Run(Play);
-	}
-
-	static bool Active(string path)
-	{
-		GameObject go = Engine.Find(path);
-		return go != null && go.activeInHierarchy;
-	}
 
 	const string Rain = "/CanvasMiniGameMakeItRain/";
 	const string Bill = "tap /CanvasMiniGameMakeItRain/BillPanel/BottomBill_GO/TopParentButton/ButtonBillController";
@@ -34,7 +17,7 @@ public class ScreensMoreTests : Game
 	// Make-it-rain due at once (tutorial step 42 done by Start, a manager hired), opened from the squirrel button.
 	void StartMakeItRain(Action setup = null)
 	{
-		Start(setup: () =>
+		StartHome(setup: () =>
 		{
 			AccountManager_Script.instance.ArrGenerators[0].SupervisorActive = true;
 			PData.TimeNextShowMinigame = 1;
@@ -145,7 +128,7 @@ public class ScreensMoreTests : Game
 	[Fact]
 	public void AFreshPlayerIsWelcomedByTheFirstTutorialStepWhichGotItClosesForGood()
 	{
-		Start(tutorialDone: false);
+		StartHome(tutorialDone: false);
 		Assert.True(Active("/Tutorial_script/Background/Tutorial1Panel"));
 		Assert.Equal("Welcome, future magnate! Let's make some money.", TextAt("/Tutorial_script/Background/Tutorial1Panel/Text"));
 		Assert.Equal("Got it!", TextAt("/Tutorial_script/Background/Tutorial1Panel/PlayButton/Text"));
@@ -163,7 +146,7 @@ public class ScreensMoreTests : Game
 	[Fact]
 	public void TutorialStep18PlaysTheChoiceComicWhoseSkipLeadsToTheTeamChoiceTheAdviserConfirms()
 	{
-		Start();
+		StartHome();
 		Tutorial_script.instance.ShowTutorialStep(18);   // no present file shows step 18: the game's own call
 		Assert.Equal(Language.GetText("TUTORIAL_STEP18_MSG1"), TextAt("/Tutorial_script/Background/Tutorial18Panel/Text"));
 		Run("tap /Tutorial_script/Background/Tutorial18Panel/PlayButton");
@@ -193,7 +176,7 @@ public class ScreensMoreTests : Game
 	[Fact]
 	public void TheHelperButtonOpensThePagedHelpAndDoneClosesIt()
 	{
-		Start();
+		StartHome();
 		Run("tap /Canvas/BottomPanelButtons/HelperSection/HelperButton");
 		Assert.True(Active("/CanvasScreenHelp/Screen/ArrTuto0"));
 		Assert.False(Active("/CanvasScreenHelp/Screen/ButtonLeft"));
@@ -220,7 +203,7 @@ public class ScreensMoreTests : Game
 	[Fact]
 	public void EachInvestmentCostsItsPriceInDiamondsAndTheNextOfItsLineIsUnlocked()
 	{
-		Start(setup: () =>
+		StartHome(setup: () =>
 		{
 			PData.Profile.userdata.diamonds = 200;
 			AccountManager_Script.instance.ArrGenerators[0].SupervisorActive = true;
@@ -304,7 +287,7 @@ public class ScreensMoreTests : Game
 	public void TheProfileOpensThePrivacyPolicyAndTheCreditsAndSharesNoMoreThanOnceInFiveSeconds()
 	{
 		float started = Time.time;
-		Start();
+		StartHome();
 		OpenProfile();
 		Assert.False(Active(Background + "ButtonRestorePurchases"));   // a developer's button only
 		Assert.Equal("[OpenURL] http://www.publisher.example/legal/privacy/", OpenedUrls(() => Run("tap " + Background + "PrivacyPolicy/ButtonPrivacy")));
@@ -327,7 +310,7 @@ public class ScreensMoreTests : Game
 	public void ADevelopersProfileRestoresPurchasesThroughTheStore()
 	{
 		StartServer();
-		Start(setup: () => PData.Profile.fbid = "DEVELOPER_FBID_1");
+		StartHome(setup: () => PData.Profile.fbid = "DEVELOPER_FBID_1");
 		Assert.True(RunUntil(() => InAppPurchasesUnity.instance.shopItems != null, 5f));
 		OpenProfile();
 		Assert.True(Active(Background + "ButtonRestorePurchases"));
@@ -339,7 +322,7 @@ public class ScreensMoreTests : Game
 	public void FacebookLoginFromTheProfileIsRefusedWhenCancelledAndLogoutForgetsTheAccount()
 	{
 		StartServer();
-		Start();
+		StartHome();
 		// the server's copy of the profile is read once after the backend login (it would overwrite an earlier login)
 		Assert.True(RunUntil(() => Server.State.Players.Count > 0, 5f));
 		Run("wait 1");
@@ -369,7 +352,7 @@ public class ScreensMoreTests : Game
 	[Fact]
 	public void TheNamePopupRefusesAnEmptyOrOddNameAndHandsOnAValidOne()
 	{
-		Start();
+		StartHome();
 		string confirmed = null;
 		CanvasScreenInputText_Script.InputConfirmed handler = name => confirmed = name;
 		CanvasScreenInputText_Script.OnInputConfirmed += handler;
@@ -397,7 +380,7 @@ public class ScreensMoreTests : Game
 	[Fact]
 	public void TheTenthBusinessRatePopupOpensTheStoreOnRateAndRemembersNo()
 	{
-		Start(setup: () => AccountManager_Script.CurrentAmount = 1e30);
+		StartHome(setup: () => AccountManager_Script.CurrentAmount = 1e30);
 		Run("tap " + Board + "Room9/_lockedRoomUnlockButton");
 		Assert.Equal(Language.GetText("RATE_RATE"), TextAt("/CanvasScreenRate/ImageMessage/ButtonYes/Text"));
 		Assert.Equal("[OpenURL] market://details?id=com.example.game", OpenedUrls(() => Run("tap /CanvasScreenRate/ImageMessage/ButtonYes")));
@@ -416,7 +399,7 @@ public class ScreensMoreTests : Game
 	[Fact]
 	public void PushNotificationsAreAskedOnceATeamIsChosenAndAskedAgainAfterARefusalOnlyLater()
 	{
-		Start(setup: () => PData.Team = Renmera_script.TEAM.BUSINESS);
+		StartHome(setup: () => PData.Team = Renmera_script.TEAM.BUSINESS);
 		// the home canvas asks from its once-a-second update, which starts five seconds in: called at once here
 		CanvasScreenCanvas_script.Instance.CheckAskForPushNotifications();
 		Assert.True(Active("/CanvasScreenConfirm_script/ImageMessage"));

@@ -7,32 +7,14 @@ using Xunit;
 // challenges, tutorial, profile, rate; each reached from the player's start, then the rules they rest on.
 public class ScreensTests : Game
 {
-	const string Play = "tap /CanvasScreenSplash/BackGround_HOME/PlayButton";
 	const string Investments = "/CanvasScreenShop/Investments/ScrollRect/ScrollContent/";
 
-	static PlayerData PData { get { return MainController.instance.PData; } }
 
-	// Boots HOME, waits for the level to load, lets SETUP change the save and taps Play.
-	void Start(bool tutorialDone = true, Action setup = null)
-	{
-		Boot();
-		Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading, 10f));
-		if (tutorialDone)
-			for (int i = 0; i < Tutorial_script.instance.tutorialStepsState.Length; i++) Tutorial_script.instance.tutorialStepsState[i] = true;
-		setup?.Invoke();
-		Run(Play);
-	}
-
-	static bool Active(string path)
-	{
-		GameObject go = Engine.Find(path);
-		return go != null && go.activeInHierarchy;
-	}
 
 	[Fact]
 	public void MenuSaysWhyLockedEventsAreClosedAndOpensTheInvestments()
 	{
-		Start();
+		StartHome();
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton");
 		Assert.True(Active("/CanvasScreenMenu"));
 		Assert.Equal("Investments", TextAt("/CanvasScreenMenu/_myButtonInvestmentsText"));
@@ -50,7 +32,7 @@ public class ScreensTests : Game
 	[Fact]
 	public void AnInvestmentIsPaidInDiamondsAfterTheConfirmAndRefusedWithoutThem()
 	{
-		Start();
+		StartHome();
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonInvestments");
 		Run("tap " + Investments + "PanelMultix3/Button");
 		Assert.Equal("Buy a 3x booster?", TextAt("/CanvasScreenConfirm_script/ImageMessage/TextMessage"));
@@ -71,7 +53,7 @@ public class ScreensTests : Game
 	public void OnlineWithoutEnoughDiamondsTheSmallestCoveringPackIsOfferedAndTheStoreLeavesItUnpaid()
 	{
 		StartServer();
-		Start();
+		StartHome();
 		Assert.True(RunUntil(() => InAppPurchasesUnity.instance.shopItems != null, 5f));
 		PData.Profile.userdata.diamonds = 0;
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonInvestments");
@@ -87,7 +69,7 @@ public class ScreensTests : Game
 	public void TheServersLiveOpShowsInTheBottomBarAndIsBoughtWithDiamonds()
 	{
 		StartServer();
-		Start();
+		StartHome();
 		Assert.True(RunUntil(() => PData.LiveOpCurrentShow, 10f));
 		Assert.Equal("LO_MAIN_INVESTMENT", PData.LiveOpCurrentID);
 		Assert.True(RunUntil(() => TextAt("/Canvas/BottomPanelButtons/MenuSection/LiveOp/Time/ExpireTime") != null && TextAt("/Canvas/BottomPanelButtons/MenuSection/LiveOp/Time/ExpireTime").StartsWith("01:59:"), 8f));
@@ -109,7 +91,7 @@ public class ScreensTests : Game
 	[Fact]
 	public void TheGiftButtonAppearsOnTheSecondDayInARowAndCollectsThatDaysReward()
 	{
-		Start(setup: () => PData.DailyReward_lastPlayDate = DateTime.Today.AddDays(-1).ToString("d"));
+		StartHome(setup: () => PData.DailyReward_lastPlayDate = DateTime.Today.AddDays(-1).ToString("d"));
 		Assert.Equal(1, PData.DailyReward_consecutiveDays);
 		Assert.True(Active("/Canvas/BottomPanelButtons/MenuSection/DailyReward"));
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/DailyReward/BoxBackground");
@@ -127,7 +109,7 @@ public class ScreensTests : Game
 	[Fact]
 	public void TheDailyStreakCountsConsecutiveDatesAndRestartsAfterAMissedDayOrAFullWeek()
 	{
-		Start();
+		StartHome();
 		var daily = new DailyRewardController();
 		PData.DailyReward_consecutiveDays = 3;
 		PData.DailyReward_lastPlayDate = DateTime.Today.ToString("d");
@@ -150,7 +132,7 @@ public class ScreensTests : Game
 	// The squirrel button: due in a second once tutorial step 42 is done (Start marks every step) and a manager is hired.
 	void StartWithMinigameDue(bool makeItRain)
 	{
-		Start(setup: () =>
+		StartHome(setup: () =>
 		{
 			AccountManager_Script.instance.ArrGenerators[0].SupervisorActive = true;
 			PData.TimeNextShowMinigame = 1;
@@ -201,7 +183,7 @@ public class ScreensTests : Game
 	[Fact]
 	public void TheProfileIsReachedThroughTheBusinessMapAndTurnsTheSoundOff()
 	{
-		Start();
+		StartHome();
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonProfile", "tap /CanvasScreenBusiness/_btnProfile");
 		Assert.True(Active("/CanvasScreenProfile/ScreenProfile"));
 		Assert.True(SoundManager.instance.SoundEnabled);
@@ -214,7 +196,7 @@ public class ScreensTests : Game
 	[Fact]
 	public void TheTenthBusinessAsksForARatingAndRemindLaterWaitsThreeDays()
 	{
-		Start();
+		StartHome();
 		Run("tap /Canvas/BoardGame/Content/Room9/_lockedRoomUnlockButton");   // not enough cash: nothing bought
 		Assert.False(Active("/CanvasScreenRate"));
 		AccountManager_Script.CurrentAmount = 1e30;
@@ -231,7 +213,7 @@ public class ScreensTests : Game
 	public void LiveOpsAreOfferedOnlyToThePlayersTheirConditionsTarget()
 	{
 		StartServer();
-		Start();
+		StartHome();
 		Assert.True(RunUntil(() => MainController.instance.BackEnd.availableLiveOps != null && PData.LiveOpCurrentShow, 10f));
 		// the shop offer (days_played 2) is not for a first-day player and the event offer not for home: the unconditioned home offer is given
 		Assert.Equal("LO_MAIN_INVESTMENT", PData.LiveOpCurrentID);

@@ -10,7 +10,6 @@ public class SdkTests : Game
 	const string Booster = "/CanvasScreenAdMessageConfirm";
 	const string Shop = "/CanvasScreenShop/Diamonds/ScrollRect/ScrollContent/";
 
-	static PlayerData PData { get { return MainController.instance.PData; } }
 
 	// The home screen of a new player, online (the shop's diamonds and the videos need the network), once the
 	// login's refresh has brought the player's data (its last call brings the live ops).

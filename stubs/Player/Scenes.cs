@@ -53,13 +53,22 @@ namespace MagnatePlayer
 		}
 
 		// Tutorial step N's panel Background/TutorialNPanel (its Text, its PlayButton) in the fields TutorialNPanel and TutorialNText.
-		static void TutorialStep(Tutorial_script tutorial, int step)
+		// A step that points at a room's button has its text in a Popup (field TutorialNPopUp/TutorialNPopup) and, instead of
+		// the PlayButton, the highlighted buttons BUTTONS (TutorialAction..., in the fields TutorialNAction...).
+		static void TutorialStep(Tutorial_script tutorial, int step, string text = "Text", params string[] buttons)
 		{
 			Transform panel = tutorial.transform.Find("Background/Tutorial" + step + "Panel");
 			panel.gameObject.SetActive(false);
 			typeof(Tutorial_script).GetField("Tutorial" + step + "Panel").SetValue(tutorial, panel.gameObject);
-			typeof(Tutorial_script).GetField("Tutorial" + step + "Text").SetValue(tutorial, panel.Find("Text").GetComponent<Text>());
-			panel.Find("PlayButton").GetComponent<Button>().onClick.AddListener(() => tutorial.ActionStepTutorial("flag_t" + step));
+			typeof(Tutorial_script).GetField("Tutorial" + step + "Text").SetValue(tutorial, panel.Find(text).GetComponent<Text>());
+			FieldInfo popup = typeof(Tutorial_script).GetField("Tutorial" + step + "PopUp") ?? typeof(Tutorial_script).GetField("Tutorial" + step + "Popup");
+			if (popup != null) popup.SetValue(tutorial, popup.FieldType == typeof(Transform) ? (object)panel.Find(text).parent : panel.Find(text).parent.gameObject);
+			foreach (string name in buttons.Length == 0 ? new[] { "PlayButton" } : buttons)
+			{
+				Transform button = panel.Find(name);
+				button.GetComponent<Button>().onClick.AddListener(() => tutorial.ActionStepTutorial("flag_t" + step));
+				typeof(Tutorial_script).GetField("Tutorial" + step + name.Substring("Tutorial".Length))?.SetValue(tutorial, button.gameObject);
+			}
 		}
 
 		// Sizes the Inspector array FIELD of C with COUNT blank elements (art, colours, objects).
@@ -134,7 +143,16 @@ namespace MagnatePlayer
 			Tutorial_script tutorial = Root<Tutorial_script>();
 			// The home steps' panels wired as the scene wires them: closed, their button calling ActionStepTutorial("flag_tN").
 			TutorialStep(tutorial, 1);
-			TutorialStep(tutorial, 18);
+			// steps 2-5 (the first dollars, upgrade, business, manager): the highlighted room button does the step's action
+			for (int step = 2; step <= 5; step++)
+				TutorialStep(tutorial, step, "Popup/Text", step == 3 ? new[] { "TutorialAction1", "TutorialAction2" } : new[] { "TutorialAction" });
+			tutorial.Tutorial3Action2.SetActive(false);
+			tutorial.SubStepBlockingPanel = tutorial.transform.Find("Background/SubStepBlockingPanel").gameObject;
+			tutorial.SubStepBlockingPanel.SetActive(false);
+			foreach (int step in new[] { 10, 18, 22, 27, 28, 29 }) TutorialStep(tutorial, step);
+			// the panels the script finds by path are closed until their step opens them
+			foreach (string panel in new[] { "Tutorial20Panel", "Tutorial24Panel", "Tutorial30-Reach30$", "Tutorial31-GetSupervisor", "Tutorial32-CashUpgrades", "Tutorial39Panel", "Tutorial40Panel", "WelcomeLvl1_2" })
+				tutorial.transform.Find("Background/" + panel).gameObject.SetActive(false);
 			Root<CanvasScreenSceneSplash>();
 			Root<CanvasScreenConfirm_script>();
 		}
@@ -154,6 +172,7 @@ namespace MagnatePlayer
 				GameObject room = Child(board, "Room" + i);
 				Transform conveyor = Child(room.transform, "_conveyorTransform").transform;
 				for (int j = 0; j < 5; j++) Child(conveyor, "Item" + j).AddComponent<RoomConveyorItemController>();
+				Child(room.transform, "EnabledPanel").SetActive(false);   // a room opens when bought (Generator_Script.HandleRoomUnlocked)
 				room.AddComponent<Generator_Script>();
 			}
 			OfficeController office = Child(board, "Office").AddComponent<OfficeController>();

@@ -798,6 +798,48 @@ public class AccountManager_Script : MonoBehaviour
         CheckSellEmpireAlert();
         UpdateBusinessLevelSlider();
         CheckNewLevelAlert();
+        CheckQuest();
+        CheckTutorialSteps();
+    }
+
+    //The business objective (/Canvas/Quest) until the team is chosen (Tutorial step 18 hides it)
+    private void CheckQuest()
+    {
+        if (!QuestsObject.activeSelf)
+            return;
+        if (Tutorial_script.instance.CheckStepState(25))
+            QuestsObject.SetActive(false);
+        else
+            Tutorial_script.instance.GetQuestStep();
+    }
+
+    //The first home steps of the tutorial, one after another, each once the player can do what it asks
+    private void CheckTutorialSteps()
+    {
+        Tutorial_script tutorial = Tutorial_script.instance;
+        if (!_gameStarted || tutorial.IsActive() || !CanvasScreenCanvas_script.Instance.IsActive())
+            return;
+        if (!tutorial.CheckStepState(2))
+        {
+            if (tutorial.CheckStepState(1))
+                tutorial.ShowTutorialStep(2);
+        }
+        else if (!tutorial.CheckStepState(3))
+        {
+            //the first upgrade once affordable, then a tap on the room each time it stops
+            if (tutorial.Tutorial3SubStep == 1 ? ArrGeneratorsScript[0]._buyUpgradeButton.interactable : ArrGeneratorsScript[0]._startCycleButton.interactable)
+                tutorial.ShowTutorialStep(3);
+        }
+        else if (!tutorial.CheckStepState(4) && !ArrGenerators[1].Active)
+        {
+            if (CurrentAmount >= ArrGenerators[1].CurrentCost)
+                tutorial.ShowTutorialStep(4);
+        }
+        else if (!tutorial.CheckStepState(5) && !ArrGenerators[0].SupervisorActive)
+        {
+            if (CurrentAmount >= ArrGenerators[0].SupervisorCost)
+                tutorial.ShowTutorialStep(5);
+        }
     }
 
     //Bonds that selling the empire now would give
