@@ -268,6 +268,32 @@ public class EventTests : Game
 		Assert.Empty(errors);
 	}
 
+	// The game quit in the event and started again: online, the event's card on the Events screen enters the
+	// level again; without the server, the Events screen says so and shows the claims, and nothing throws.
+	[Fact]
+	public void AfterARestartTheEventsCardEntersTheJoinedEventAgainOrOfflineSaysThereIsNoInternet()
+	{
+		JoinEvent();
+		Restart();
+		Assert.True(RunUntil(() => Active("/CanvasScreenSplash/BackGround_HOME/PlayButton"), 15), "no Play button");
+		Run("tap /CanvasScreenSplash/BackGround_HOME/PlayButton");
+		Assert.True(RunUntil(() => EventController.instance.currentLevelsEvent.ContainsKey(EventId) && Event.isLoaded, 15), "the event was not loaded");
+		Run("wait 1", "tap /Canvas/BottomPanelButtons/MenuSection/EventButton");
+		Assert.True(RunUntil(() => Active(Card + "btnEnter"), 5), "no Enter button");
+		Run("tap " + Card + "btnEnter");
+		WaitForEventLevel();
+		Assert.Equal(EventId, MainController.instance.levelID);
+		Assert.Equal("Rum Tavern", TextAt(Gen + "0/_lockedRoomRoomNameText"));
+
+		Environment.SetEnvironmentVariable("MAGNATE_SERVER", "http://127.0.0.1:1/");
+		Restart();
+		Assert.True(RunUntil(() => Active("/CanvasScreenSplash/BackGround_HOME/PlayButton"), 15), "no Play button offline");
+		Run("tap /CanvasScreenSplash/BackGround_HOME/PlayButton", "wait 1", "tap /Canvas/BottomPanelButtons/MenuSection/EventButton");
+		Assert.Equal(Language.GetText("no_internet"), TextAt("/CanvasScreenMessage/ImageMessage/TextMessage"));
+		Assert.True(Level.EventStarted);
+		Assert.Empty(errors);
+	}
+
 	[Fact]
 	public void AtTheEventsEndTheFinalPositionGivesThePrizeAndTheClaimsAreCollectedOnceAtHome()
 	{

@@ -145,4 +145,54 @@ public class SdkTests : Game
 		Restart();
 		Assert.Equal(7 + reward, PData.Profile.userdata.diamonds);
 	}
+	// The server's shop offer (IAP_TIER10, shown from the second day played) arrives after the store was
+	// initialised at boot: its product is registered then, so buying it reaches the store.
+	[Fact]
+	public void ALiveOpPricedInMoneyReachesTheStoreAndGivesItsRewardsOnceWhenPaid()
+	{
+		StartAtHome();
+		// A player on the second day, past the unconditioned offer: the next refresh of the live ops gives the shop offer.
+		PData.Profile.userdata.liveop_daysplayer = 2;
+		if (!PData.LiveOpsDone.Contains("LO_MAIN_INVESTMENT")) PData.LiveOpsDone.Add("LO_MAIN_INVESTMENT");
+		PData.LiveOpCurrentTime = 0;
+		MainController.instance.BackEnd.GetLiveOps();
+		Assert.True(RunUntil(() => PData.LiveOpCurrentID == "LO_MAIN_SHOP" && InAppPurchasesUnity.instance.ShopLiveOpPrice.ContainsKey("com.galrenix.mag.liveop1"), 10f));
+		PData.Profile.userdata.diamonds = 7;
+		Run("tap /Canvas/BottomPanelButtons/ShopSection/ShopButton");
+		LiveOpElementGUI card = CanvasScreenShop_script.Instance.GetLiveOpGUI();
+		Assert.True(card._btnBuy.IsActive());
+		Assert.Equal("$9.99", card._txtPrice.text);
+
+		// The store declines: the failed-purchase message, nothing given.
+		var logged = new System.Collections.Generic.List<string>();
+		System.Action<string, string, LogType> log = (message, stack, type) => logged.Add(message);
+		Application.logMessageReceived += log;
+		try
+		{
+			card._btnBuy.OnPointerClick(null);
+			Run("wait 0.3");
+		}
+		finally
+		{
+			Application.logMessageReceived -= log;
+		}
+		Assert.Contains(logged, m => m.Contains("IAP purchase failed: com.galrenix.mag.liveop1 PaymentDeclined"));
+		Assert.True(Active("/CanvasScreenMessage/ImageMessage"));
+		Assert.Equal(7, PData.Profile.userdata.diamonds);
+		Assert.False(PData.LiveOpCurrentBuyed);
+		Assert.False(MainController.instance.doingIAP);
+
+		// Paid: 500 diamonds and 50 chips, once.
+		int chips = PData.Profile.userdata.chips;
+		FakeStore.PayNextPurchases = true;
+		Run("tap /CanvasScreenMessage/ImageMessage/ButtonYes", "tap /Canvas/BottomPanelButtons/ShopSection/ShopButton");
+		card._btnBuy.OnPointerClick(null);
+		Run("wait 0.3");
+		Assert.Equal(507, PData.Profile.userdata.diamonds);
+		Assert.Equal(chips + 50, PData.Profile.userdata.chips);
+		Assert.True(PData.LiveOpCurrentBuyed);
+		InAppPurchasesUnity.instance.CheckPendingIAPs();
+		Assert.Equal(507, PData.Profile.userdata.diamonds);
+		Assert.Empty(PData.pendingIAP);
+	}
 }

@@ -29,6 +29,7 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product, string payload);
         void InitiatePurchase(string productId, string payload);
         void ConfirmPendingPurchase(Product product);
+        void FetchAdditionalProducts(HashSet<ProductDefinition> products, Action successCallback, Action<InitializationFailureReason> failCallback);
     }
 
     public interface IStoreExtension { }
@@ -158,6 +159,12 @@ namespace UnityEngine.Purchasing
                 });
             }
             public void ConfirmPendingPurchase(Product product) { }
+            // Adds the products not known yet; answers on the next frame.
+            public void FetchAdditionalProducts(HashSet<ProductDefinition> additional, Action successCallback, Action<InitializationFailureReason> failCallback)
+            {
+                products = new ProductCollection(products.all.Concat(additional.Where(d => products.WithID(d.id) == null).Select(d => new Product(d))));
+                Engine.Post(() => successCallback?.Invoke());
+            }
             public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
             public void RestoreTransactions(Action<bool> callback) { Engine.Post(() => callback?.Invoke(true)); }
             public void RefreshAppReceipt(Action<string> successCallback, Action errorCallback) { Engine.Post(() => errorCallback?.Invoke()); }

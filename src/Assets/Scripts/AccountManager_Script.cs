@@ -152,6 +152,7 @@ public class AccountManager_Script : MonoBehaviour
     private bool _challengesLoaded = false;
 
     private MainController _MainController;
+    private float _timeSinceLastPause = 0;
     #endregion
 
     public AccountManager_Script()
@@ -181,7 +182,7 @@ public class AccountManager_Script : MonoBehaviour
             {
                 Debug.Log("**** BYE BYE PLAYER! (PAUSE)");
             }
-            // As the event level does (NewLevelController.OnApplicationPause): the player's data goes to the server.
+            // The player's data goes to the server.
             if (_MainController != null && _MainController.BackEnd != null)
                 _MainController.BackEnd.UpdateUserProfileDB(false);
             CustomExitApplication();
@@ -800,6 +801,14 @@ public class AccountManager_Script : MonoBehaviour
         CheckNewLevelAlert();
         CheckQuest();
         CheckTutorialSteps();
+
+        //The profile goes up to the server every TIME_NEXT_PUTPROFILE seconds
+        _timeSinceLastPause += 0.5f;
+        if (_timeSinceLastPause >= Renmera_script.TIME_NEXT_PUTPROFILE && _MainController.InternetAvailable)
+        {
+            _timeSinceLastPause = 0;
+            _MainController.BackEnd.UpdateUserProfileJSON();
+        }
     }
 
     //The business objective (/Canvas/Quest) until the team is chosen (Tutorial step 18 hides it)

@@ -180,6 +180,30 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		return tiers;
 	}
 
+	/// <summary>Registers with the store the products of the live ops the server has sent since the store was initialized.</summary>
+	public void FetchLiveOpProducts() {
+		if (!IsInitialized()) {
+			return;	// Initialize registers them
+		}
+		_liveOpProductIds = GetLiveOpProductIds();
+		HashSet<ProductDefinition> products = new HashSet<ProductDefinition>();
+		for (int i = 0; i < _liveOpProductIds.Count; i++) {
+			if (_storeController.products.WithID(_liveOpProductIds[i]) == null) {
+				products.Add(new ProductDefinition(_liveOpProductIds[i], ProductType.Consumable));
+			}
+		}
+		if (products.Count == 0) {
+			return;
+		}
+		ConsoleOutPut("[IAP] fetching " + products.Count + " live-op products");
+		_storeController.FetchAdditionalProducts(products, () => {
+			FillPrices();
+			PricesUpdated();
+		}, (InitializationFailureReason error) => {
+			ConsoleOutPut("[IAP] fetching the live-op products failed: " + error);
+		});
+	}
+
 	private List<string> GetLiveOpProductIds() {
 		List<string> ids = new List<string>();
 		MainController main = MainController.instance;

@@ -1148,6 +1148,8 @@ public class BackEndManager : MonoBehaviour
 			if (response == null)
 				return;
 			availableLiveOps = response.liveops != null ? response.liveops : new List<LiveOp>();
+			if (InAppPurchasesUnity.instance != null)
+				InAppPurchasesUnity.instance.FetchLiveOpProducts();
 			if (LiveOpsController.instance != null)
 				LiveOpsController.instance.AllLiveOpsGetted();
 		});
