@@ -30,7 +30,6 @@ public class Business_Script : MonoBehaviour
 	private Button _buttonCollect;
 	private Text _buttonCollectText;
 
-	private bool _isMapEnabled;
 	private bool _isPrixShown;
 
 	void Awake ()
@@ -78,10 +77,6 @@ public class Business_Script : MonoBehaviour
 	/// </summary>
 	public void Initialize ()
 	{
-		if (BusinessIndex < 0 || AccountManager_Script.instance == null || AccountManager_Script.instance.ArrBusiness == null || BusinessIndex >= AccountManager_Script.instance.ArrBusiness.Length)
-		{
-			return;
-		}
 		Business business = AccountManager_Script.instance.ArrBusiness[BusinessIndex];
 		_levelNameText.text = business.Name;
 		_costText.text = Renmera_script.niceNumber (business.Cost, true, true, true, string.Empty, true);
@@ -91,7 +86,6 @@ public class Business_Script : MonoBehaviour
 		{
 			_mapIconImage.sprite = ImageBank.Instance.MapIcons[BusinessIndex];
 		}
-		_isMapEnabled = BusinessIndex <= MainController.instance.PData.BusinessLevel;
 		RefreshState ();
 	}
 
@@ -100,10 +94,7 @@ public class Business_Script : MonoBehaviour
 	/// </summary>
 	public void EnableMap ()
 	{
-		_isMapEnabled = true;
 		Initialize ();
-		_isMapEnabled = true;
-		RefreshState ();
 	}
 
 	/// <summary>
@@ -133,11 +124,6 @@ public class Business_Script : MonoBehaviour
 		_teamIconImage.sprite = (MainController.instance.PData.Team == Renmera_script.TEAM.MAFIA) ? ImageBank.Instance.BadIcon : ImageBank.Instance.GoodIcon;
 	}
 
-	public bool IsNextLevelPaid ()
-	{
-		return AccountManager_Script.instance.IsBusinessLevelPaid (BusinessIndex);
-	}
-
 	void CustomUpdate ()
 	{
 		if (AccountManager_Script.FinishFirstLoading)
@@ -153,7 +139,7 @@ public class Business_Script : MonoBehaviour
 			return;
 		}
 		int currentLevel = MainController.instance.PData.BusinessLevel;
-		bool reached = _isMapEnabled || BusinessIndex <= currentLevel;
+		bool reached = BusinessIndex <= currentLevel;
 
 		_lockedGO.SetActive (!reached);
 		_unlockedGO.SetActive (reached);
@@ -170,17 +156,13 @@ public class Business_Script : MonoBehaviour
 		//Only the next level can be bought, once the lifetime cash pays for it.
 		bool isNext = BusinessIndex == currentLevel + 1;
 		_buttonGoGO.SetActive (isNext && !_isPrixShown);
-		_buttonGo.interactable = isNext && IsNextLevelPaid ();
+		_buttonGo.interactable = isNext && AccountManager_Script.instance.IsBusinessLevelPaid (BusinessIndex);
 	}
 
 	private void ButtonGo ()
 	{
 		SoundManager.instance.Play ("TapButton");
-		if (BusinessIndex != MainController.instance.PData.BusinessLevel + 1)
-		{
-			return;
-		}
-		if (!IsNextLevelPaid ())
+		if (!AccountManager_Script.instance.IsBusinessLevelPaid (BusinessIndex))
 		{
 			CanvasScreenMessage_script.Instance.Show (Language.GetText ("POPUP_NEWLEVEL_LOCKED", Renmera_script.niceNumber (AccountManager_Script.instance.ArrBusiness[BusinessIndex].Cost, true, true, true, string.Empty, true)));
 			return;
@@ -201,7 +183,6 @@ public class Business_Script : MonoBehaviour
 		CanvasScreenBusiness_script.Instance.Confetti (false);
 		CanvasScreenBusiness_script.Instance.EnableButtons (true);
 		AccountManager_Script.instance.GoToBusinessLevel (BusinessIndex);
-		_isMapEnabled = true;
 		RefreshState ();
 	}
 }

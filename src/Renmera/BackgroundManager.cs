@@ -9,9 +9,8 @@ public class BackgroundManager : MonoBehaviour
 {
 	public static BackgroundManager instance;
 
-	[Header("Common BG Colors & Shine")]
+	[Header("Common BG Colors")]
 	public Image[] imgBGCommonImages;
-	public Image[] imgShineBackgrounds;
 	[Header("Store")]
 	public Color32 StoreColor;
 	[Header("Video Ad")]
@@ -30,9 +29,7 @@ public class BackgroundManager : MonoBehaviour
 		EVENTS
 	}
 
-	private int _intShineImgsCount;
 	private Color32 _currentBGColor;
-	private bool _loadColors;
 
 	void Awake ()
 	{
@@ -40,14 +37,6 @@ public class BackgroundManager : MonoBehaviour
 			instance = this;
 		} else if (instance != this) {
 			Destroy(gameObject);
-		}
-		_intShineImgsCount = imgShineBackgrounds.Length;
-	}
-
-	public void EnableShineBackground (bool activate)
-	{
-		for (int i = 0; i < _intShineImgsCount; i++) {
-			imgShineBackgrounds[i].enabled = activate;
 		}
 	}
 
@@ -82,9 +71,9 @@ public class BackgroundManager : MonoBehaviour
 				newColor = GetLevelMenuColor();
 				break;
 		}
-		_loadColors = !_currentBGColor.Equals(newColor);
+		bool loadColors = !_currentBGColor.Equals(newColor);
 		_currentBGColor = newColor;
-		if (_loadColors) {
+		if (loadColors) {
 			for (int i = 0, count = imgBGCommonImages.Length; i < count; i++)
 				imgBGCommonImages[i].color = _currentBGColor;
 		}

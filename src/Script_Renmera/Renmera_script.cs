@@ -45,8 +45,7 @@ public class Renmera_script : MonoBehaviour
 	// APP ***************************************
 	public const string APP_VERSION = "1.0.0";
 	// Environment of the build: "production", "preproduction" or anything else for development.
-	// Read once from the MAGNATE_ENVIRONMENT environment variable.
-	public static readonly string ENVIRONMENT = (Environment.GetEnvironmentVariable("MAGNATE_ENVIRONMENT") ?? "development").Trim().ToLowerInvariant();
+	public const string ENVIRONMENT = "development";
 	// No store pays here: purchases are never reported as real revenue.
 	public static bool MG_APP_IS_SANDBOX = true;
 	public static string FB_GRAPH_URL = "https://graph.facebook.com/";
@@ -130,8 +129,6 @@ public class Renmera_script : MonoBehaviour
 	// ACTION LOG ********************************
 	public static bool SAVE_LOG_ACTIONS = !IsProduction();
 	public const string ACTION_LOG_FILE = "actionLog.txt";
-	private const int _MAX_ACTION_LOG_LINES = 500;
-	private const int _MAX_ACTION_LOG_BYTES = 256 * 1024;
 	private static List<string> _actionLog = new List<string>();
 	private static bool _sendActionLog;
 
@@ -155,9 +152,6 @@ public class Renmera_script : MonoBehaviour
 	private const string _SIGNATURE_KEY = "R3nm3r4-M4gn4t3-S1gn4tur3-K3y!#";
 	private const int _IV_SIZE = 16;
 	private const int _SIGNATURE_SIZE = 32;
-
-	// NOTIFICATIONS *****************************
-	private static int _lastNotificationID;
 
 	// BAD WORDS *********************************
 	private static readonly string[] _BAD_WORDS = new string[] {
@@ -199,6 +193,7 @@ public class Renmera_script : MonoBehaviour
 		if (showPlusMinus && negative && value > 0)
 			sign = "-";
 
+		string text;
 		string integerPart;
 		string decimalPart = string.Empty;
 		string bigName = string.Empty;
@@ -214,36 +209,25 @@ public class Renmera_script : MonoBehaviour
 				group++;
 				mantissa = Math.Floor(value / Math.Pow(1000d, group) * 1000d + 1e-6) / 1000d;
 			}
-			string mantissaText = mantissa.ToString(noCents ? "0.###" : "0.000", _numberCulture);
-			int point = mantissaText.IndexOf('.');
-			if (point >= 0)
-			{
-				integerPart = mantissaText.Substring(0, point);
-				decimalPart = mantissaText.Substring(point + 1);
-			}
-			else
-			{
-				integerPart = mantissaText;
-			}
-			integerPart = GroupThousands(integerPart, _pointCommaInDual);
+			text = mantissa.ToString(noCents ? "0.###" : "0.000", _numberCulture);
 			bigName = GetBigNumberName(group);
 		}
 		else
 		{
 			double shown = (noFraction || value >= 1e15) ? Math.Floor(value) : Math.Floor(value * 100d + 1e-6) / 100d;
-			string text = shown.ToString(noFraction ? "0" : "0.##", _numberCulture);
-			int point = text.IndexOf('.');
-			if (point >= 0)
-			{
-				integerPart = text.Substring(0, point);
-				decimalPart = text.Substring(point + 1);
-			}
-			else
-			{
-				integerPart = text;
-			}
-			integerPart = GroupThousands(integerPart, _pointCommaInDual);
+			text = shown.ToString(noFraction ? "0" : "0.##", _numberCulture);
 		}
+		int point = text.IndexOf('.');
+		if (point >= 0)
+		{
+			integerPart = text.Substring(0, point);
+			decimalPart = text.Substring(point + 1);
+		}
+		else
+		{
+			integerPart = text;
+		}
+		integerPart = GroupThousands(integerPart, _pointCommaInDual);
 
 		StringBuilder sb = new StringBuilder();
 		sb.Append(sign).Append(integerPart);
@@ -417,16 +401,10 @@ public class Renmera_script : MonoBehaviour
 	public static void ShowMessage(string messageKey)
 	{
 		string message = Language.GetText(messageKey);
-		bool eventScene = MainController.instance != null && MainController.instance.currentScene == LEVELS.EVENT;
-
-		if (eventScene && CSMessage.Instance != null)
-			CSMessage.Instance.Show(message);
-		else if (CanvasScreenMessage_script.Instance != null)
-			CanvasScreenMessage_script.Instance.Show(message);
-		else if (CSMessage.Instance != null)
+		if (MainController.instance.currentScene == LEVELS.EVENT)
 			CSMessage.Instance.Show(message);
 		else
-			Debug.LogWarning("[ShowMessage] no message screen: " + message);
+			CanvasScreenMessage_script.Instance.Show(message);
 	}
 
 	/// <summary>The "loading" popup, kept across scenes.</summary>
@@ -443,12 +421,7 @@ public class Renmera_script : MonoBehaviour
 		ShowMessage(messageKey);
 
 		string log = string.IsNullOrEmpty(extraInfo) ? messageKey : messageKey + " - " + extraInfo;
-		if (MainController.instance != null)
-			MainController.instance.ConsoleOutPut("[PopupAndLogError] " + log, true, "Renmera_script", "PopupAndLogError");
-		else
-			Debug.LogError("[PopupAndLogError] " + log);
-		if (SAVE_LOG_ACTIONS)
-			SaveActionLog(log, "ERROR");
+		MainController.instance.ConsoleOutPut("[PopupAndLogError] " + log, true, "Renmera_script", "PopupAndLogError");
 	}
 
 	/// <summary>Posts the game to Facebook (the share page of the store link).</summary>
@@ -529,15 +502,7 @@ public class Renmera_script : MonoBehaviour
 		string path = Path.Combine(Application.persistentDataPath, fileName);
 		if (!File.Exists(path))
 			return string.Empty;
-		try
-		{
-			return File.ReadAllText(path);
-		}
-		catch (Exception ex)
-		{
-			Debug.LogError("[ReadFileFromPersistentData] " + fileName + ": " + ex.Message);
-			return string.Empty;
-		}
+		return File.ReadAllText(path);
 	}
 
 	// CRYPTO ************************************
@@ -643,15 +608,9 @@ public class Renmera_script : MonoBehaviour
 	{
 		string line = string.Format(_numberCulture, "{0:yyyy-MM-dd HH:mm:ss} [{1}] {2}", DateTime.UtcNow, category, action);
 		_actionLog.Add(line);
-		if (_actionLog.Count > _MAX_ACTION_LOG_LINES)
-			_actionLog.RemoveRange(0, _actionLog.Count - _MAX_ACTION_LOG_LINES);
 		try
 		{
-			string path = Path.Combine(Application.persistentDataPath, ACTION_LOG_FILE);
-			if (File.Exists(path) && new FileInfo(path).Length > _MAX_ACTION_LOG_BYTES)
-				File.WriteAllLines(path, _actionLog); // keeps the last lines only
-			else
-				File.AppendAllText(path, line + "\n");
+			File.AppendAllText(Path.Combine(Application.persistentDataPath, ACTION_LOG_FILE), line + "\n");
 		}
 		catch (Exception ex)
 		{
@@ -704,11 +663,7 @@ public class Renmera_script : MonoBehaviour
 		content.body = message;
 		if (date.Kind == DateTimeKind.Utc)
 			date = date.ToLocalTime();
-		string id = Notifications.ScheduleLocalNotification(date, content);
-		int numericID;
-		if (int.TryParse(id, out numericID))
-			return numericID;
-		return ++_lastNotificationID;
+		return int.Parse(Notifications.ScheduleLocalNotification(date, content));
 	}
 
 	public static void DeleteAllNotifications()

@@ -47,7 +47,6 @@ public class AccountManager_Script : MonoBehaviour
     public static double AvailableClients;
     public static int GlobalMultiplier = 1;
     public static int AdMultiplier;
-    public static double TimeOnPause;
     public static double TimePassed = 0;
     public static bool FinishFirstLoading = false;
 
@@ -133,22 +132,18 @@ public class AccountManager_Script : MonoBehaviour
     private Transform _myTransform;
     private Text _txtAmount;
     private Text _txtMultiplier;
-    private Transform _trBoardContent;
     private Transform _trAchievementsContent;
     private AchievementController[] _arrAchievementsScript;
 
     int StartStepIndex = 0;
     private bool showResumeMessage = true;
     private bool _welcomePending = false;
-    private bool _welcomeDailyDouble = false;
     private bool _startGameRequested = false;
     private bool _gameStarted = false;
-    private bool _isQuitting = false;
     private bool _cashAlertOn = false;
     private bool _bondsAlertOn = false;
     private bool _sellEmpireAlertOn = false;
     private bool _newLevelAlertOn = false;
-    private bool _isChangingLevel = false;
     private bool _challengesLoaded = false;
 
     private MainController _MainController;
@@ -164,9 +159,6 @@ public class AccountManager_Script : MonoBehaviour
     #region Application events
     public void OnApplicationQuit()
     {
-        if (_isQuitting)
-            return;
-        _isQuitting = true;
         if (_MainController != null && _MainController.DEBUGLOG)
         {
             Debug.Log("**** BYE BYE PLAYER! (QUIT)");
@@ -206,12 +198,7 @@ public class AccountManager_Script : MonoBehaviour
 
     void CheckTime()
     {
-        TimeOnPause = _MainController.PData.TimeOnPause;
-        TimePassed = Renmera_script.GetSecondsNow() - TimeOnPause;
-        if (TimePassed < 0 || TimePassed > MAX_TIME_PASSED)
-        {
-            TimePassed = 0;
-        }
+        CalcTimePassed();
 
         if (!showResumeMessage)
         {
@@ -220,6 +207,16 @@ public class AccountManager_Script : MonoBehaviour
             if (_gameStarted)
                 ShowWelcome();
             LiveOpsController.instance.UpdateLiveOpsUserData();
+        }
+    }
+
+    //The offline time since the last save (PData.TimeOnPause); 0 when it is negative or too long
+    void CalcTimePassed()
+    {
+        TimePassed = Renmera_script.GetSecondsNow() - _MainController.PData.TimeOnPause;
+        if (TimePassed < 0 || TimePassed > MAX_TIME_PASSED)
+        {
+            TimePassed = 0;
         }
     }
     #endregion
@@ -252,12 +249,11 @@ public class AccountManager_Script : MonoBehaviour
         BusinessLevelSlider = _myTransform.Find("/Canvas/BottomPanelButtons/BusinessSection/SliderBusinessProgress").GetComponent<Slider>();
         _txtAmount = _myTransform.Find("/Canvas/TopPanel/Amount/AmountText").GetComponent<Text>();
         _txtMultiplier = _myTransform.Find("/Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster/Text").GetComponent<Text>();
-        _trBoardContent = _myTransform.Find("/Canvas/BoardGame/Content");
 
         //The rooms of the board, when the scene does not give them
         if (ArrGeneratorsScript == null || ArrGeneratorsScript.Length == 0)
         {
-            ArrGeneratorsScript = _trBoardContent.GetComponentsInChildren<Generator_Script>(true);
+            ArrGeneratorsScript = _myTransform.Find("/Canvas/BoardGame/Content").GetComponentsInChildren<Generator_Script>(true);
         }
 
         ArrUpgradesScript = _myTransform.Find("/Pool/UpgradeCash").GetComponentsInChildren<BuyableController>();
@@ -277,7 +273,7 @@ public class AccountManager_Script : MonoBehaviour
         _XMLData = new XmlDocument();
         _XMLData.LoadXml(GetHomeXML());
 
-        rebootData(true);
+        rebootData();
 
         Invoke("CustomAwake", LOADING_TIME_STEPS);
     }
@@ -297,10 +293,6 @@ public class AccountManager_Script : MonoBehaviour
             {
                 _MainController.PData.TimeFirstPlay = Renmera_script.GetSecondsNow();
             }
-            GlobalMultiplier = 1;
-            TimePassed = 0;
-            AdMultiplier = 0;
-            FinishFirstLoading = false;
             StartStepIndex++;
             Invoke("CustomAwake", LOADING_TIME_STEPS);
             return;
@@ -402,16 +394,9 @@ public class AccountManager_Script : MonoBehaviour
 
     private void CustomExitApplication()
     {
-        if (!FinishFirstLoading || _isChangingLevel)
+        if (!FinishFirstLoading)
             return;
-        try
-        {
-            Save();
-        }
-        catch (Exception ex)
-        {
-            _MainController.ConsoleOutPut($"[CustomExitApplication] {ex.StackTrace}, {ex.Message}", true, "AccountManager_Script", "CustomExitApplication");
-        }
+        Save();
     }
 
     /// <summary>
@@ -430,56 +415,47 @@ public class AccountManager_Script : MonoBehaviour
     #endregion
 
     #region Level data (XML)
-    public void rebootData(bool rebootAll = false)
+    public void rebootData()
     {
         CurrentAmount = 0;
 
-        if (rebootAll)
+        XmlNodeList xmlBudgets = _XMLData.GetElementsByTagName("prefixe");
+        string[] arrBudgetTerms = new string[xmlBudgets.Count];
+        for (int i = 0; i < xmlBudgets.Count; i++)
         {
-            XmlNodeList xmlBudgets = _XMLData.GetElementsByTagName("prefixe");
-            string[] arrBudgetTerms = new string[xmlBudgets.Count];
-            for (int i = 0; i < xmlBudgets.Count; i++)
-            {
-                arrBudgetTerms[i] = Language.GetText(xmlBudgets[i].Attributes["name"].Value);
-            }
-            Renmera_script.setPrefixes(arrBudgetTerms);
-
-            DicArrAchievement = new Dictionary<int, List<int>>();
-            xmlBudgets = _XMLData.GetElementsByTagName("achievement");
-            ArrAchievements = new Achievement[xmlBudgets.Count];
-            for (int i = 0, max = xmlBudgets.Count; i < max; i++)
-            {
-                ArrAchievements[i] = new Achievement();
-                ArrAchievements[i].generatorIndex = ParseInt(xmlBudgets[i], "generatorIndex");
-                ArrAchievements[i].sellerNumber = ParseInt(xmlBudgets[i], "sellerNumber");
-                ArrAchievements[i].Value = (float)ParseDouble(xmlBudgets[i], "value");
-                ArrAchievements[i].Active = false;
-                ArrAchievements[i].Name = Language.GetText(xmlBudgets[i].Attributes["name"].Value, ArrAchievements[i].Value.ToString());
-                if (xmlBudgets[i].Attributes["effect"] != null)
-                    ArrAchievements[i].effect = ParseInt(xmlBudgets[i], "effect");
-                else
-                    ArrAchievements[i].effect = -99;
-
-                if (xmlBudgets[i].Attributes["target"].Value == "speed")
-                    ArrAchievements[i].Target = Achievement.TargetType.SPEED;
-                else
-                    ArrAchievements[i].Target = Achievement.TargetType.CASH;
-
-                if (!DicArrAchievement.ContainsKey(ArrAchievements[i].generatorIndex))
-                    DicArrAchievement.Add(ArrAchievements[i].generatorIndex, new List<int>());
-                DicArrAchievement[ArrAchievements[i].generatorIndex].Add(i);
-            }
-            if (!DicArrAchievement.ContainsKey(-1))
-                DicArrAchievement.Add(-1, new List<int>());
-
-            LoadTables();
+            arrBudgetTerms[i] = Language.GetText(xmlBudgets[i].Attributes["name"].Value);
         }
-        else
+        Renmera_script.setPrefixes(arrBudgetTerms);
+
+        DicArrAchievement = new Dictionary<int, List<int>>();
+        xmlBudgets = _XMLData.GetElementsByTagName("achievement");
+        ArrAchievements = new Achievement[xmlBudgets.Count];
+        for (int i = 0, max = xmlBudgets.Count; i < max; i++)
         {
-            SoundManager.instance.Play("LevelSuccess");
-            LoadBusiness(_XMLData, _MainController.PData.BusinessLevel);
-            Initialization();
+            ArrAchievements[i] = new Achievement();
+            ArrAchievements[i].generatorIndex = ParseInt(xmlBudgets[i], "generatorIndex");
+            ArrAchievements[i].sellerNumber = ParseInt(xmlBudgets[i], "sellerNumber");
+            ArrAchievements[i].Value = (float)ParseDouble(xmlBudgets[i], "value");
+            ArrAchievements[i].Active = false;
+            ArrAchievements[i].Name = Language.GetText(xmlBudgets[i].Attributes["name"].Value, ArrAchievements[i].Value.ToString());
+            if (xmlBudgets[i].Attributes["effect"] != null)
+                ArrAchievements[i].effect = ParseInt(xmlBudgets[i], "effect");
+            else
+                ArrAchievements[i].effect = -99;
+
+            if (xmlBudgets[i].Attributes["target"].Value == "speed")
+                ArrAchievements[i].Target = Achievement.TargetType.SPEED;
+            else
+                ArrAchievements[i].Target = Achievement.TargetType.CASH;
+
+            if (!DicArrAchievement.ContainsKey(ArrAchievements[i].generatorIndex))
+                DicArrAchievement.Add(ArrAchievements[i].generatorIndex, new List<int>());
+            DicArrAchievement[ArrAchievements[i].generatorIndex].Add(i);
         }
+        if (!DicArrAchievement.ContainsKey(-1))
+            DicArrAchievement.Add(-1, new List<int>());
+
+        LoadTables();
     }
 
     //The tables the home screens index: business map, daily rewards, main challenges.
@@ -706,14 +682,7 @@ public class AccountManager_Script : MonoBehaviour
         if (!_challengesLoaded && CanvasScreenRewards_script.Instance != null)
         {
             _challengesLoaded = true;
-            try
-            {
-                CanvasScreenRewards_script.Instance.LoadChallenges();
-            }
-            catch (Exception ex)
-            {
-                _MainController.ConsoleOutPut($"[LoadChallenges] {ex.Message}", false, "AccountManager_Script", "Initialization");
-            }
+            CanvasScreenRewards_script.Instance.LoadChallenges();
         }
 
         if (showResumeMessage)
@@ -723,15 +692,8 @@ public class AccountManager_Script : MonoBehaviour
     //The home screens that show the business level: office, bottom of the building
     private void SetupLevelScenery()
     {
-        try
-        {
-            CanvasScreenCanvas_script.Instance.InitOffice();
-            CanvasScreenCanvas_script.Instance.SetBottomImageBasedOnBusinessLevel();
-        }
-        catch (Exception ex)
-        {
-            _MainController.ConsoleOutPut($"[SetupLevelScenery] {ex.Message}", false, "AccountManager_Script", "SetupLevelScenery");
-        }
+        CanvasScreenCanvas_script.Instance.InitOffice();
+        CanvasScreenCanvas_script.Instance.SetBottomImageBasedOnBusinessLevel();
         SetMapIcon();
     }
 
@@ -770,7 +732,6 @@ public class AccountManager_Script : MonoBehaviour
         if (TimePassed >= 60 && TotalAmountInPause > 0)
         {
             _welcomePending = true;
-            _welcomeDailyDouble = _MainController.PData.TimeSinceLastDailyDouble == 0 || _MainController.PData.TimeSinceLastDailyDouble < Renmera_script.GetSecondsNow();
         }
 
         showResumeMessage = false;
@@ -782,7 +743,7 @@ public class AccountManager_Script : MonoBehaviour
         if (!_welcomePending)
             return;
         _welcomePending = false;
-        CanvasScreenWelcome_script.Instance.Show(TimePassed, TotalAmountInPause, _welcomeDailyDouble);
+        CanvasScreenWelcome_script.Instance.Show(TimePassed, TotalAmountInPause, _MainController.PData.TimeSinceLastDailyDouble == 0 || _MainController.PData.TimeSinceLastDailyDouble < Renmera_script.GetSecondsNow());
     }
     #endregion
 
@@ -948,27 +909,10 @@ public class AccountManager_Script : MonoBehaviour
             pData.ArrGenerators[i] = ArrGenerators[i].ExportToDictionary();
         }
 
+        pData.ArrUpgrades = ExportActiveUpgrades(ArrUpgrades);
+        pData.ArrUpgradeClients = ExportActiveUpgrades(ArrUpgradesBonds);
+
         List<Dictionary<string, object>> arrAux = new List<Dictionary<string, object>>();
-        foreach (var item in ArrUpgrades)
-        {
-            if (item.Value.Active)
-            {
-                arrAux.Add(item.Value.ExportToDictionary());
-            }
-        }
-        pData.ArrUpgrades = arrAux.ToArray();
-
-        arrAux = new List<Dictionary<string, object>>();
-        foreach (var item in ArrUpgradesBonds)
-        {
-            if (item.Value.Active)
-            {
-                arrAux.Add(item.Value.ExportToDictionary());
-            }
-        }
-        pData.ArrUpgradeClients = arrAux.ToArray();
-
-        arrAux = new List<Dictionary<string, object>>();
         for (int i = 0; i < userDealList.Count; i++)
         {
             arrAux.Add(new Dictionary<string, object>
@@ -996,6 +940,19 @@ public class AccountManager_Script : MonoBehaviour
         }
     }
 
+    private Dictionary<string, object>[] ExportActiveUpgrades(Dictionary<int, Upgrade> arrUpgrades)
+    {
+        List<Dictionary<string, object>> arrAux = new List<Dictionary<string, object>>();
+        foreach (var item in arrUpgrades)
+        {
+            if (item.Value.Active)
+            {
+                arrAux.Add(item.Value.ExportToDictionary());
+            }
+        }
+        return arrAux.ToArray();
+    }
+
     public void Load(System.Action<bool> callback)
     {
         PlayerData pData = _MainController.PData;
@@ -1021,7 +978,6 @@ public class AccountManager_Script : MonoBehaviour
     public void ImportPDATA()
     {
         PlayerData pData = _MainController.PData;
-        TimeOnPause = pData.TimeOnPause;
         CurrentAmount = pData.CurrentAmount;
         TotalAmount = pData.TotalAmount;
         CurrentClientsReclaimed = pData.CurrentClientsReclaimed;
@@ -1064,11 +1020,7 @@ public class AccountManager_Script : MonoBehaviour
             }
         }
 
-        TimePassed = Renmera_script.GetSecondsNow() - TimeOnPause;
-        if (TimePassed < 0 || TimePassed > MAX_TIME_PASSED)
-        {
-            TimePassed = 0;
-        }
+        CalcTimePassed();
     }
 
     private void ImportUpgrades(Dictionary<string, object>[] saved, Dictionary<int, Upgrade> arrUpgrades)
@@ -1185,7 +1137,6 @@ public class AccountManager_Script : MonoBehaviour
             onNewLevelAlert(false);
 
         //A new business level: its businesses, its upgrades, a new wallet
-        _isChangingLevel = true;
         CurrentAmount = 0;
         _MainController.PData.nBuyedUpgradesNoCost = new int[10];
         userDealList = new List<UserDeal>();
@@ -1197,7 +1148,6 @@ public class AccountManager_Script : MonoBehaviour
             ArrGeneratorsScript[i].Reset(true);
         }
         showResumeMessage = false;
-        _isChangingLevel = false;
 
         SoundManager.instance.Play("LevelSuccess");
         Initialization();
@@ -1216,14 +1166,7 @@ public class AccountManager_Script : MonoBehaviour
         _MainController.PData.Team = t;
         SoundManager.instance.Play("SuccessAlert");
 
-        try
-        {
-            CanvasScreenCanvas_script.Instance.InitOffice();
-        }
-        catch (Exception ex)
-        {
-            _MainController.ConsoleOutPut($"[TeamSelected] {ex.Message}", false, "AccountManager_Script", "TeamSelected");
-        }
+        CanvasScreenCanvas_script.Instance.InitOffice();
 
         RaiseUpdateNewLevel();
 
@@ -1385,12 +1328,6 @@ public class AccountManager_Script : MonoBehaviour
         if (index < 0)
             index = 0;
         return AccountManager_Script.instance.ArrAchievements[index];
-    }
-
-    public int countGeneratorAchievements(int gIndex)
-    {
-        ListIndex = DicArrAchievement[gIndex];
-        return ListIndex.Count;
     }
 
     public int getCurrentAchievementTotalActive(int gIndex)
@@ -1646,19 +1583,19 @@ public class AccountManager_Script : MonoBehaviour
             return result;
         if (gIndex >= 0 && gIndex < 10)
         {
-            for (int i = 0, max = dicArrUpgrades[gIndex].Count; i < max; i++)
-            {
-                if (arrUpgrades[dicArrUpgrades[gIndex][i]].Active && arrUpgrades[dicArrUpgrades[gIndex][i]].Target == Buyable.TargetType.CASH)
-                {
-                    result *= (float)arrUpgrades[dicArrUpgrades[gIndex][i]].Multiplier;
-                }
-            }
+            result = CashMultiplier(arrUpgrades, dicArrUpgrades[gIndex], result);
         }
-        for (int i = 0, max = dicArrUpgrades[10].Count; i < max; i++)
+        return CashMultiplier(arrUpgrades, dicArrUpgrades[10], result);
+    }
+
+    //result times the multipliers of the active cash upgrades of the list
+    private static double CashMultiplier(Dictionary<int, Upgrade> arrUpgrades, List<int> indexes, double result)
+    {
+        for (int i = 0, max = indexes.Count; i < max; i++)
         {
-            if (arrUpgrades[dicArrUpgrades[10][i]].Active && arrUpgrades[dicArrUpgrades[10][i]].Target == Buyable.TargetType.CASH)
+            if (arrUpgrades[indexes[i]].Active && arrUpgrades[indexes[i]].Target == Buyable.TargetType.CASH)
             {
-                result *= (float)arrUpgrades[dicArrUpgrades[10][i]].Multiplier;
+                result *= (float)arrUpgrades[indexes[i]].Multiplier;
             }
         }
         return result;
@@ -1703,21 +1640,19 @@ public class AccountManager_Script : MonoBehaviour
         }
         if (instance == null)
             return result;
-        if (instance.ArrUpgrades != null)
+        result = ClientsRatio(instance.ArrUpgrades, result);
+        return ClientsRatio(instance.ArrUpgradesBonds, result);
+    }
+
+    //result plus the ratios of the active bond upgrades
+    private static float ClientsRatio(Dictionary<int, Upgrade> arrUpgrades, float result)
+    {
+        if (arrUpgrades == null)
+            return result;
+        foreach (var item in arrUpgrades)
         {
-            foreach (var item in instance.ArrUpgrades)
-            {
-                if (item.Value.Active && item.Value.Target == Buyable.TargetType.CLIENTS)
-                    result += (float)item.Value.Multiplier / 100;
-            }
-        }
-        if (instance.ArrUpgradesBonds != null)
-        {
-            foreach (var item in instance.ArrUpgradesBonds)
-            {
-                if (item.Value.Active && item.Value.Target == Buyable.TargetType.CLIENTS)
-                    result += (float)item.Value.Multiplier / 100;
-            }
+            if (item.Value.Active && item.Value.Target == Buyable.TargetType.CLIENTS)
+                result += (float)item.Value.Multiplier / 100;
         }
         return result;
     }
@@ -1760,20 +1695,19 @@ public class AccountManager_Script : MonoBehaviour
             userDeal.GeneratorIndex = deal.businesindex;
             userDeal.Multiplier = Mathf.Max(1, Mathf.RoundToInt(1f + deal.booster)); // "earns booster*100 % more"
             userDeal.ExpireTime = Renmera_script.GetSecondsNow() + deal.duration;
-            if (userDeal.GeneratorIndex >= 0 && userDeal.GeneratorIndex < instance.ArrGeneratorsScript.Length)
-            {
-                instance.ArrGeneratorsScript[userDeal.GeneratorIndex].SetDealColor(true);
-                instance.ArrGeneratorsScript[userDeal.GeneratorIndex].CalcCurrentBenefit(true);
-            }
         }
         else if (userDeal != null)
         {
             userDealList.Remove(userDeal);
-            if (userDeal.GeneratorIndex >= 0 && userDeal.GeneratorIndex < instance.ArrGeneratorsScript.Length)
-            {
-                instance.ArrGeneratorsScript[userDeal.GeneratorIndex].SetDealColor(false);
-                instance.ArrGeneratorsScript[userDeal.GeneratorIndex].CalcCurrentBenefit(true);
-            }
+        }
+        else
+        {
+            return;
+        }
+        if (userDeal.GeneratorIndex >= 0 && userDeal.GeneratorIndex < instance.ArrGeneratorsScript.Length)
+        {
+            instance.ArrGeneratorsScript[userDeal.GeneratorIndex].SetDealColor(active);
+            instance.ArrGeneratorsScript[userDeal.GeneratorIndex].CalcCurrentBenefit(true);
         }
     }
     #endregion
@@ -1830,17 +1764,10 @@ public class AccountManager_Script : MonoBehaviour
             trRow.Find("Animation/AllComponents/BackgroundImage/TextCost").GetComponent<Text>().text = Renmera_script.niceNumber(upgrade.Cost, true, true, false, Language.GetText("WORD_BONDS"), false);
 
         Image imgManager = trRow.Find("Animation/AllComponents/ImageManager").GetComponent<Image>();
-        try
-        {
-            if (upgrade.GeneratorIndex >= 0)
-                imgManager.sprite = ImageBank.Instance.GetBusinessIconSprite(upgrade.GeneratorIndex);
-            else
-                imgManager.sprite = ImageBank.Instance.GetBusinessCommonIcon(upgrade.Icon);
-        }
-        catch (Exception)
-        {
-            imgManager.sprite = null; //ImageBank without the icons of this level
-        }
+        if (upgrade.GeneratorIndex >= 0)
+            imgManager.sprite = ImageBank.Instance.GetBusinessIconSprite(upgrade.GeneratorIndex);
+        else
+            imgManager.sprite = ImageBank.Instance.GetBusinessCommonIcon(upgrade.Icon);
     }
 
     private bool CanPay(Buyable upgrade)
@@ -2038,15 +1965,8 @@ public class AccountManager_Script : MonoBehaviour
     //The menu sets up the business level (level image, map button unlocked by the team choice)
     private void RaiseUpdateNewLevel()
     {
-        try
-        {
-            if (OnUpdateNewLevel != null)
-                OnUpdateNewLevel();
-        }
-        catch (Exception ex)
-        {
-            _MainController.ConsoleOutPut($"[OnUpdateNewLevel] {ex.Message}", false, "AccountManager_Script", "RaiseUpdateNewLevel");
-        }
+        if (OnUpdateNewLevel != null)
+            OnUpdateNewLevel();
     }
 
     public void CheckonNewMenuAlert()

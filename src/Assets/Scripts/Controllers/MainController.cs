@@ -47,7 +47,6 @@ public class MainController : MonoBehaviour
 	[HideInInspector]
 	public bool doingIAP = false;
 
-	private bool _subscribedNewLevelScene = false;
 	private int _lastEventLevelPosition = 0;
 
 	void Awake()
@@ -61,15 +60,7 @@ public class MainController : MonoBehaviour
 		instance = this;
 		DontDestroyOnLoad(gameObject);
 
-		if (Environment.GetEnvironmentVariable("MAGNATE_DEBUGLOG") == "1")
-			DEBUGLOG = true;
-		if (Environment.GetEnvironmentVariable("MAGNATE_DEBUGGAME") == "1")
-			DEBUGGAME = true;
-
 		CurrentAspectRatio = Renmera_script.GetAspectRatio();
-		currentScene = Renmera_script.LEVELS.HOME;
-		lastScene = Renmera_script.LEVELS.HOME;
-		InternetAvailable = false;
 
 		LoadDatFileContent();
 
@@ -82,8 +73,6 @@ public class MainController : MonoBehaviour
 
 	void Start()
 	{
-		if (instance != this)
-			return;
 		// A first start has no login id: it plays as a guest with the id of this device.
 		if (string.IsNullOrEmpty(RalreTroController.LOGIN_ID))
 		{
@@ -173,16 +162,11 @@ public class MainController : MonoBehaviour
 
 		BackEndManager.onNewRankingAlert -= OnNewRankingEventLevel;
 		BackEndManager.onNewRankingAlert += OnNewRankingEventLevel;
-		_subscribedNewLevelScene = true;
 	}
 
 	void UnsubscribeNewLevelSceneEvents()
 	{
-		if (_subscribedNewLevelScene)
-		{
-			BackEndManager.onNewRankingAlert -= OnNewRankingEventLevel;
-			_subscribedNewLevelScene = false;
-		}
+		BackEndManager.onNewRankingAlert -= OnNewRankingEventLevel;
 	}
 
 	// The player's position in the event ranking changed: the arrow of the ranking button shows where to.
@@ -214,10 +198,7 @@ public class MainController : MonoBehaviour
 			{
 				NewLevelController.instance.FillPlayerData();
 			}
-			if (BackEnd != null)
-			{
-				PData.ArrFriends = BackEnd.ExportFriends();
-			}
+			PData.ArrFriends = BackEnd.ExportFriends();
 
 			BinaryFormatter formatter = new BinaryFormatter();
 			using (MemoryStream stream = new MemoryStream())

@@ -97,15 +97,12 @@ public class SoundManager : MonoBehaviour
 
 	void Start()
 	{
-		if (instance != this)
-			return;
 		PlayBackgroundMusic();
 	}
 
 	private void AddClip(string soundName, AudioClip clip)
 	{
-		if (clip != null)
-			_clips[soundName] = clip;
+		_clips[soundName] = clip;
 	}
 
 	private void ApplyMute()
@@ -138,7 +135,6 @@ public class SoundManager : MonoBehaviour
 		if (clip == null || !_soundEnabled)
 			return;
 		_loopSource.clip = clip;
-		_loopSource.loop = true;
 		_loopSource.Play();
 	}
 
@@ -183,7 +179,6 @@ public class SoundManager : MonoBehaviour
 		if (_musicSource.clip == _currentMusic && _musicSource.isPlaying)
 			return;
 		_musicSource.clip = _currentMusic;
-		_musicSource.loop = true;
 		if (!_musicPaused)
 			_musicSource.Play();
 	}

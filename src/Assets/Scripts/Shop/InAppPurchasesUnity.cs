@@ -16,25 +16,16 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		public string identifier;
 		public string price;
 		public int rewardNum;
-		public string tier;
 
-		public ShopItem(string identifier, int rewardNum, string tier) {
+		public ShopItem(string identifier, int rewardNum) {
 			this.identifier = identifier;
 			this.rewardNum = rewardNum;
-			this.tier = tier;
 			this.price = string.Empty;
 		}
 	}
 
-	public const string DIAMONDS_PACK1 = "com.galrenix.mag.diamonds2";
-	public const string DIAMONDS_PACK2 = "com.galrenix.mag.diamonds5";
-	public const string DIAMONDS_PACK3 = "com.galrenix.mag.diamonds10";
-	public const string DIAMONDS_PACK4 = "com.galrenix.mag.diamonds20b";
-	public const string DIAMONDS_PACK5 = "com.galrenix.mag.diamonds50b";
-	public const string DIAMONDS_PACK6 = "com.galrenix.mag.diamonds60b";
-
 	// The packs in shop order: product id, diamonds given, price tier.
-	private static readonly string[] PACK_IDS = { DIAMONDS_PACK1, DIAMONDS_PACK2, DIAMONDS_PACK3, DIAMONDS_PACK4, DIAMONDS_PACK5, DIAMONDS_PACK6 };
+	private static readonly string[] PACK_IDS = { "com.galrenix.mag.diamonds2", "com.galrenix.mag.diamonds5", "com.galrenix.mag.diamonds10", "com.galrenix.mag.diamonds20b", "com.galrenix.mag.diamonds50b", "com.galrenix.mag.diamonds60b" };
 	private static readonly int[] PACK_DIAMONDS = { 20, 55, 115, 250, 700, 1600 };
 	private static readonly string[] PACK_TIERS = { "IAP_TIER2", "IAP_TIER5", "IAP_TIER10", "IAP_TIER20", "IAP_TIER50", "IAP_TIER60" };
 	private const int MAX_TIER = 60;
@@ -56,7 +47,6 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	private List<string> _liveOpProductIds = new List<string>();
 	private Dictionary<string, string> _liveOpTiers = new Dictionary<string, string>();	// live-op iap_id -> price tier
 	private Dictionary<string, Product> _pendingProducts = new Dictionary<string, Product>();
-	private HashSet<string> _deliveredTransactions = new HashSet<string>();
 
 	void Awake() {
 		instance = this;
@@ -67,9 +57,7 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	}
 
 	void Start() {
-		if (_storeController == null) {
-			Initialize(false);
-		}
+		Initialize(false);
 	}
 
 	#region Store
@@ -86,11 +74,6 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	private void Initialize(bool byPlayer) {
 		_initRequestedByPlayer |= byPlayer;
 
-		if (IsInitialized()) {
-			FillPrices();
-			PricesUpdated();
-			return;
-		}
 		if (_initializing) {
 			return;
 		}
@@ -114,7 +97,6 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		_initializing = false;
 
 		ConsoleOutPut("[IAP] store initialized");
-		FillPrices();
 		if (_initRequestedByPlayer) {
 			Renmera_script.ShowLoader(false);
 		}
@@ -122,12 +104,8 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	}
 
 	public void OnInitializeFailed(InitializationFailureReason error) {
-		OnInitializeFailed(error, null);
-	}
-
-	public void OnInitializeFailed(InitializationFailureReason error, string message) {
 		_initializing = false;
-		ConsoleOutPut("[IAP] store initialization failed: " + error + (string.IsNullOrEmpty(message) ? "" : " " + message));
+		ConsoleOutPut("[IAP] store initialization failed: " + error);
 		if (_initRequestedByPlayer) {
 			_initRequestedByPlayer = false;
 			Renmera_script.PopupAndLogError("no_operation", "IAP initialization failed: " + error);
@@ -135,6 +113,7 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	}
 
 	private void PricesUpdated() {
+		FillPrices();
 		_initRequestedByPlayer = false;
 		if (onUpdateShopPrices != null) {
 			onUpdateShopPrices();
@@ -144,7 +123,7 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	private void FillPrices() {
 		ShopItem[] items = new ShopItem[PACK_IDS.Length];
 		for (int i = 0; i < PACK_IDS.Length; i++) {
-			items[i] = new ShopItem(PACK_IDS[i], PACK_DIAMONDS[i], PACK_TIERS[i]);
+			items[i] = new ShopItem(PACK_IDS[i], PACK_DIAMONDS[i]);
 			items[i].price = GetPrice(PACK_IDS[i], PACK_TIERS[i]);
 		}
 		shopItems = items;
@@ -196,10 +175,7 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 			return;
 		}
 		ConsoleOutPut("[IAP] fetching " + products.Count + " live-op products");
-		_storeController.FetchAdditionalProducts(products, () => {
-			FillPrices();
-			PricesUpdated();
-		}, (InitializationFailureReason error) => {
+		_storeController.FetchAdditionalProducts(products, PricesUpdated, (InitializationFailureReason error) => {
 			ConsoleOutPut("[IAP] fetching the live-op products failed: " + error);
 		});
 	}
@@ -233,16 +209,12 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	#region Purchase
 
 	public void BuyShopProduct(string identifier) {
-		if (!IsInitialized()) {
-			ConsoleOutPut("[IAP] BuyShopProduct " + identifier + ": the store is not initialized");
-			Renmera_script.PopupAndLogError("no_operation", "IAP store not initialized");
-			Initialize(false);
+		if (!StoreReady()) {
 			return;
 		}
 
 		Product product = _storeController.products.WithID(identifier);
 		if (product == null || !product.availableToPurchase) {
-			ConsoleOutPut("[IAP] BuyShopProduct " + identifier + ": the product is not available");
 			Renmera_script.PopupAndLogError("no_operation", "IAP product not available: " + identifier);
 			return;
 		}
@@ -256,14 +228,9 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
 		Product product = args.purchasedProduct;
 		string productId = product.definition.id;
-		string transaction = string.IsNullOrEmpty(product.transactionID) ? productId + "_" + DateTime.UtcNow.Ticks : product.transactionID;
+		string transaction = product.transactionID;
 
 		ConsoleOutPut("[IAP] purchase paid: " + productId + ", transaction " + transaction);
-
-		if (_deliveredTransactions.Contains(transaction)) {
-			FinishPurchaseFlow();
-			return PurchaseProcessingResult.Complete;
-		}
 
 		PlayerData pdata = MainController.instance.PData;
 		if (pdata.pendingIAP == null) {
@@ -293,18 +260,13 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 	}
 
 	private void FinishPurchaseFlow() {
-		if (MainController.instance != null) {
-			MainController.instance.doingIAP = false;
-		}
+		MainController.instance.doingIAP = false;
 		Renmera_script.ShowLoader(false);
 	}
 
 	// Gives the reward of a paid product; false when it can't be given now (it stays pending).
 	private bool Deliver(string transaction, string productId) {
 		MainController main = MainController.instance;
-		if (main == null || main.PData == null) {
-			return false;
-		}
 		PlayerData pdata = main.PData;
 
 		int packIndex = Array.IndexOf(PACK_IDS, productId);
@@ -319,7 +281,6 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 
 		// The bookkeeping first, so that a purchase is never given twice.
 		pdata.pendingIAP.Remove(transaction);
-		_deliveredTransactions.Add(transaction);
 
 		if (packIndex >= 0) {
 			int diamonds = PACK_DIAMONDS[packIndex];
@@ -327,49 +288,36 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 			RecordSpending(pdata, Tiers[PACK_TIERS[packIndex]]);
 			ConsoleOutPut("[IAP] delivered " + productId + ": " + diamonds + " diamonds (transaction " + transaction + ")");
 
-			try {
-				if (AnalyticController.instance != null) {
-					AnalyticController.instance.SaveIAP(pdata.BusinessLevel, "Diamonds " + diamonds, productId);
-				}
+			if (AnalyticController.instance != null) {
+				AnalyticController.instance.SaveIAP(pdata.BusinessLevel, "Diamonds " + diamonds, productId);
+			}
 
-				string text = Language.GetText("WORD_CONGRAT") + "\r\n" + Language.GetText("POPUP_BUYDIAMONDS", diamonds.ToString());
-				if (main.currentScene == Renmera_script.LEVELS.HOME) {
-					if (CanvasScreenCanvas_script.Instance != null) {
-						CanvasScreenCanvas_script.Instance.RefreshDiamondsAndBoosters();
-					}
-					if (CanvasScreenMessage_script.Instance != null) {
-						CanvasScreenMessage_script.Instance.Show(text);
-					}
+			string text = Language.GetText("WORD_CONGRAT") + "\r\n" + Language.GetText("POPUP_BUYDIAMONDS", diamonds.ToString());
+			if (main.currentScene == Renmera_script.LEVELS.HOME) {
+				if (CanvasScreenCanvas_script.Instance != null) {
+					CanvasScreenCanvas_script.Instance.RefreshDiamondsAndBoosters();
 				}
-				else {
-					if (CSMain.instance != null) {
-						CSMain.instance.RefreshDiamondsAndBoosters();
-					}
-					if (CSMessage.Instance != null) {
-						CSMessage.Instance.Show(text);
-					}
+				if (CanvasScreenMessage_script.Instance != null) {
+					CanvasScreenMessage_script.Instance.Show(text);
 				}
 			}
-			catch (Exception e) {
-				main.ConsoleOutPut("[IAP] after delivering " + productId + ": " + e.Message, true, "InAppPurchasesUnity", "Deliver");
+			else {
+				if (CSMain.instance != null) {
+					CSMain.instance.RefreshDiamondsAndBoosters();
+				}
+				if (CSMessage.Instance != null) {
+					CSMessage.Instance.Show(text);
+				}
 			}
 		}
 		else {
 			// BuyLiveOP gives the offer's rewards, shows them and adds its tier to liveop_howmuch.
 			RecordSpending(pdata, 0);
 			ConsoleOutPut("[IAP] delivered live op " + productId + " (transaction " + transaction + ")");
-			try {
-				ShopController.Instance.BuyLiveOP();
-			}
-			catch (Exception e) {
-				main.ConsoleOutPut("[IAP] live op " + productId + ": " + e.Message, true, "InAppPurchasesUnity", "Deliver");
-			}
+			ShopController.Instance.BuyLiveOP();
 		}
 
-		pdata.CheckLocalHasPriority();
-		if (main.InternetAvailable && main.BackEnd != null) {
-			main.BackEnd.UpdateUserProfileDB(false);
-		}
+		main.BackEnd.UpdateUserProfileDB(false);
 		return true;
 	}
 
@@ -389,11 +337,7 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		List<KeyValuePair<string, string>> pending = new List<KeyValuePair<string, string>>(main.PData.pendingIAP);
 		for (int i = 0; i < pending.Count; i++) {
 			string transaction = pending[i].Key;
-			string productId = pending[i].Value;
-			if (_deliveredTransactions.Contains(transaction)) {
-				main.PData.pendingIAP.Remove(transaction);
-			}
-			else if (!Deliver(transaction, productId)) {
+			if (!Deliver(transaction, pending[i].Value)) {
 				continue;
 			}
 
@@ -409,10 +353,7 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 
 	/// <summary>Asks the store to send again the purchases of this account that it still owes the game.</summary>
 	public void RestorePurchases() {
-		if (!IsInitialized()) {
-			ConsoleOutPut("[IAP] RestorePurchases: the store is not initialized");
-			Renmera_script.PopupAndLogError("no_operation", "IAP store not initialized");
-			Initialize(false);
+		if (!StoreReady()) {
 			return;
 		}
 
@@ -429,6 +370,16 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 				Renmera_script.PopupAndLogError("no_operation", "IAP restore failed");
 			}
 		});
+	}
+
+	// False (with the error popup, and the store asked again) while the store is not initialized.
+	private bool StoreReady() {
+		if (IsInitialized()) {
+			return true;
+		}
+		Renmera_script.PopupAndLogError("no_operation", "IAP store not initialized");
+		Initialize(false);
+		return false;
 	}
 
 	#endregion

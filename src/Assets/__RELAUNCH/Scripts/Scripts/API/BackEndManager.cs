@@ -69,9 +69,7 @@ public class BackEndManager : MonoBehaviour
 	#endregion
 
 	private MainController _MainController;
-	private RalreTroAPIRequests _api;
 	private Dictionary<string, int> _eventGroups = new Dictionary<string, int>();
-	private bool _loggedIn = false;
 
 	private static readonly JsonSerializerOptions _jsonOptions = new JsonSerializerOptions
 	{
@@ -87,8 +85,6 @@ public class BackEndManager : MonoBehaviour
 
 	void Start()
 	{
-		if (_MainController == null)
-			_MainController = MainController.instance;
 		LoadLocalFriends();
 	}
 
@@ -98,22 +94,15 @@ public class BackEndManager : MonoBehaviour
 	}
 
 	#region Queue helpers
-	private RalreTroAPIRequests API
-	{
-		get
-		{
-			if (_api == null)
-				_api = RalreTroAPIRequests.instance;
-			return _api;
-		}
-	}
-
-	// Adds the call to the queue; false when it can't be queued (no internet or no queue), as the queue drops it then.
+	// Adds the call to the queue; false (and the error callback) when it can't be queued (no internet or no queue), as the queue drops it then.
 	private bool AddCall(RalreTroAPIRequests.CallFunctions function, object request, Action<object> result, Action<BackEndError> error = null, bool hasPriority = false)
 	{
-		if (!_MainController.InternetAvailable || API == null || API.QueueIsLocked)
+		if (!_MainController.InternetAvailable || RalreTroAPIRequests.instance == null || RalreTroAPIRequests.instance.QueueIsLocked)
+		{
+			if (error != null) error(null);
 			return false;
-		API.AddAPICall(function, request, (RalreTroAPIRequests.ServerResult serverResult) =>
+		}
+		RalreTroAPIRequests.instance.AddAPICall(function, request, (RalreTroAPIRequests.ServerResult serverResult) =>
 		{
 			try
 			{
@@ -125,8 +114,6 @@ public class BackEndManager : MonoBehaviour
 			}
 		}, (BackEndError backEndError) =>
 		{
-			if (_MainController.DEBUGLOG)
-				Debug.Log("[BackEndManager] " + function + " failed: " + (backEndError != null ? backEndError.ErrorMessage : string.Empty));
 			if (error != null)
 			{
 				try
@@ -147,16 +134,14 @@ public class BackEndManager : MonoBehaviour
 	// go one after another: the next is queued when the one before has answered.
 	private readonly Dictionary<RalreTroAPIRequests.CallFunctions, Queue<Action>> _itemCalls = new Dictionary<RalreTroAPIRequests.CallFunctions, Queue<Action>>();
 
-	private bool AddItemCall(RalreTroAPIRequests.CallFunctions function, object request, Action<object> result, Action<BackEndError> error = null)
+	private void AddItemCall(RalreTroAPIRequests.CallFunctions function, object request, Action<object> result, Action<BackEndError> error = null)
 	{
-		if (!_MainController.InternetAvailable || API == null || API.QueueIsLocked)
-			return false;
 		Queue<Action> waiting;
 		if (!_itemCalls.TryGetValue(function, out waiting))
 			_itemCalls[function] = waiting = new Queue<Action>();
 		waiting.Enqueue(() =>
 		{
-			bool queued = AddCall(function, request, (object r) =>
+			AddCall(function, request, (object r) =>
 			{
 				try { result(r); }
 				finally { NextItemCall(function); }
@@ -165,15 +150,9 @@ public class BackEndManager : MonoBehaviour
 				try { if (error != null) error(e); }
 				finally { NextItemCall(function); }
 			});
-			if (!queued)
-			{
-				if (error != null) error(null);
-				NextItemCall(function);
-			}
 		});
 		if (waiting.Count == 1)
 			waiting.Peek()();
-		return true;
 	}
 
 	private void NextItemCall(RalreTroAPIRequests.CallFunctions function)
@@ -187,8 +166,7 @@ public class BackEndManager : MonoBehaviour
 
 	private static bool IsOK(object result)
 	{
-		CommonResult common = result as CommonResult;
-		return common != null && string.Equals(common.result, RESULT_OK, StringComparison.OrdinalIgnoreCase);
+		return ResultWord(result) == RESULT_OK;
 	}
 
 	private static string ResultWord(object result)
@@ -212,11 +190,6 @@ public class BackEndManager : MonoBehaviour
 		int group;
 		return _eventGroups.TryGetValue(eventId, out group) ? group : 0;
 	}
-
-	private bool IsEventLevel(string eventId)
-	{
-		return !string.IsNullOrEmpty(eventId) && eventId != GLOBAL_ID && _MainController.PData.EventLevels.ContainsKey(eventId);
-	}
 	#endregion
 
 	#region Login and user data
@@ -229,7 +202,6 @@ public class BackEndManager : MonoBehaviour
 			RalreTroController.onLoginDone -= OnLoginDone;
 			return;
 		}
-		_loggedIn = true;
 		_MainController.PData.Profile.id = user_id;
 		_MainController.PData.ID = user_id;
 		if (!string.IsNullOrEmpty(RalreTroController.LOGIN_ID))
@@ -275,7 +247,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void GetUserData(Action<bool> callback)
 	{
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.GET_PLAYER_DATA, null, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.GET_PLAYER_DATA, null, (object result) =>
 		{
 			PlayerDataResponse response = result as PlayerDataResponse;
 			if (response == null)
@@ -289,8 +261,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(false);
 		});
-		if (!queued && callback != null)
-			callback(false);
 	}
 
 	private void ImportPlayerData(PlayerDataResponse response)
@@ -361,11 +331,6 @@ public class BackEndManager : MonoBehaviour
 	public void UpdateUserProfileDB(bool b)
 	{
 		PlayerData pData = _MainController.PData;
-		if (!_MainController.InternetAvailable)
-		{
-			pData.CheckLocalHasPriority();
-			return;
-		}
 		PlayerDataRequest request = new PlayerDataRequest
 		{
 			name = pData.Profile.name,
@@ -383,16 +348,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void UpdateUserProfileJSON()
 	{
-		string profile;
-		try
-		{
-			profile = JsonSerializer.Serialize(_MainController.PData.ExportToDictionaryRalreTro(false), _jsonOptions);
-		}
-		catch (Exception ex)
-		{
-			_MainController.ConsoleOutPut("[UpdateUserProfileJSON] " + ex.Message, true, "BackEndManager", "UpdateUserProfileJSON");
-			return;
-		}
+		string profile = JsonSerializer.Serialize(_MainController.PData.ExportToDictionaryRalreTro(false), _jsonOptions);
 		AddCall(RalreTroAPIRequests.CallFunctions.PROFILE_PUT, new ProfilePutRequest { beuid = MyBeuid, profile = profile }, (object result) => { });
 	}
 
@@ -417,7 +373,7 @@ public class BackEndManager : MonoBehaviour
 			amount = ScoreOf(levelID),
 			badge = _MainController.PData.TournamentStats.ContainsKey("BADGE") ? _MainController.PData.TournamentStats["BADGE"] : 0
 		};
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.UPDATE_USER_SCORE, request, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.UPDATE_USER_SCORE, request, (object result) =>
 		{
 			UpdateScoreResult response = result as UpdateScoreResult;
 			if (response != null)
@@ -434,8 +390,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(false);
 		});
-		if (!queued && callback != null)
-			callback(false);
 	}
 
 	// Earnings per second: the event level's while it is played, else the saved ones; "global" is the home level.
@@ -475,28 +429,23 @@ public class BackEndManager : MonoBehaviour
 	{
 		if (eventId == GLOBAL_ID)
 		{
-			AddCall(RalreTroAPIRequests.CallFunctions.GET_RANKING, new RankingRequest { eventid = GLOBAL_ID, eventgroup = EventGroup(GLOBAL_ID), numresults = NUM_RANKING_RESULTS }, (object result) =>
-			{
-				RankingResult response = result as RankingResult;
-				if (response != null && response.leaderboard != null)
-					WeeklyRankList = response.leaderboard;
-			});
-			AddCall(RalreTroAPIRequests.CallFunctions.GET_RANKING_GLOBAL, new RankingRequest { eventid = GLOBAL_ID, eventgroup = 0, numresults = NUM_RANKING_RESULTS }, (object result) =>
-			{
-				RankingResult response = result as RankingResult;
-				if (response != null && response.leaderboard != null)
-					GlobalRankList = response.leaderboard;
-			});
+			GetLeaderboard(RalreTroAPIRequests.CallFunctions.GET_RANKING, GLOBAL_ID, EventGroup(GLOBAL_ID), (List<RankingItemResult> list) => WeeklyRankList = list);
+			GetLeaderboard(RalreTroAPIRequests.CallFunctions.GET_RANKING_GLOBAL, GLOBAL_ID, 0, (List<RankingItemResult> list) => GlobalRankList = list);
 		}
 		else
 		{
-			AddCall(RalreTroAPIRequests.CallFunctions.GET_RANKING, new RankingRequest { eventid = eventId, eventgroup = EventGroup(eventId), numresults = NUM_RANKING_RESULTS }, (object result) =>
-			{
-				RankingResult response = result as RankingResult;
-				if (response != null && response.leaderboard != null)
-					Top100RankEventLevelList = response.leaderboard;
-			});
+			GetLeaderboard(RalreTroAPIRequests.CallFunctions.GET_RANKING, eventId, EventGroup(eventId), (List<RankingItemResult> list) => Top100RankEventLevelList = list);
 		}
+	}
+
+	private void GetLeaderboard(RalreTroAPIRequests.CallFunctions function, string eventId, int eventGroup, Action<List<RankingItemResult>> keep)
+	{
+		AddCall(function, new RankingRequest { eventid = eventId, eventgroup = eventGroup, numresults = NUM_RANKING_RESULTS }, (object result) =>
+		{
+			RankingResult response = result as RankingResult;
+			if (response != null && response.leaderboard != null)
+				keep(response.leaderboard);
+		});
 	}
 
 	/// <summary>
@@ -697,16 +646,7 @@ public class BackEndManager : MonoBehaviour
 			WeeklyRewardsList = tournament.rewards != null ? tournament.rewards : new List<EventRewardItem>();
 
 			if (CanvasScreenRankings_script.Instance != null)
-			{
-				try
-				{
-					CanvasScreenRankings_script.Instance.PrepareWeeklyRewards();
-				}
-				catch (Exception ex)
-				{
-					_MainController.ConsoleOutPut("[PrepareWeeklyRewards] " + ex.Message, false, "BackEndManager", "GetTournamentInfo");
-				}
-			}
+				CanvasScreenRankings_script.Instance.PrepareWeeklyRewards();
 			if (onGetWeeklyInfo != null)
 				onGetWeeklyInfo();
 		});
@@ -736,7 +676,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void GetEventConf(string jsonId, Action<EventConfResponse> callback)
 	{
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.GET_EVENT_CONF, new GameConfRequest { jsonid = jsonId }, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.GET_EVENT_CONF, new GameConfRequest { jsonid = jsonId }, (object result) =>
 		{
 			EventConfResponse response = result as EventConfResponse;
 			if (response != null && (string.IsNullOrEmpty(response.json) || string.IsNullOrEmpty(response.xml)))
@@ -746,8 +686,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(null);
 		});
-		if (!queued && callback != null)
-			callback(null);
 	}
 	#endregion
 
@@ -786,7 +724,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void GetUserChips(Action<bool> callback)
 	{
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_GET, null, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_GET, null, (object result) =>
 		{
 			GetChips response = result as GetChips;
 			if (response == null)
@@ -803,8 +741,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(false);
 		});
-		if (!queued && callback != null)
-			callback(false);
 	}
 
 	/// <summary>
@@ -821,7 +757,7 @@ public class BackEndManager : MonoBehaviour
 			return;
 		}
 		chip.sender_id = _MainController.PData.Profile.id;
-		bool queued = AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND, chip, (object result) =>
+		AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND, chip, (object result) =>
 		{
 			string word = ResultWord(result);
 			if (word == RESULT_OK)
@@ -841,8 +777,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(-1);
 		});
-		if (!queued && callback != null)
-			callback(-1);
 	}
 
 	// A bot answers the first chip the player sends it with a chip to collect (PData.NextBotChip*, 0 until then);
@@ -899,7 +833,7 @@ public class BackEndManager : MonoBehaviour
 			time_expires = now + Renmera_script.TIME_NEXT_CHIP,
 			time_collect_expires = now + Renmera_script.TIME_EXPIRE_COLLECT
 		};
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND_MULTIPLE, request, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND_MULTIPLE, request, (object result) =>
 		{
 			MultipleChipsResult response = result as MultipleChipsResult;
 			int sent = response != null ? response.numsent : 0;
@@ -913,8 +847,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(botChips);
 		});
-		if (!queued && callback != null)
-			callback(botChips);
 	}
 
 	/// <summary>
@@ -922,7 +854,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void CollectChip(int chipId, Action<bool> callback)
 	{
-		bool queued = AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_COLLECT, new CollectChipRequest { id = chipId }, (object result) =>
+		AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_COLLECT, new CollectChipRequest { id = chipId }, (object result) =>
 		{
 			bool ok = IsOK(result);
 			if (ok)
@@ -936,16 +868,13 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(false);
 		});
-		if (!queued && callback != null)
-			callback(false);
 	}
 	#endregion
 
 	#region Friends and requests
 	private bool IsBot(int id)
 	{
-		return id == Squirrel.id || id == Magnatus.id || id == BillRates.id || id == MarkZuckthebill.id
-			|| id == SteveBots.id || id == QueenIsabot.id || id == Robofeller.id;
+		return BotById(id) != null;
 	}
 
 	/// <summary>
@@ -953,7 +882,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void GetFriendsRequest(Action<bool> callback)
 	{
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.REQUEST_GET, new RalreTro.SharedModels.BackEndRequestCommon(), (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.REQUEST_GET, new RalreTro.SharedModels.BackEndRequestCommon(), (object result) =>
 		{
 			GetRequestFriendResponse response = result as GetRequestFriendResponse;
 			if (response == null)
@@ -972,8 +901,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(false);
 		});
-		if (!queued && callback != null)
-			callback(false);
 	}
 
 	// The friends of the server, plus the bots already in the list.
@@ -998,7 +925,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void SaveRequestToServer(string username, Action<int> callback)
 	{
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.REQUEST_SEND, new SendRequestFriendRequest { name = username }, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.REQUEST_SEND, new SendRequestFriendRequest { name = username }, (object result) =>
 		{
 			string word = ResultWord(result);
 			int code = -1;
@@ -1010,8 +937,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(-1);
 		});
-		if (!queued && callback != null)
-			callback(-1);
 	}
 
 	/// <summary>
@@ -1032,7 +957,7 @@ public class BackEndManager : MonoBehaviour
 
 	private void UpdateRequest(int requestId, string friendBeuid, bool accept, Action<bool> callback)
 	{
-		bool queued = AddCall(RalreTroAPIRequests.CallFunctions.REQUEST_UPDATE, new UpdateRequestFriendRequest { id = requestId, beuid = friendBeuid, accept = accept }, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.REQUEST_UPDATE, new UpdateRequestFriendRequest { id = requestId, beuid = friendBeuid, accept = accept }, (object result) =>
 		{
 			bool ok = IsOK(result);
 			if (ok)
@@ -1056,8 +981,6 @@ public class BackEndManager : MonoBehaviour
 		{
 			if (callback != null) callback(false);
 		});
-		if (!queued && callback != null)
-			callback(false);
 	}
 
 	/// <summary>
@@ -1148,8 +1071,7 @@ public class BackEndManager : MonoBehaviour
 			if (response == null)
 				return;
 			availableLiveOps = response.liveops != null ? response.liveops : new List<LiveOp>();
-			if (InAppPurchasesUnity.instance != null)
-				InAppPurchasesUnity.instance.FetchLiveOpProducts();
+			InAppPurchasesUnity.instance.FetchLiveOpProducts();
 			if (LiveOpsController.instance != null)
 				LiveOpsController.instance.AllLiveOpsGetted();
 		});
