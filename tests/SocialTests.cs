@@ -170,16 +170,18 @@ public class SocialTests : Game
 		var (alice, bob) = Friends();
 		PlayAs(bob, null);
 		Main.PData.Team = Renmera_script.TEAM.BUSINESS;
+		for (int step = 1; step < 8; step++) Tutorial_script.instance.SetTutorialStepDone(step);   // the home steps done
+		Tutorial_script.instance.Hide();
 		Tap("/Canvas/TopPanelButtons/SocialButton");
 		BackEnd.GetFriendsRequest(null);
 		Assert.True(RunUntil(() => Engine.Find(FRIENDS + "FriendsRequestPanel/Scroll/ScrollContent/RequestMagnatus").activeSelf, 5f), "no request of Magnatus");
-		CanvasScreenSocial_script.instance.AcceptBotFriendRequest(1); // the tutorial's step 8 button
+		Tap("/Tutorial_script/Background/Tutorial8Panel/PlayButton");   // the tutorial's step 8: Magnatus accepted, then the chips
 		Assert.False(Engine.Find(FRIENDS + "FriendsRequestPanel/Scroll/ScrollContent/RequestMagnatus").activeSelf);
-		Tap(SOCIAL + "ChipsButton");
+		Assert.True(RunUntil(() => Engine.Find("/Tutorial_script/Background/Tutorial9Panel").activeSelf, 3f), "no step 9");
 		ChipRow("SendScroll", "Alice");
 		ChipRow("SendScroll", "Magnatus");
 		Assert.True(RunUntil(() => Find<Button>(CHIPS + "BaseTitleSendChips/SendAllButton").interactable, 3f));
-		Tap(CHIPS + "BaseTitleSendChips/SendAllButton");
+		Tap("/Tutorial_script/Background/Tutorial9Panel/PlayButton");   // step 9: a chip to all
 		Assert.True(RunUntil(() => Server.State.Chips.Count == 1 && Main.PData.NextBotChipMagnatus != 0, 5f), "send all did not reach the friend and the bot");
 
 		PlayAs(alice, null);

@@ -86,4 +86,16 @@ public class TutorialTests : Game
 		Run("wait 0.6");
 		Assert.False(Active("/Canvas/Quest"));
 	}
+
+	[Fact]
+	public void OnceTheEmpireCanFirstBeSoldStep11LeadsFromTheMenuToTheSellEmpireScreen()
+	{
+		StartHome(setup: () => { Tutorial.tutorialStepsState[11] = false; PData.Team = Renmera_script.TEAM.BUSINESS; });
+		AccountManager_Script.TotalAmount = 1e11;   // 15 bonds, the first sale needs 10
+		Run("wait 1.1", "tap /Canvas/BottomPanelButtons/MenuSection/MenuButton");
+		TapWhenShown(11, "PlayButton");
+		Assert.True(Tutorial.CheckStepState(11));
+		Assert.True(CanvasScreenSellEmpire_script.Instance.IsActive());
+		Assert.False(CanvasScreenMenu_script.Instance.IsActive());
+	}
 }

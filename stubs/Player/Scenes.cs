@@ -149,7 +149,7 @@ namespace MagnatePlayer
 			tutorial.Tutorial3Action2.SetActive(false);
 			tutorial.SubStepBlockingPanel = tutorial.transform.Find("Background/SubStepBlockingPanel").gameObject;
 			tutorial.SubStepBlockingPanel.SetActive(false);
-			foreach (int step in new[] { 10, 18, 22, 27, 28, 29 }) TutorialStep(tutorial, step);
+			foreach (int step in new[] { 8, 9, 10, 11, 18, 22, 27, 28, 29 }) TutorialStep(tutorial, step);
 			// the panels the script finds by path are closed until their step opens them
 			foreach (string panel in new[] { "Tutorial20Panel", "Tutorial24Panel", "Tutorial30-Reach30$", "Tutorial31-GetSupervisor", "Tutorial32-CashUpgrades", "Tutorial39Panel", "Tutorial40Panel", "WelcomeLvl1_2" })
 				tutorial.transform.Find("Background/" + panel).gameObject.SetActive(false);
