@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
@@ -22,21 +21,9 @@ namespace UnityEngine
             }
         }
         public static Camera current { get { return main; } }
-        public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public Color backgroundColor { get; set; } = Color.black;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public int cullingMask { get; set; } = -1;
-        public RenderTexture targetTexture { get; set; }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
         // Screen and world are the same plane here.
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
         public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
@@ -47,21 +34,15 @@ namespace UnityEngine
         public void Render() { }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
         public Canvas rootCanvas { get { Canvas c = this; for (var t = transform.parent; t != null; t = t.parent) { var x = t.gameObject.Lookup(typeof(Canvas)) as Canvas; if (x != null) c = x; } return c; } }
         public static void ForceUpdateCanvases() { }
     }
@@ -70,32 +51,16 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 
-    public sealed class CanvasRenderer : Component
-    {
-        public void SetAlpha(float a) { alpha = a; }
-        public float GetAlpha() { return alpha; }
-        float alpha = 1f;
-        public void SetColor(Color c) { color = c; }
-        public Color GetColor() { return color; }
-        Color color = Color.white;
-        public bool cull { get; set; }
-    }
 
     // ---------------- Animator ----------------
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
-    public class RuntimeAnimatorController : Object { }
 
     public struct AnimatorStateInfo
     {
         internal int hash;
-        public int shortNameHash { get { return hash; } }
-        public int fullPathHash { get { return hash; } }
         public float normalizedTime { get; internal set; }
         public float length { get { return 1f; } }
         public float speed { get { return 1f; } }
@@ -125,16 +90,7 @@ namespace UnityEngine
         internal override void OnCloned() { parameters = new Dictionary<int, object>(parameters); }
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool isInitialized { get { return gameObject.activeInHierarchy; } }
-        public bool hasBoundPlayables { get { return false; } }
-        public int layerCount { get { return 1; } }
         /// <summary>The name of the state last played (Play/PlayInFixedTime/CrossFade), or null.</summary>
-        public string currentStateName { get { return stateHash == 0 ? null : names.TryGetValue(stateHash, out var n) ? n : stateHash.ToString(); } }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { parameters[id] = true; }
@@ -177,7 +133,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         public bool isPlaying { get; private set; }
-        public bool playAutomatically { get; set; } = true;
         public bool Play() { isPlaying = true; return true; }
         public bool Play(string animation) { isPlaying = true; return true; }
         public void Stop() { isPlaying = false; }
@@ -218,7 +173,6 @@ namespace UnityEngine
             public MinMaxCurve startDelay { get { return ps.startDelay; } set { ps.startDelay = value; } }
             public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value; } }
             public int maxParticles { get { return ps.maxParticles; } set { ps.maxParticles = value; } }
-            public float gravityModifierMultiplier { get; set; }
         }
         public struct EmissionModule
         {
@@ -250,11 +204,8 @@ namespace UnityEngine
         /// <summary>Particles emitted with Emit since the last Clear (nothing is simulated).</summary>
         public int particleCount { get; private set; }
         public MainModule main { get { return new MainModule(this); } }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
         public bool isPlaying { get { return playing && !paused; } }
         public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !playing; } }
-        public bool isEmitting { get { return playing && !paused && emissionEnabled; } }
         public bool IsAlive() { return playing; }
         public bool IsAlive(bool withChildren) { return playing; }
 
@@ -291,19 +242,7 @@ namespace UnityEngine
     }
     public sealed class ParticleSystemRenderer : Renderer
     {
-        public Material trailMaterial { get; set; }
-        public float sortingFudge { get; set; }
     }
-    public sealed class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-    }
-    public sealed class MeshRenderer : Renderer { }
-    public sealed class LineRenderer : Renderer { }
-    public sealed class TrailRenderer : Renderer { public void Clear() { } }
 
     // ---------------- audio ----------------
     // A blank clip: it has a name and no samples.
@@ -317,11 +256,6 @@ namespace UnityEngine
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) { return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0 }; }
     }
 
-    public static class AudioListener
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
 
     // Plays nothing: a clip "plays" for its length (a blank clip ends at once) or until stopped when looping.
     public sealed class AudioSource : Behaviour
@@ -331,14 +265,10 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         public int priority { get; set; } = 128;
-        public float spatialBlend { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
         /// <summary>The clip last given to PlayOneShot (host's view of what sounded).</summary>
         public AudioClip lastOneShot { get; private set; }
         public bool isPlaying

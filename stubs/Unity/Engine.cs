@@ -693,20 +693,14 @@ namespace UnityEngine
         static readonly Stopwatch clock = Stopwatch.StartNew();
         internal static float levelLoadTime;
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-        public static double realtimeSinceStartupAsDouble { get { return clock.Elapsed.TotalSeconds; } }
         public static float time { get { return realtimeSinceStartup; } }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static float fixedTime { get { return time; } }
         public static float deltaTime { get; internal set; } = 1f / 30f;
         public static float unscaledDeltaTime { get; internal set; } = 1f / 30f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static int captureFramerate { get; set; }
     }
 
     public class YieldInstruction { }
@@ -731,7 +725,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -774,7 +767,6 @@ namespace UnityEngine
         volatile bool done;
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { done = true; completed?.Invoke(this); }

@@ -13,7 +13,6 @@ using Newtonsoft.Json.Serialization;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German,
@@ -35,25 +34,12 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static bool isFocused { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "2017.4.0f1"; } }
         public static string identifier { get { return "com.example.game"; } }
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get { return "Magnate"; } }
-        public static string companyName { get { return "Galrenix"; } }
-        public static string installerName { get { return "com.android.vending"; } }
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
         public static event Action<string, string, LogType> logMessageReceived;
         internal static void RaiseLog(string msg, string stack, LogType type) { logMessageReceived?.Invoke(msg, stack, type); }
         public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
@@ -114,36 +100,18 @@ namespace UnityEngine
                 return id;
             }
         }
-        public static string deviceModel { get { return "Console Player"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return "Android OS 8.0.0 / API-26 (" + Environment.OSVersion + ")"; } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static string graphicsDeviceName { get { return "None"; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static bool supportsVibration { get { return false; } }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
         public static float dpi { get; set; } = 420f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool fullScreen { get; set; } = true;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
-    public static class Handheld { public static void Vibrate() { } }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public enum TouchType { Direct, Indirect, Stylus }
@@ -153,14 +121,12 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public float pressure { get; set; }
         public float maximumPossiblePressure { get; set; }
         public TouchType type { get; set; }
-        public float radius { get; set; }
     }
 
     public enum KeyCode
@@ -193,19 +159,11 @@ namespace UnityEngine
         }
         public static Touch[] touches { get { return touchPhase.HasValue ? new[] { GetTouch(0) } : new Touch[0]; } }
         public static bool touchPressureSupported { get { return false; } }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool mousePresent { get { return false; } }
-        public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static Vector3 acceleration { get { return new Vector3(0, -1, 0); } }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetKeyDown(string name) { return keysDown.Any(k => k.ToString().Equals(name, StringComparison.OrdinalIgnoreCase)); }
         public static bool GetKey(string name) { return GetKeyDown(name); }
-        public static bool anyKey { get { return keysDown.Count > 0 || touchPhase.HasValue; } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || touchPhase == TouchPhase.Began; } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && touchPhase == TouchPhase.Began; }
         public static bool GetMouseButton(int button) { return button == 0 && (touchPhase == TouchPhase.Began || touchPhase == TouchPhase.Moved || touchPhase == TouchPhase.Stationary); }
         public static bool GetMouseButtonUp(int button) { return button == 0 && touchPhase == TouchPhase.Ended; }
@@ -220,7 +178,6 @@ namespace UnityEngine
     {
         /// <summary>Host API: mutes Debug.Log output (warnings and errors still print).</summary>
         public static bool Quiet;
-        public static bool isDebugBuild { get { return true; } }
         static void Write(LogType type, string prefix, object message, string stack = "")
         {
             var s = message?.ToString() ?? "Null";
@@ -270,16 +227,12 @@ namespace UnityEngine
         public override string ToString() { return _text; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
     public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC_RGB4 = 34 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     // A blank texture: it has a size but no pixels.
@@ -289,8 +242,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-        public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
         public bool LoadImage(byte[] data, bool markNonReadable)
         {
@@ -344,7 +295,6 @@ namespace UnityEngine
         public Sprite() { }
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
@@ -370,9 +320,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public int renderQueue { get; set; }
         public void SetColor(string name, Color c) { if (name == "_Color") color = c; }
         public Color GetColor(string name) { return color; }
         public void SetFloat(string name, float v) { }
@@ -382,7 +329,6 @@ namespace UnityEngine
         public bool HasProperty(string name) { return false; }
     }
 
-    public class Font : Object { }
 
     public static class Resources
     {
@@ -562,10 +508,8 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public override bool keepWaiting { get { return !done; } }
         public float progress { get { return done ? 1f : 0f; } }
-        public float uploadProgress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? _error : null; } }
         public byte[] bytes { get { return done ? _bytes : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public string text { get { return done ? System.Text.Encoding.UTF8.GetString(_bytes) : ""; } }
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
         public Texture2D texture
@@ -580,7 +524,6 @@ namespace UnityEngine
                 return _texture;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
         public void LoadImageIntoTexture(Texture2D tex) { if (tex != null) tex.LoadImage(bytes); }
         public void Dispose() { }
 

@@ -12,11 +12,9 @@ namespace UnityEngine.SceneManagement
         readonly int _index;
         internal Scene(string name, int index) { _name = name ?? ""; _index = index >= 0 ? index : Engine.SceneIndex(name); }
         public string name { get { return _name ?? ""; } }
-        public int buildIndex { get { return _index; } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
         public bool isLoaded { get { return _name != null && _name == Engine.activeScene; } }
         public bool IsValid() { return !string.IsNullOrEmpty(_name); }
-        public int rootCount { get { int n = 0; foreach (var r in Engine.Roots) if (r.scene.name == _name) n++; return n; } }
         public GameObject[] GetRootGameObjects() { var l = new System.Collections.Generic.List<GameObject>(); foreach (var r in Engine.Roots) if (r.scene.name == _name) l.Add(r); return l.ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a._name == b._name; }
         public static bool operator !=(Scene a, Scene b) { return a._name != b._name; }
@@ -31,8 +29,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, Scene> activeSceneChanged;
         internal static void RaiseSceneLoaded(Scene s) { try { sceneLoaded?.Invoke(s, LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); } }
 
-        public static int sceneCount { get { return 1; } }
-        public static int sceneCountInBuildSettings { get { return Engine.SceneCount; } }
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene, Engine.activeSceneIndex); }
         public static Scene GetSceneByName(string name) { return new Scene(name, -1); }
         public static Scene GetSceneAt(int index) { return GetActiveScene(); }
