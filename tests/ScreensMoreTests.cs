@@ -126,10 +126,14 @@ public class ScreensMoreTests : Game
 	}
 
 	[Fact]
-	public void AFreshPlayerIsWelcomedByTheFirstTutorialStepWhichGotItClosesForGood()
+	public void AFreshPlayerSkipsTheIntroComicToTheFirstTutorialStepWhichGotItClosesForGood()
 	{
 		StartHome(tutorialDone: false);
-		Assert.True(Active("/Tutorial_script/Background/Tutorial1Panel"));
+		Assert.True(Active("/CanvasScreenComicIntro"));
+		Assert.Equal(Language.GetText("SKIP_INTRO"), TextAt("/CanvasScreenComicIntro/_mySkipButtonText"));
+		Run("tap /CanvasScreenComicIntro/_mySkipButton");
+		Assert.False(Active("/CanvasScreenComicIntro"));
+		Assert.True(RunUntil(() => Active("/Tutorial_script/Background/Tutorial1Panel"), 2f));
 		Assert.Equal("Welcome, future magnate! Let's make some money.", TextAt("/Tutorial_script/Background/Tutorial1Panel/Text"));
 		Assert.Equal("Got it!", TextAt("/Tutorial_script/Background/Tutorial1Panel/PlayButton/Text"));
 		Run("tap /Tutorial_script/Background/Tutorial1Panel/PlayButton");
@@ -144,10 +148,11 @@ public class ScreensMoreTests : Game
 	}
 
 	[Fact]
-	public void TutorialStep18PlaysTheChoiceComicWhoseSkipLeadsToTheTeamChoiceTheAdviserConfirms()
+	public void TheTeamChoiceCostReachedStep18PlaysTheComicWhoseSkipLeadsToTheChoiceTheAdviserConfirmsThenTheEvents()
 	{
-		StartHome();
-		Tutorial_script.instance.ShowTutorialStep(18);   // no present file shows step 18: the game's own call
+		StartHome(setup: () => Tutorial_script.instance.tutorialStepsState[24] = false);
+		AccountManager_Script.TotalAmount = AccountManager_Script.TeamChoiceCost;
+		Assert.True(RunUntil(() => Active("/Tutorial_script/Background/Tutorial18Panel"), 2f));
 		Assert.Equal(Language.GetText("TUTORIAL_STEP18_MSG1"), TextAt("/Tutorial_script/Background/Tutorial18Panel/Text"));
 		Run("tap /Tutorial_script/Background/Tutorial18Panel/PlayButton");
 		Assert.True(Active("/CanvasScreenComicChoice/_page1GO"));
@@ -171,6 +176,11 @@ public class ScreensMoreTests : Game
 		Assert.True(Tutorial_script.instance.CheckStepState(25));
 		Assert.False(Active("/CanvasScreenChoice"));
 		Assert.True(CanvasScreenCanvas_script.Instance.IsActive());
+		// with a side, the events are open: step 24 says so
+		Assert.True(RunUntil(() => Active("/Tutorial_script/Background/Tutorial24Panel"), 2f));
+		Assert.Equal(Language.GetText("TUTORIAL_STEP24_MSG1"), TextAt("/Tutorial_script/Background/Tutorial24Panel/Popup/Text"));
+		Run("tap /Tutorial_script/Background/Tutorial24Panel/CloseButton");
+		Assert.True(Tutorial_script.instance.CheckStepState(24));
 	}
 
 	[Fact]

@@ -17,7 +17,7 @@ public class TutorialTests : Game
 	}
 
 	[Fact]
-	public void AFreshPlayerIsLedFromTheFirstDollarsToTheFirstUpgradeBusinessAndManager()
+	public void AFreshPlayerIsLedFromTheComicAndFirstDollarsToTheUpgradeBusinessManagerMultiplierAndMenu()
 	{
 		Boot();
 		Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading, 10f));
@@ -25,6 +25,15 @@ public class TutorialTests : Game
 		Home.ArrGenerators[0].CurrentTime = 0.2;
 		Home.ArrGeneratorsScript[0].CalWorkCycleTime();
 		Run(Play);
+		// the intro comic's two pages, then the first step
+		Assert.True(Active("/CanvasScreenComicIntro/_page1GO"));
+		Assert.Equal(Language.GetText("COMIC_INTRO_PAGE_1_VIGNETTE_1_1"), TextAt("/CanvasScreenComicIntro/_page1_Vignette1_Bubble1Text"));
+		Run("wait 0.6");
+		Assert.False(Tutorial.IsActive());
+		Run("tap /CanvasScreenComicIntro/_myNextButton");
+		Assert.True(RunUntil(() => Active("/CanvasScreenComicIntro/_page2GO"), 2f));
+		Run("tap /CanvasScreenComicIntro/_myNextButton");
+		Assert.False(Active("/CanvasScreenComicIntro"));
 		TapWhenShown(1, "PlayButton");
 
 		// step 2: the first room tapped four times, its text changing between the cycles
@@ -50,16 +59,34 @@ public class TutorialTests : Game
 		for (int i = 0; i < 3; i++) TapWhenShown(3, "TutorialAction2");
 		Assert.True(Tutorial.CheckStepState(3));
 
-		// step 4 when the second business can be opened, step 5 when the first manager can be hired
+		// what to save for the second business (once), step 4 when it can be opened
+		AccountManager_Script.CurrentAmount = 0;
+		Assert.True(RunUntil(() => Active(Steps + "Tutorial30-Reach30$/CloseButton"), 2f));
+		Assert.Equal(Language.GetText("TUTORIAL_STEP30_MSG1", "60"), TextAt(Steps + "Tutorial30-Reach30$/Popup/Text"));
+		Run("tap " + Steps + "Tutorial30-Reach30$/CloseButton", "wait 0.6");
+		Assert.False(Tutorial.IsActive());
 		AccountManager_Script.CurrentAmount = Home.ArrGenerators[1].CurrentCost;
 		Assert.True(RunUntil(() => Tutorial.IsActive(), 2f));
 		Assert.Equal(Language.GetText("TUTORIAL_STEP4_MSG1", Language.GetText("BUSINESS_WORLD_0_1_NAME")), TextAt(Steps + "Tutorial4Panel/Popup/Text"));
 		TapWhenShown(4, "TutorialAction");
 		Assert.True(Home.ArrGenerators[1].Active);
+		// then the manager: what to save, and step 5 when he can be hired
+		Assert.True(RunUntil(() => Active(Steps + "Tutorial31-GetSupervisor/CloseButton"), 2f));
+		Run("tap " + Steps + "Tutorial31-GetSupervisor/CloseButton");
 		AccountManager_Script.CurrentAmount += Home.ArrGenerators[0].SupervisorCost;
 		TapWhenShown(5, "TutorialAction");
 		Assert.True(Home.ArrGenerators[0].SupervisorActive);
 		Assert.True(Tutorial.CheckStepState(5));
+
+		// step 6 turns the multiplier to MAX; what to save for the first cash upgrade, then step 7 opens the menu
+		TapWhenShown(6, "TutorialAction");
+		Assert.Equal("MAX", TextAt("/Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster/Text"));
+		AccountManager_Script.CurrentAmount = 0;
+		Assert.True(RunUntil(() => Active(Steps + "Tutorial32-CashUpgrades/CloseButton"), 2f));
+		Run("tap " + Steps + "Tutorial32-CashUpgrades/CloseButton");
+		AccountManager_Script.CurrentAmount = Home.ArrUpgradesScript[0].BuyableElement.Cost;
+		TapWhenShown(7, "TutorialAction");
+		Assert.True(CanvasScreenMenu_script.Instance.IsActive());
 		Assert.False(Tutorial.IsActive());
 	}
 
@@ -97,5 +124,51 @@ public class TutorialTests : Game
 		Assert.True(Tutorial.CheckStepState(11));
 		Assert.True(CanvasScreenSellEmpire_script.Instance.IsActive());
 		Assert.False(CanvasScreenMenu_script.Instance.IsActive());
+	}
+
+	[Fact]
+	public void FourManagersLeadToTheTimeTravelTheLastObjectiveToTheSidesAndANewLevelToItsWelcome()
+	{
+		StartHome(setup: () => { foreach (int step in new[] { 20, 21, 22, 23 }) Tutorial.tutorialStepsState[step] = false; });
+		AccountManager_Script.CurrentAmount = 1e6;
+		for (int i = 0; i < 4; i++)
+		{
+			if (i > 0) Home.ArrGeneratorsScript[i].BuyGenerator();
+			Home.ArrGeneratorsScript[i].BuySupervisor();
+		}
+		// step 20: to the menu, to the investments, then the 24 hours' travel bought
+		Assert.True(RunUntil(() => Active(Steps + "Tutorial20Panel/ActionButton"), 2f));
+		Assert.Equal(Language.GetText("TUTORIAL_STEP20_MSG1"), TextAt(Steps + "Tutorial20Panel/Popup/Text"));
+		Run("wait 0.2", "tap " + Steps + "Tutorial20Panel/ActionButton");
+		Assert.True(RunUntil(() => CanvasScreenMenu_script.Instance.IsActive() && Active(Steps + "Tutorial20Panel/ActionButton"), 2f));
+		Run("wait 0.2", "tap " + Steps + "Tutorial20Panel/ActionButton");
+		Assert.True(RunUntil(() => CanvasScreenShop_script.Instance.IsActive() && Active(Steps + "Tutorial20Panel/ActionButton"), 2f));
+		double cash = AccountManager_Script.CurrentAmount;
+		Run("wait 0.2", "tap " + Steps + "Tutorial20Panel/ActionButton");
+		Assert.True(Tutorial.CheckStepState(20));
+		Assert.True(AccountManager_Script.CurrentAmount > cash);   // a day of the managers' work
+
+		// the last objective met: step 21 shows the sides still locked, step 22 what it takes
+		Run("tap /CanvasScreenShop/ButtonClose");
+		AccountManager_Script.TotalAmount = 3e9;
+		TapWhenShown(21, "PlayButton");
+		Assert.True(Active("/CanvasScreenChoice/Locked"));
+		TapWhenShown(22, "PlayButton");
+		Assert.True(Tutorial.CheckStepState(22));
+		Run("tap /CanvasScreenChoice/ButtonClose");
+
+		// the next business level: its welcome, then its first room at work
+		PData.Team = Renmera_script.TEAM.BUSINESS;
+		AccountManager_Script.TotalAmount = 2e14;
+		Run("wait 1.1", "tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonProfile", "wait 1.1");
+		const string next = "/CanvasScreenBusiness/_myBusinessScrollTR/Business1/";
+		Run("tap " + next + "Locked/ButtonGo");
+		Assert.True(RunUntil(() => Active(next + "Prix/ButtonCollect"), 5f));
+		Run("tap " + next + "Prix/ButtonCollect", "tap /CanvasScreenBusiness/_myButtonClose");
+		Assert.True(RunUntil(() => Active(Steps + "WelcomeLvl1_2/ButtonOK"), 2f));
+		Assert.Equal(Language.GetText("TUTORIAL_WELCOME_LVL1_1_LEGAL"), TextAt(Steps + "WelcomeLvl1_2/Text"));
+		Run("tap " + Steps + "WelcomeLvl1_2/ButtonOK");
+		Assert.True(Tutorial.CheckStepState(23));
+		Assert.False(Tutorial.IsActive());
 	}
 }

@@ -147,11 +147,22 @@ namespace MagnatePlayer
 			for (int step = 2; step <= 5; step++)
 				TutorialStep(tutorial, step, "Popup/Text", step == 3 ? new[] { "TutorialAction1", "TutorialAction2" } : new[] { "TutorialAction" });
 			tutorial.Tutorial3Action2.SetActive(false);
+			TutorialStep(tutorial, 6, "Popup/Text", "TutorialAction");   // the multiplier button
+			TutorialStep(tutorial, 7, "Popup/Text", "TutorialAction");   // the menu button
 			tutorial.SubStepBlockingPanel = tutorial.transform.Find("Background/SubStepBlockingPanel").gameObject;
 			tutorial.SubStepBlockingPanel.SetActive(false);
-			foreach (int step in new[] { 8, 9, 10, 11, 18, 22, 27, 28, 29 }) TutorialStep(tutorial, step);
+			foreach (int step in new[] { 8, 9, 10, 11, 18, 21, 22, 27, 28, 29 }) TutorialStep(tutorial, step);
+			// the welcome to business level 1-3 (steps 23, 12, 13): Background/WelcomeLvlN_2, its Text, its ButtonOK
+			foreach (int step in new[] { 23, 12, 13 })
+			{
+				Transform welcome = tutorial.transform.Find("Background/WelcomeLvl" + (step == 23 ? 1 : step - 10) + "_2");
+				typeof(Tutorial_script).GetField("Tutorial" + step + "Panel_2").SetValue(tutorial, welcome.gameObject);
+				typeof(Tutorial_script).GetField("Tutorial" + step + "Text_2").SetValue(tutorial, welcome.Find("Text").GetComponent<Text>());
+				welcome.Find("ButtonOK").GetComponent<Button>().onClick.AddListener(() => tutorial.ActionStepTutorial("flag_t" + step));
+				welcome.gameObject.SetActive(false);
+			}
 			// the panels the script finds by path are closed until their step opens them
-			foreach (string panel in new[] { "Tutorial20Panel", "Tutorial24Panel", "Tutorial30-Reach30$", "Tutorial31-GetSupervisor", "Tutorial32-CashUpgrades", "Tutorial39Panel", "Tutorial40Panel", "WelcomeLvl1_2" })
+			foreach (string panel in new[] { "Tutorial20Panel", "Tutorial24Panel", "Tutorial30-Reach30$", "Tutorial31-GetSupervisor", "Tutorial32-CashUpgrades", "Tutorial39Panel", "Tutorial40Panel" })
 				tutorial.transform.Find("Background/" + panel).gameObject.SetActive(false);
 			Root<CanvasScreenSceneSplash>();
 			Root<CanvasScreenConfirm_script>();

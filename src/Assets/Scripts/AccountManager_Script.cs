@@ -385,7 +385,8 @@ public class AccountManager_Script : MonoBehaviour
         }
         else if (!Tutorial_script.instance.CheckStepState(1))
         {
-            Tutorial_script.instance.ShowTutorialStep(1);
+            //A new player: the intro comic, then the tutorial's first step
+            CanvasScreenComicIntro_script.Instance.Play();
         }
 
         if (LiveOpsController.instance != null)
@@ -783,17 +784,18 @@ public class AccountManager_Script : MonoBehaviour
             Tutorial_script.instance.GetQuestStep();
     }
 
-    //The first home steps of the tutorial, one after another, each once the player can do what it asks
+    //The home steps of the tutorial, one after another, each once the player can do what it asks
     private void CheckTutorialSteps()
     {
         Tutorial_script tutorial = Tutorial_script.instance;
-        if (!_gameStarted || tutorial.IsActive() || !CanvasScreenCanvas_script.Instance.IsActive())
+        if (!_gameStarted || tutorial.IsActive() || !CanvasScreenCanvas_script.Instance.IsActive() || CanvasScreenComicIntro_script.Instance.IsActive())
             return;
-        if (!tutorial.CheckStepState(2))
-        {
-            if (tutorial.CheckStepState(1))
-                tutorial.ShowTutorialStep(2);
-        }
+        int level = _MainController.PData.BusinessLevel;
+        int welcomeStep = level == 1 ? 23 : 10 + level;   //the welcome to business level 1 is step 23, to level 2-7 step 12-17
+        if (!tutorial.CheckStepState(1))
+            tutorial.ShowTutorialStep(1);
+        else if (!tutorial.CheckStepState(2))
+            tutorial.ShowTutorialStep(2);
         else if (!tutorial.CheckStepState(3))
         {
             //the first upgrade once affordable, then a tap on the room each time it stops
@@ -801,15 +803,44 @@ public class AccountManager_Script : MonoBehaviour
                 tutorial.ShowTutorialStep(3);
         }
         else if (!tutorial.CheckStepState(4) && !ArrGenerators[1].Active)
-        {
-            if (CurrentAmount >= ArrGenerators[1].CurrentCost)
-                tutorial.ShowTutorialStep(4);
-        }
+            ShowTutorialStepOrSaving(4, ArrGenerators[1].CurrentCost, 30);
         else if (!tutorial.CheckStepState(5) && !ArrGenerators[0].SupervisorActive)
+            ShowTutorialStepOrSaving(5, ArrGenerators[0].SupervisorCost, 31);
+        else if (!tutorial.CheckStepState(6))
+            tutorial.ShowTutorialStep(6);
+        else if (!tutorial.CheckStepState(7))
+            ShowTutorialStepOrSaving(7, ArrUpgradesScript[0].BuyableElement.Cost, 32);   //the menu, once its first cash upgrade can be paid
+        else if (level > 0 && !tutorial.CheckStepState(welcomeStep))
+            tutorial.ShowTutorialStep(welcomeStep);
+        else if (!tutorial.CheckStepState(20))
         {
-            if (CurrentAmount >= ArrGenerators[0].SupervisorCost)
-                tutorial.ShowTutorialStep(5);
+            //the time travel once four managers run their rooms (objective 5)
+            if (Array.FindAll(ArrGenerators, g => g.SupervisorActive).Length >= 4)
+                tutorial.ShowTutorialStep(20);
         }
+        else if (!tutorial.CheckStepState(21))
+        {
+            //the team choice to aim at once the last objective is met
+            if (TotalAmount >= 3000000000)
+                tutorial.ShowTutorialStep(21);
+        }
+        else if (_MainController.PData.Team == Renmera_script.TEAM.NONE)
+        {
+            //the comic and the choice of a side, once it can be paid
+            if (TotalAmount >= TeamChoiceCost)
+                tutorial.ShowTutorialStep(18);
+        }
+        else if (!tutorial.CheckStepState(24))
+            tutorial.ShowTutorialStep(24);   //the events, open to a player with a team
+    }
+
+    //STEP once the player has COST, before it the step SAVINGSTEP telling what to save (once)
+    private void ShowTutorialStepOrSaving(int step, double cost, int savingStep)
+    {
+        if (CurrentAmount >= cost)
+            Tutorial_script.instance.ShowTutorialStep(step);
+        else if (!Tutorial_script.instance.CheckStepState(savingStep))
+            Tutorial_script.instance.ShowTutorialStep(savingStep);
     }
 
     //Bonds that selling the empire now would give
