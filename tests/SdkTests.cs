@@ -124,75 +124,60 @@ public class SdkTests : Game
 		Assert.False(MainController.instance.doingIAP);
 	}
 
+	// The store pays (the test's own call), but the server validates each receipt before anything is given, and the
+	// stand-in refuses every one: neither a diamond pack nor the server's shop offer priced in money (IAP_TIER10,
+	// shown from the second day played, registered with the store when it arrives) gives anything.
 	[Fact]
-	public void APaidDiamondPackCreditsItsDiamondsOnce()
+	public void APaidPurchaseWhoseReceiptTheServerRefusesGivesNothing()
 	{
 		StartAtHome();
-		PData.Profile.userdata.diamonds = 7;
-		int reward = InAppPurchasesUnity.instance.shopItems.First(i => i.identifier == "com.galrenix.mag.diamonds10").rewardNum;
-		Run("tap /Canvas/BottomPanelButtons/ShopSection/ShopButton");
-
-		FakeStore.PayNextPurchases = true;
-		Run("tap " + Shop + "PanelD115/Button", "wait 0.3");
-		Assert.Equal(7 + reward, PData.Profile.userdata.diamonds);
-		Assert.Equal((7 + reward).ToString(), TextAt("/CanvasScreenShop/Title/Diamonds/CurrentDiamondsText"));
-		Assert.Contains(reward.ToString(), TextAt("/CanvasScreenMessage/ImageMessage/TextMessage"));
-
-		// Nothing is left pending to be given again, and the save keeps the diamonds.
-		InAppPurchasesUnity.instance.CheckPendingIAPs();
-		Assert.Equal(7 + reward, PData.Profile.userdata.diamonds);
-		Assert.Empty(PData.pendingIAP);
-		Restart();
-		Assert.Equal(7 + reward, PData.Profile.userdata.diamonds);
-	}
-	// The server's shop offer (IAP_TIER10, shown from the second day played) arrives after the store was
-	// initialised at boot: its product is registered then, so buying it reaches the store.
-	[Fact]
-	public void ALiveOpPricedInMoneyReachesTheStoreAndGivesItsRewardsOnceWhenPaid()
-	{
-		StartAtHome();
-		// A player on the second day, past the unconditioned offer: the next refresh of the live ops gives the shop offer.
 		PData.Profile.userdata.liveop_daysplayer = 2;
 		if (!PData.LiveOpsDone.Contains("LO_MAIN_INVESTMENT")) PData.LiveOpsDone.Add("LO_MAIN_INVESTMENT");
 		PData.LiveOpCurrentTime = 0;
 		MainController.instance.BackEnd.GetLiveOps();
 		Assert.True(RunUntil(() => PData.LiveOpCurrentID == "LO_MAIN_SHOP" && InAppPurchasesUnity.instance.ShopLiveOpPrice.ContainsKey("com.galrenix.mag.liveop1"), 10f));
 		PData.Profile.userdata.diamonds = 7;
+		int chips = PData.Profile.userdata.chips;
 		Run("tap /Canvas/BottomPanelButtons/ShopSection/ShopButton");
 		LiveOpElementGUI card = CanvasScreenShop_script.Instance.GetLiveOpGUI();
-		Assert.True(card._btnBuy.IsActive());
 		Assert.Equal("$9.99", card._txtPrice.text);
 
-		// The store declines: the failed-purchase message, nothing given.
-		var logged = new System.Collections.Generic.List<string>();
-		System.Action<string, string, LogType> log = (message, stack, type) => logged.Add(message);
-		Application.logMessageReceived += log;
-		try
-		{
-			card._btnBuy.OnPointerClick(null);
-			Run("wait 0.3");
-		}
-		finally
-		{
-			Application.logMessageReceived -= log;
-		}
-		Assert.Contains(logged, m => m.Contains("IAP purchase failed: com.galrenix.mag.liveop1 PaymentDeclined"));
-		Assert.True(Active("/CanvasScreenMessage/ImageMessage"));
-		Assert.Equal(7, PData.Profile.userdata.diamonds);
-		Assert.False(PData.LiveOpCurrentBuyed);
-		Assert.False(MainController.instance.doingIAP);
-
-		// Paid: 500 diamonds and 50 chips, once.
-		int chips = PData.Profile.userdata.chips;
 		FakeStore.PayNextPurchases = true;
+		Run("tap " + Shop + "PanelD115/Button");
+		Assert.True(RunUntil(() => !MainController.instance.doingIAP, 5f));
+		Assert.True(Active("/CanvasScreenMessage/ImageMessage"));
 		Run("tap /CanvasScreenMessage/ImageMessage/ButtonYes", "tap /Canvas/BottomPanelButtons/ShopSection/ShopButton");
 		card._btnBuy.OnPointerClick(null);
-		Run("wait 0.3");
-		Assert.Equal(507, PData.Profile.userdata.diamonds);
-		Assert.Equal(chips + 50, PData.Profile.userdata.chips);
-		Assert.True(PData.LiveOpCurrentBuyed);
-		InAppPurchasesUnity.instance.CheckPendingIAPs();
-		Assert.Equal(507, PData.Profile.userdata.diamonds);
+		Assert.True(RunUntil(() => !MainController.instance.doingIAP, 5f));
+		Assert.True(Active("/CanvasScreenMessage/ImageMessage"));
+
+		Assert.Equal(7, PData.Profile.userdata.diamonds);
+		Assert.Equal(chips, PData.Profile.userdata.chips);
+		Assert.False(PData.LiveOpCurrentBuyed);
 		Assert.Empty(PData.pendingIAP);
+	}
+
+	// Paid while the network is down: the purchase waits, nothing given, until the game comes back with the server.
+	[Fact]
+	public void APurchasePaidOfflineWaitsForTheServersAnswer()
+	{
+		StartServer();
+		StartHome();
+		Assert.True(RunUntil(() => MainController.instance.InternetAvailable && InAppPurchasesUnity.instance.shopItems != null, 10f));
+		int diamonds = PData.Profile.userdata.diamonds;
+		Run("wait 1.5", "tap /Canvas/BottomPanelButtons/ShopSection/ShopButton");	// the shop closes itself once started
+		System.Environment.SetEnvironmentVariable("MAGNATE_SERVER", "http://127.0.0.1:1/");
+		Assert.True(RunUntil(() => !MainController.instance.InternetAvailable, 6f));
+		FakeStore.PayNextPurchases = true;
+		Run("tap " + Shop + "PanelD115/Button", "wait 0.3");
+		Assert.Single(PData.pendingIAP);
+		Assert.False(MainController.instance.doingIAP);
+
+		System.Environment.SetEnvironmentVariable("MAGNATE_SERVER", Server.BaseUrl);
+		Assert.True(RunUntil(() => MainController.instance.InternetAvailable, 6f));
+		AccountManager_Script.instance.OnApplicationPause(false);
+		Assert.True(RunUntil(() => PData.pendingIAP.Count == 0, 5f));
+		Assert.True(Active("/CanvasScreenMessage/ImageMessage"));
+		Assert.Equal(diamonds, PData.Profile.userdata.diamonds);
 	}
 }

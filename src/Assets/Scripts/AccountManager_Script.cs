@@ -192,6 +192,7 @@ public class AccountManager_Script : MonoBehaviour
             if (!_MainController.doingIAP && !_MainController.doingAd)
             {
                 CheckTime();
+                InAppPurchasesUnity.instance.CheckPendingIAPs();
             }
         }
     }

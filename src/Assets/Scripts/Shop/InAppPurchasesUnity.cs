@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 // In-app purchases through Unity IAP: the six diamond packs of the shop (CanvasScreenShop_script / CSShop)
 // and the live-op offers paid with real money (LiveOp.price.iap_id). A paid purchase is kept in
-// PData.pendingIAP (transaction id -> product id) until its reward has been given, so that a purchase
-// the game could not deliver at once is delivered later by CheckPendingIAPs.
+// PData.pendingIAP (transaction id -> product id) until the server has validated its receipt and its reward
+// has been given, so that a purchase the server could not check at once is checked later by CheckPendingIAPs.
 public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 
 	public static InAppPurchasesUnity instance;
@@ -238,15 +238,40 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		}
 		pdata.pendingIAP[transaction] = productId;
 
-		if (Deliver(transaction, productId)) {
-			FinishPurchaseFlow();
-			return PurchaseProcessingResult.Complete;
-		}
-
-		// Kept for CheckPendingIAPs: the store is told once the reward has been given.
+		// Kept until the server has validated its receipt and the reward has been given; then the store is told.
 		_pendingProducts[transaction] = product;
-		FinishPurchaseFlow();
+		ValidateReceipt(transaction);
 		return PurchaseProcessingResult.Pending;
+	}
+
+	// The server checks the receipt: accepted, the reward is given and the receipt recorded; refused, nothing is
+	// given and the purchase is dropped; unanswered (offline), it stays pending for CheckPendingIAPs.
+	private void ValidateReceipt(string transaction) {
+		Product product = _pendingProducts[transaction];
+		MainController.instance.BackEnd.ValidateReceipt(product.definition.id, transaction, product.receipt, (bool? accepted) => {
+			FinishPurchaseFlow();
+			if (!MainController.instance.PData.pendingIAP.ContainsKey(transaction)) {
+				return;	// already given or dropped by an earlier answer
+			}
+			if (accepted == null) {
+				ConsoleOutPut("[IAP] receipt of " + transaction + " not validated yet");
+				return;
+			}
+			if (accepted.Value) {
+				if (!Deliver(transaction, product.definition.id)) {
+					return;
+				}
+				MainController.instance.BackEnd.AddIAPReceipt(product.definition.id, transaction, product.receipt, (double)product.metadata.localizedPrice, product.metadata.isoCurrencyCode);
+			}
+			else {
+				MainController.instance.PData.pendingIAP.Remove(transaction);
+				Renmera_script.PopupAndLogError("no_operation", "IAP receipt refused: " + product.definition.id + ", transaction " + transaction);
+			}
+			_pendingProducts.Remove(transaction);
+			if (_storeController != null) {
+				_storeController.ConfirmPendingPurchase(product);
+			}
+		});
 	}
 
 	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason) {
@@ -327,26 +352,18 @@ public class InAppPurchasesUnity : MonoBehaviour, IStoreListener {
 		pdata.Profile.userdata.liveop_whenspent = Renmera_script.GetSecondsNow();
 	}
 
-	/// <summary>Gives the rewards of the purchases that were paid but not delivered yet (PData.pendingIAP).</summary>
+	/// <summary>Validates again the purchases that were paid but not delivered yet (PData.pendingIAP). Those of an earlier
+	/// start come back from the store through ProcessPurchase.</summary>
 	public void CheckPendingIAPs() {
 		MainController main = MainController.instance;
 		if (main == null || main.PData == null || main.PData.pendingIAP == null || main.PData.pendingIAP.Count == 0) {
 			return;
 		}
 
-		List<KeyValuePair<string, string>> pending = new List<KeyValuePair<string, string>>(main.PData.pendingIAP);
+		List<string> pending = new List<string>(main.PData.pendingIAP.Keys);
 		for (int i = 0; i < pending.Count; i++) {
-			string transaction = pending[i].Key;
-			if (!Deliver(transaction, pending[i].Value)) {
-				continue;
-			}
-
-			Product product;
-			if (_pendingProducts.TryGetValue(transaction, out product)) {
-				_pendingProducts.Remove(transaction);
-				if (_storeController != null) {
-					_storeController.ConfirmPendingPurchase(product);
-				}
+			if (_pendingProducts.ContainsKey(pending[i])) {
+				ValidateReceipt(pending[i]);
 			}
 		}
 	}

@@ -245,7 +245,6 @@ namespace RalreTro.ClientModels{
         public string productid;
         public string transactionid;
         public string receipt;
-        public string store;
     }
 
     //---------- Configuration

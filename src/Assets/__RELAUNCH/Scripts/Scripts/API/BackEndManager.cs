@@ -1078,6 +1078,25 @@ public class BackEndManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Asks the server to validate a purchase's receipt: true accepted, false refused, null when it can't answer now.
+	/// </summary>
+	public void ValidateReceipt(string productId, string transactionId, string receipt, Action<bool?> callback)
+	{
+		AddItemCall(RalreTroAPIRequests.CallFunctions.VALIDATE_RECEIPT, new ValidateReceiptRequest { productid = productId, transactionid = transactionId, receipt = receipt }, (object result) =>
+		{
+			callback(result is CommonResult ? IsOK(result) : (bool?)null);
+		}, (BackEndError error) => callback(null));
+	}
+
+	/// <summary>
+	/// Records a validated purchase with the player's receipts.
+	/// </summary>
+	public void AddIAPReceipt(string productId, string transactionId, string receipt, double price, string currency)
+	{
+		AddItemCall(RalreTroAPIRequests.CallFunctions.ADD_IAP_RECEIPT, new AddIAPReceiptRequest { productid = productId, transactionid = transactionId, receipt = receipt, price = price, currency = currency }, (object result) => { });
+	}
+
+	/// <summary>
 	/// Tells the server the player bought the live op.
 	/// </summary>
 	public void BuyLiveOp(string liveOpId)
