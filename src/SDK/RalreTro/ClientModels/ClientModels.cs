@@ -268,9 +268,6 @@ namespace RalreTro.ClientModels{
     public class AppConfiguration : BackEndResultCommon
     {
         public string version;
-        public string minversion;
-        public bool maintenance;
-        public string storeurl;
     }
     [Serializable]
     public class ShopInvestmentsResult : BackEndResultCommon
@@ -297,7 +294,6 @@ namespace RalreTro.ClientModels{
     {
         public string deviceid;
         public string platform;
-        public string pushtoken;
     }
     [Serializable]
     public class UpdateFirstPlay : BackEndRequestCommon
