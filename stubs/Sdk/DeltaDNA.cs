@@ -15,9 +15,7 @@ namespace DeltaDNA
     {
         public bool DebugMode;
         public bool OnFirstRunSendNewPlayerEvent = true;
-        public bool OnInitSendClientDeviceEvent = true;
         public bool OnInitSendGameStartedEvent = true;
-        public bool UseEventStore = true;
     }
 
     /// <summary>A bag of named parameters, the base of products and event parameters.</summary>
@@ -29,12 +27,6 @@ namespace DeltaDNA
         {
             dict[key] = value;
             return this;
-        }
-
-        public object GetParam(string key)
-        {
-            object value;
-            return dict.TryGetValue(key, out value) ? value : null;
         }
 
         /// <summary>The parameters as plain dictionaries and lists, nested Params expanded.</summary>
@@ -129,11 +121,6 @@ namespace DeltaDNA
             return this;
         }
 
-        public object GetParam(string key)
-        {
-            return parameters.GetParam(key);
-        }
-
         public Dictionary<string, object> AsDictionary()
         {
             return new Dictionary<string, object>
@@ -180,9 +167,6 @@ namespace DeltaDNA
         public string ClientVersion { get; set; }
         public string UserID { get; private set; }
         public string SessionID { get; private set; }
-        public string EnvironmentKey { get; private set; }
-        public string CollectURL { get; private set; }
-        public string EngageURL { get; private set; }
         public bool HasStarted { get; private set; }
 
         /// <summary>Every event recorded since the program started, oldest first.</summary>
@@ -195,10 +179,6 @@ namespace DeltaDNA
 
         public void StartSDK(string envKey, string collectURL, string engageURL, string userID)
         {
-            EnvironmentKey = envKey;
-            CollectURL = collectURL;
-            EngageURL = engageURL;
-
             bool newPlayer = false;
             if (string.IsNullOrEmpty(userID))
             {
@@ -229,15 +209,6 @@ namespace DeltaDNA
         public void NewSession()
         {
             SessionID = Guid.NewGuid().ToString();
-        }
-
-        public void StopSDK()
-        {
-            if (HasStarted)
-            {
-                RecordEvent(new GameEvent("gameEnded"));
-                HasStarted = false;
-            }
         }
 
         public DDNA RecordEvent(GameEvent gameEvent)

@@ -13,9 +13,6 @@ using UnityEngine;
 public static class IronSourceAdUnits
 {
     public const string REWARDED_VIDEO = "rewardedvideo";
-    public const string INTERSTITIAL = "interstitial";
-    public const string OFFERWALL = "offerwall";
-    public const string BANNER = "banner";
 }
 
 /// <summary>The placement a rewarded video was shown for, with the reward it grants.</summary>
@@ -58,10 +55,6 @@ public class IronSourceError
         description = errorDescription;
     }
 
-    public int getErrorCode() { return code; }
-    public int getCode() { return code; }
-    public string getDescription() { return description; }
-
     public override string ToString()
     {
         return code + " : " + description;
@@ -88,7 +81,7 @@ public static class IronSourceEvents
     internal static void RaiseShowFailed(IronSourceError error) { Action<IronSourceError> h = onRewardedVideoAdShowFailedEvent; if (h != null) h(error); }
 }
 
-/// <summary>The SDK agent: <c>IronSource.Agent.init(appKey)</c>, <c>showRewardedVideo()</c>...</summary>
+/// <summary>The SDK agent: <c>IronSource.Agent.init(appKey, adUnits)</c>, <c>showRewardedVideo(placementName)</c>...</summary>
 public class IronSource
 {
     public const string DEFAULT_PLACEMENT = "DefaultRewardedVideo";
@@ -105,25 +98,13 @@ public class IronSource
 
     private readonly object gate = new object();
     private readonly HashSet<Timer> timers = new HashSet<Timer>();
-    private string appKey;
     private readonly HashSet<string> adUnits = new HashSet<string>();
-    private string userId;
     private bool initialised;
     private bool showing;
-    private int shownCount;
-
-    /// <summary>Number of rewarded videos that played to their reward.</summary>
-    public int RewardedVideosShown { get { return shownCount; } }
-
-    public void init(string appKey)
-    {
-        init(appKey, IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.INTERSTITIAL, IronSourceAdUnits.OFFERWALL, IronSourceAdUnits.BANNER);
-    }
 
     public void init(string appKey, params string[] adUnits)
     {
         bool first = !initialised;
-        this.appKey = appKey;
         if (adUnits != null)
         {
             foreach (string unit in adUnits)
@@ -138,11 +119,7 @@ public class IronSource
         }
     }
 
-    public void setUserId(string id) { userId = id; }
-    public string getAdvertiserId() { return userId ?? string.Empty; }
-    public void validateIntegration() { Debug.Log("[IronSource] integration: stand-in, no ad networks"); }
-    public void shouldTrackNetworkState(bool track) { }
-    public void setConsent(bool consent) { }
+    public void setUserId(string id) { }
     public void onApplicationPause(bool isPaused) { Debug.Log("[IronSource] application " + (isPaused ? "paused" : "resumed")); }
 
     public bool isRewardedVideoAvailable()
@@ -150,16 +127,9 @@ public class IronSource
         return initialised && adUnits.Contains(IronSourceAdUnits.REWARDED_VIDEO) && TestRewardedVideoAvailable && !showing;
     }
 
-    public bool isRewardedVideoPlacementCapped(string placementName) { return false; }
-
     public IronSourcePlacement getPlacementInfo(string placementName)
     {
         return new IronSourcePlacement(string.IsNullOrEmpty(placementName) ? DEFAULT_PLACEMENT : placementName, "Virtual Item", 1);
-    }
-
-    public void showRewardedVideo()
-    {
-        showRewardedVideo(DEFAULT_PLACEMENT);
     }
 
     public void showRewardedVideo(string placementName)
@@ -191,7 +161,6 @@ public class IronSource
         After(RewardedVideoSeconds, () =>
         {
             showing = false;
-            shownCount++;
             Debug.Log("[IronSource] rewarded video '" + placement.getPlacementName() + "' watched, reward " + placement.getRewardAmount() + " " + placement.getRewardName());
             IronSourceEvents.RaiseEnded();
             IronSourceEvents.RaiseRewarded(placement);

@@ -12,7 +12,6 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        static readonly List<string> sceneNames = new List<string>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -24,18 +23,11 @@ namespace UnityEngine
         static int buildDepth;
         static bool inFrame, loading;
         static string pendingScene;
-        static AsyncOperation pendingSceneOp;
         static float lastFrameTime = -1f;
-        internal static string activeScene = "";
-        internal static int activeSceneIndex = -1;
-
-        /// <summary>Set by Application.Quit; the host reads it.</summary>
-        public static bool QuitRequested { get; internal set; }
 
         // ---------------- host API ----------------
         public static void RegisterScene(string name, Action build)
         {
-            if (!sceneBuilders.ContainsKey(name)) sceneNames.Add(name);
             sceneBuilders[name] = build;
         }
 
@@ -55,7 +47,6 @@ namespace UnityEngine
                 float dt = lastFrameTime < 0 ? 1f / 30f : now - lastFrameTime;
                 lastFrameTime = now;
                 dt = Math.Max(0f, Math.Min(dt, Time.maximumDeltaTime));
-                Time.unscaledDeltaTime = dt;
                 Time.deltaTime = dt * Time.timeScale;
                 Time.frameCount++;
                 Input.BeginFrame();
@@ -125,9 +116,7 @@ namespace UnityEngine
             foreach (var c in coroutines) c.done = true;
             coroutines.Clear(); destroyQueue.Clear();
             while (posted.TryDequeue(out _)) { }
-            pendingScene = null; pendingSceneOp = null; buildDepth = 0; inFrame = false; loading = false;
-            activeScene = ""; activeSceneIndex = -1; lastFrameTime = -1f;
-            QuitRequested = false;
+            pendingScene = null; buildDepth = 0; inFrame = false; loading = false; lastFrameTime = -1f;
             Time.timeScale = 1f;
             Input.Reset();
             PlayerPrefs.Reload();
@@ -154,19 +143,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { Input.pendingKeys.Add(key); }
 
         // ---------------- scenes ----------------
-        internal static int SceneIndex(string name) { return sceneNames.IndexOf(name); }
-        internal static string SceneName(int index) { return index >= 0 && index < sceneNames.Count ? sceneNames[index] : null; }
-        internal static int SceneCount { get { return sceneNames.Count; } }
-
-        internal static AsyncOperation LoadSceneAsync(string name)
-        {
-            var op = new AsyncOperation();
-            pendingSceneOp = op;
-            pendingScene = name;
-            if (!inFrame && !loading) { pendingScene = null; DoLoadScene(name); }
-            return op;
-        }
-
         static void DoLoadScene(string name)
         {
             if (name == null || !sceneBuilders.TryGetValue(name, out var build))
@@ -178,18 +154,13 @@ namespace UnityEngine
             try
             {
                 foreach (var r in roots.ToArray()) if (!r.dontDestroyOnLoad && !r.destroyed) DestroyNow(r, true);
-                activeScene = name;
-                activeSceneIndex = sceneNames.IndexOf(name);
-                Time.levelLoadTime = Time.time;
                 buildDepth++;
                 try { build(); }
                 catch (Exception e) { Debug.LogException(e); }
                 finally { EndBuild(); }
             }
             finally { loading = false; }
-            var op = pendingSceneOp; pendingSceneOp = null;
-            if (op != null) op.Complete();
-            SceneManagement.SceneManager.RaiseSceneLoaded(new SceneManagement.Scene(name, activeSceneIndex));
+            SceneManagement.SceneManager.RaiseSceneLoaded(new SceneManagement.Scene(name));
             if (pendingScene != null && !inFrame) { var s = pendingScene; pendingScene = null; DoLoadScene(s); }
         }
 
@@ -206,7 +177,7 @@ namespace UnityEngine
         }
 
         // ---------------- objects ----------------
-        internal static void AddRoot(GameObject go) { go.sceneName = activeScene; roots.Add(go); }
+        internal static void AddRoot(GameObject go) { roots.Add(go); }
         internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
         internal static int RootIndex(GameObject go) { return roots.IndexOf(go); }
         internal static GameObject FindOrCreateRoot(string name)
@@ -423,93 +394,6 @@ namespace UnityEngine
             return go.transform;
         }
 
-        // ---------------- Instantiate ----------------
-        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-
-        internal static Object Clone(Object original, Transform parent)
-        {
-            if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return CloneTree(go, parent);
-            if (original is Component comp)
-            {
-                var g = CloneTree(comp.gameObject, parent);
-                int i = comp.gameObject.components.IndexOf(comp);
-                return g.components[i];
-            }
-            var o = (Object)memberwiseClone.Invoke(original, null);
-            o.ResetIdentity();
-            o.name = original.name + "(Clone)";
-            return o;
-        }
-
-        static GameObject CloneTree(GameObject src, Transform parent)
-        {
-            var map = new Dictionary<Object, Object>();
-            var created = new List<MonoBehaviour>();
-            var root = CopyTree(src, parent, map, created);
-            root.name = src.name + "(Clone)";
-            foreach (var pair in map.ToArray()) if (pair.Key is Component && !(pair.Key is Transform)) Remap((Component)pair.Value, map);
-            if (buildDepth > 0) { foreach (var mb in created) { mb.pendingBuild = true; pendingWake.Add(mb); } }
-            else if (root.activeInHierarchy) ActiveChanged(root, true);
-            return root;
-        }
-
-        static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<MonoBehaviour> created)
-        {
-            var g = new GameObject(src.name) { tag = src.tag, layer = src.layer };
-            if (!src.activeSelf) g.SetActive(false);
-            map[src] = g; map[src.transform] = g.transform;
-            var s = (RectTransform)src.transform; var d = (RectTransform)g.transform;
-            d.localPosition = s.localPosition; d.localRotation = s.localRotation; d.localScale = s.localScale;
-            d.anchorMin = s.anchorMin; d.anchorMax = s.anchorMax; d.pivot = s.pivot; d.sizeDelta = s.sizeDelta;
-            if (parent != null) g.transform.SetParent(parent, false);
-            foreach (var c in src.components.ToArray())
-            {
-                if (c is Transform || c.destroyed) continue;
-                var copy = (Component)memberwiseClone.Invoke(c, null);
-                copy.ResetIdentity();
-                copy.gameObject = g;
-                if (copy is MonoBehaviour mb)
-                {
-                    mb.awoken = mb.started = mb.onEnableCalled = mb.pendingBuild = false;
-                    behaviours.Add(mb);
-                    created.Add(mb);
-                }
-                g.components.Add(copy);
-                map[c] = copy;
-            }
-            foreach (var t in src.transform.children.ToArray()) if (!t.destroyed) CopyTree(t.gameObject, g.transform, map, created);
-            return g;
-        }
-
-        static void Remap(Component copy, Dictionary<Object, Object> map)
-        {
-            for (var t = copy.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour)) continue;
-                    var v = f.GetValue(copy);
-                    if (v == null) continue;
-                    if (v is Object o) { if (map.TryGetValue(o, out var n)) f.SetValue(copy, n); }
-                    else if (v is Events.UnityEventBase) f.SetValue(copy, Activator.CreateInstance(v.GetType(), true));
-                    else if (v is Array arr && !f.IsInitOnly)
-                    {
-                        var a2 = (Array)arr.Clone();
-                        for (int i = 0; i < a2.Length; i++) if (a2.GetValue(i) is Object e && map.TryGetValue(e, out var n2)) a2.SetValue(n2, i);
-                        f.SetValue(copy, a2);
-                    }
-                    else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>) && !f.IsInitOnly)
-                    {
-                        var l2 = (IList)Activator.CreateInstance(v.GetType(), v);
-                        for (int i = 0; i < l2.Count; i++) if (l2[i] is Object e && map.TryGetValue(e, out var n3)) l2[i] = n3;
-                        f.SetValue(copy, l2);
-                    }
-                }
-            }
-            copy.OnCloned();
-        }
-
         // ---------------- messages ----------------
         internal sealed class MsgInfo
         {
@@ -556,7 +440,7 @@ namespace UnityEngine
             try
             {
                 var r = m.Invoke(mb, args == null || args.Length == 0 ? null : args);
-                if (r is IEnumerator e) StartCoroutine(mb, e, m.Name);
+                if (r is IEnumerator e) StartCoroutine(mb, e);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             catch (Exception e) { Debug.LogException(e); }
@@ -565,17 +449,6 @@ namespace UnityEngine
         static void Safe(Action a)
         {
             try { a(); } catch (Exception e) { Debug.LogException(e); }
-        }
-
-        internal static void SendMessage(GameObject go, string name, object value, bool broadcast)
-        {
-            var targets = broadcast ? go.GetComponentsInChildren<MonoBehaviour>(false) : go.GetComponents<MonoBehaviour>();
-            foreach (var mb in targets)
-            {
-                var m = FindMethod(mb.GetType(), name, 1);
-                if (m != null) Call(mb, m, value);
-                else if ((m = FindMethod(mb.GetType(), name, 0)) != null) Call(mb, m);
-            }
         }
 
         // ---------------- Invoke ----------------
@@ -590,11 +463,6 @@ namespace UnityEngine
         {
             foreach (var i in invokes) if (ReferenceEquals(i.owner, mb) && (method == null || i.method == method)) i.cancelled = true;
             invokes.RemoveAll(i => i.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Any(i => !i.cancelled && ReferenceEquals(i.owner, mb) && (method == null || i.method == method));
         }
 
         static void RunInvokes()
@@ -614,9 +482,9 @@ namespace UnityEngine
         }
 
         // ---------------- coroutines ----------------
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
-            var c = new Coroutine { owner = mb, root = routine, methodName = methodName };
+            var c = new Coroutine { owner = mb, root = routine };
             if (routine == null) { Debug.LogError("Coroutine couldn't be started: the routine is null."); c.done = true; return c; }
             if (mb.destroyed || !mb.gameObject.activeInHierarchy)
             {
@@ -660,7 +528,6 @@ namespace UnityEngine
                     case WaitForEndOfFrame _: c.endOfFrame = true; return;
                     case Coroutine other: c.waitWhile = () => !other.done; return;
                     case CustomYieldInstruction cy: c.waitWhile = () => cy.keepWaiting; return;
-                    case AsyncOperation op: c.waitWhile = () => !op.isDone; return;
                     case IEnumerator e: c.stack.Push(e); continue;
                     default: return;
                 }
@@ -691,13 +558,9 @@ namespace UnityEngine
     public static class Time
     {
         static readonly Stopwatch clock = Stopwatch.StartNew();
-        internal static float levelLoadTime;
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
         public static float time { get { return realtimeSinceStartup; } }
-        public static float fixedTime { get { return time; } }
         public static float deltaTime { get; internal set; } = 1f / 30f;
-        public static float unscaledDeltaTime { get; internal set; } = 1f / 30f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
@@ -709,7 +572,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal volatile bool done;
         internal int resumeFrame;
@@ -732,43 +594,5 @@ namespace UnityEngine
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0) until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < until) return true;
-                until = -1f;
-                return false;
-            }
-        }
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        volatile bool done;
-        public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { done = true; completed?.Invoke(this); }
     }
 }

@@ -87,7 +87,6 @@ namespace UnityEngine.Purchasing
         public Product[] all { get { return list.ToArray(); } }
         public HashSet<Product> set { get { return new HashSet<Product>(list); } }
         public Product WithID(string id) { return list.FirstOrDefault(p => p.definition.id == id); }
-        public Product WithStoreSpecificID(string id) { return list.FirstOrDefault(p => p.definition.storeSpecificId == id); }
     }
 
     public class PurchaseEventArgs
@@ -136,7 +135,6 @@ namespace UnityEngine.Purchasing
             var controller = new Controller(listener, builder.products.Select(d => new Product(d)));
             Engine.Post(() => listener.OnInitialized(controller, controller));
         }
-        public static void ClearTransactionLog() { }
 
         sealed class Controller : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
         {
