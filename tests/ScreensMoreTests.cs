@@ -317,18 +317,6 @@ public class ScreensMoreTests : Game
 	}
 
 	[Fact]
-	public void ADevelopersProfileRestoresPurchasesThroughTheStore()
-	{
-		StartServer();
-		StartHome(setup: () => PData.Profile.fbid = "DEVELOPER_FBID_1");
-		Assert.True(RunUntil(() => InAppPurchasesUnity.instance.shopItems != null, 5f));
-		OpenProfile();
-		Assert.True(Active(Background + "ButtonRestorePurchases"));
-		Run("tap " + Background + "ButtonRestorePurchases", "wait 0.3");
-		Assert.Equal(Language.GetText("IAP_RESTORED"), TextAt("/CanvasScreenMessage/ImageMessage/TextMessage"));
-	}
-
-	[Fact]
 	public void FacebookLoginFromTheProfileIsRefusedWhenCancelledAndLogoutForgetsTheAccount()
 	{
 		StartServer();

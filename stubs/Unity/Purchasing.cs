@@ -1,17 +1,15 @@
 // Stand-in for the Unity engine's in-app purchasing (UnityEngine.Purchasing, UnityEngine.Purchasing.Security), so the game's scripts run without Unity.
 // The store answers unpaid: a purchase fails as a declined payment unless a test sets FakeStore.PayNextPurchases.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum AppStore { NotSpecified, GooglePlay, AmazonAppStore, UDP, MacAppStore, AppleAppStore, WinRT, fake }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Pending }
+    public enum PurchaseFailureReason { ProductUnavailable, UserCancelled, PaymentDeclined }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
     public interface IStoreListener
     {
@@ -25,9 +23,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void InitiatePurchase(Product product, string payload);
-        void InitiatePurchase(string productId, string payload);
         void ConfirmPendingPurchase(Product product);
         void FetchAdditionalProducts(HashSet<ProductDefinition> products, Action successCallback, Action<InitializationFailureReason> failCallback);
     }
@@ -37,42 +32,31 @@ namespace UnityEngine.Purchasing
     public interface IAppleExtensions : IStoreExtension
     {
         void RestoreTransactions(Action<bool> callback);
-        void RefreshAppReceipt(Action<string> successCallback, Action errorCallback);
     }
-    public interface IGooglePlayStoreExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
 
     public interface IPurchasingModule { }
     public class StandardPurchasingModule : IPurchasingModule
     {
-        public AppStore appStore { get; private set; } = AppStore.GooglePlay;
         public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
-        public static StandardPurchasingModule Instance(AppStore store) { return new StandardPurchasingModule { appStore = store }; }
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId ?? id; this.type = type; }
-        public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
+        public ProductDefinition(string id, ProductType type) { this.id = id; }
         public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-        { localizedPriceString = priceString; localizedTitle = title; localizedDescription = description; isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice; }
-        public string localizedPriceString { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
-        public string isoCurrencyCode { get; internal set; }
+        public string localizedPriceString { get; internal set; } = string.Empty;
+        public string isoCurrencyCode { get; internal set; } = string.Empty;
         public decimal localizedPrice { get; internal set; }
     }
 
     public class Product
     {
         // The stand-in has no price list: the store gives no price, and the game falls back on its own.
-        internal Product(ProductDefinition definition) { this.definition = definition; metadata = new ProductMetadata(string.Empty, definition.id, definition.id, string.Empty, 0m); }
+        internal Product(ProductDefinition definition) { this.definition = definition; metadata = new ProductMetadata(); }
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get { return true; } }
@@ -85,7 +69,6 @@ namespace UnityEngine.Purchasing
         readonly List<Product> list;
         internal ProductCollection(IEnumerable<Product> products) { list = products.ToList(); }
         public Product[] all { get { return list.ToArray(); } }
-        public HashSet<Product> set { get { return new HashSet<Product>(list); } }
         public Product WithID(string id) { return list.FirstOrDefault(p => p.definition.id == id); }
     }
 
@@ -95,36 +78,26 @@ namespace UnityEngine.Purchasing
         public Product purchasedProduct { get; private set; }
     }
 
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
-    {
-        readonly Dictionary<string, string> ids = new Dictionary<string, string>();
-        public void Add(string id, params string[] stores) { foreach (var s in stores) ids[s] = id; }
-        public void Add(string id, params AppStore[] stores) { foreach (var s in stores) ids[s.ToString()] = id; }
-        internal string For(string store) { return ids.TryGetValue(store, out var v) ? v : null; }
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return ids.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return ids.GetEnumerator(); }
-    }
-
     public class ConfigurationBuilder
     {
         readonly HashSet<ProductDefinition> defs = new HashSet<ProductDefinition>();
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
         public HashSet<ProductDefinition> products { get { return defs; } }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             defs.RemoveWhere(d => d.id == id);
-            defs.Add(new ProductDefinition(id, storeIDs?.For("GooglePlay") ?? id, type));
+            defs.Add(new ProductDefinition(id, type));
             return this;
         }
-        public T Configure<T>() where T : class { return null; }
     }
 
-    /// <summary>The store stand-in. PayNextPurchases (host/test API) makes purchases pay; by default they are declined.</summary>
+    /// <summary>The store stand-in. PayNextPurchases (host/test API) makes purchases pay; by default they are declined.
+    /// The store keeps the transactions it was paid for (its record, which a restore answers from).</summary>
     public static class FakeStore
     {
         public static bool PayNextPurchases;
-        internal static void Reset() { PayNextPurchases = false; }
+        internal static readonly List<string> Paid = new List<string>();
+        internal static void Reset() { PayNextPurchases = false; Paid.Clear(); }
     }
 
     public static class UnityPurchasing
@@ -136,15 +109,12 @@ namespace UnityEngine.Purchasing
             Engine.Post(() => listener.OnInitialized(controller, controller));
         }
 
-        sealed class Controller : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
+        sealed class Controller : IStoreController, IExtensionProvider, IAppleExtensions
         {
             readonly IStoreListener listener;
             public Controller(IStoreListener listener, IEnumerable<Product> products) { this.listener = listener; this.products = new ProductCollection(products); }
             public ProductCollection products { get; private set; }
-            public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId), ""); }
-            public void InitiatePurchase(string productId, string payload) { InitiatePurchase(products.WithID(productId), payload); }
-            public void InitiatePurchase(Product product) { InitiatePurchase(product, ""); }
-            public void InitiatePurchase(Product product, string payload)
+            public void InitiatePurchase(Product product)
             {
                 Engine.Post(() =>
                 {
@@ -152,6 +122,7 @@ namespace UnityEngine.Purchasing
                     if (!FakeStore.PayNextPurchases) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
                     product.transactionID = "FAKE." + Guid.NewGuid().ToString("N");
                     product.receipt = Newtonsoft.Json.JsonConvert.SerializeObject(new { Store = "fake", TransactionID = product.transactionID, Payload = "ThisIsFakeReceiptData" });
+                    FakeStore.Paid.Add(product.transactionID);
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
                 });
             }
@@ -163,8 +134,8 @@ namespace UnityEngine.Purchasing
                 Engine.Post(() => successCallback?.Invoke());
             }
             public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
-            public void RestoreTransactions(Action<bool> callback) { Engine.Post(() => callback?.Invoke(true)); }
-            public void RefreshAppReceipt(Action<string> successCallback, Action errorCallback) { Engine.Post(() => errorCallback?.Invoke()); }
+            // Nothing to restore unless the store was paid.
+            public void RestoreTransactions(Action<bool> callback) { Engine.Post(() => callback?.Invoke(FakeStore.Paid.Count > 0)); }
         }
     }
 }
@@ -191,5 +162,4 @@ namespace UnityEngine.Purchasing.Security
             return res.Select(x => (byte)(x ^ key)).ToArray();
         }
     }
-    public class IAPSecurityException : Exception { public IAPSecurityException() { } public IAPSecurityException(string message) : base(message) { } }
 }
