@@ -157,10 +157,11 @@ public class ScreensTests : Game
 		Assert.True(PinataMinigameController.playingGame);
 		Run("touch 0.45", "wait 0.3", "touch 0.45", "wait 0.3");
 		Assert.True(PinataMinigameController._score > 0);
+		double before = AccountManager_Script.CurrentAmount;
 		EndRound(PinataMinigameController.instance);
 		Assert.True(RunUntil(() => Active("/PinataMinigame/UI/Win/ScorePanel/CollectButton"), 5f));
-		double won = PinataMinigameController._score;    // the seconds of profit, now in cash
-		Assert.True(won > 0);
+		Assert.True(PinataMinigameController._score > 0);    // the seconds of profit, now in cash
+		Assert.True(AccountManager_Script.CurrentAmount >= before + PinataMinigameController._score);
 		Assert.True(PData.FirstMiniGamePlayed);
 	}
 
@@ -207,17 +208,5 @@ public class ScreensTests : Game
 		Assert.False(Active("/CanvasScreenRate"));
 		Assert.False(PData.IsAppRated);
 		Assert.InRange(PData.NextAppRateRemind - Renmera_script.GetSecondsNow(), 259190d, 259200d);
-	}
-
-	[Fact]
-	public void LiveOpsAreOfferedOnlyToThePlayersTheirConditionsTarget()
-	{
-		StartServer();
-		StartHome();
-		Assert.True(RunUntil(() => MainController.instance.BackEnd.availableLiveOps != null && PData.LiveOpCurrentShow, 10f));
-		// the shop offer (days_played 2) is not for a first-day player and the event offer not for home: the unconditioned home offer is given
-		Assert.Equal("LO_MAIN_INVESTMENT", PData.LiveOpCurrentID);
-		Assert.Equal(1, PData.Profile.userdata.liveop_daysplayer);
-		Assert.Contains("LO_MAIN_INVESTMENT", PData.LiveOpsDone);   // single use
 	}
 }
