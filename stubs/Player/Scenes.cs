@@ -14,9 +14,6 @@ namespace MagnatePlayer
 		public const string HOME = "HOME";
 		public const string EVENT = "EVENT";
 
-		// The event levels' XML, in the order of NewLevelController.XmlMetrics.
-		static readonly string[] EventLevels = { "LEVEL_PIRATES", "LEVEL_HALLOWEEN", "LEVEL_MEDIEVAL", "LEVEL_RAINBOW", "LEVEL_CHRISTMAS", "LEVEL_ANNIVERSARY", "LEVEL_MIX" };
-
 		public static void Register()
 		{
 			Engine.RegisterScene(HOME, BuildHome);
@@ -273,7 +270,9 @@ namespace MagnatePlayer
 			BuildPersistent();
 			BuildCommon();
 			NewLevelController level = Root<NewLevelController>();
-			level.XmlMetrics = Array.ConvertAll(EventLevels, name => Resources.Load<TextAsset>("Levels/" + name));
+			// the seven themes of NewLevelController.XmlMetrics share one event level
+			TextAsset eventLevel = Resources.Load<TextAsset>("Levels/event");
+			level.XmlMetrics = new[] { eventLevel, eventLevel, eventLevel, eventLevel, eventLevel, eventLevel, eventLevel };
 			Root<CSMain>();
 			Root<CSLoading>();
 			Root<CSMenu>();

@@ -2,9 +2,9 @@
 // read from its data folder (MAGNATE_SERVER_DATA, or data/ beside the program):
 //   events.json        events and the weekly tournament; dates are days from today (UTC), so an
 //                      event is running whenever the server starts; "weekly" ones run Monday to Monday
-//   events/<jsonid>.json (or event_config.json when its jsonID is that theme) and levels/<jsonid>.xml
-//                      the configuration of an event level (config/event); levels/ holds the game's own
-//                      src/Assets/Resources/Levels/LEVEL_*.xml, copied there by Server.csproj
+//   events/<jsonid>.json (or event_config.json when its jsonID is that theme) and event.xml
+//                      the configuration of an event level (config/event); event.xml, the level of every theme,
+//                      is the game's own src/Assets/Resources/Levels/event.xml, copied there by Server.csproj
 //   liveops.json, deals.json, appconf.json, shopinvestments.json
 using System;
 using System.Collections.Generic;
@@ -162,9 +162,9 @@ namespace MagnateServer
             return config != null && string.Equals((string)config["jsonID"], jsonid, StringComparison.OrdinalIgnoreCase) ? json : null;
         }
 
-        public string LevelXml(string jsonid)
+        public string LevelXml()
         {
-            return ReadThemeFile("levels", jsonid, ".xml");
+            return File.ReadAllText(Path.Combine(Folder, "event.xml"));
         }
 
         string ReadThemeFile(string sub, string jsonid, string extension)

@@ -440,7 +440,7 @@ namespace MagnateServer
         JsonNode EventConf(JsonObject q)
         {
             string jsonid = S(q, "jsonid");
-            string json = Data.EventJson(jsonid), xml = Data.LevelXml(jsonid);
+            string json = Data.EventJson(jsonid), xml = Data.LevelXml();
             if (json == null || xml == null)
                 throw new ApiException(404, "NotFound", "No configuration for event theme '" + jsonid + "'");
             return new JsonObject
@@ -455,7 +455,7 @@ namespace MagnateServer
         JsonNode AppXml(JsonObject q)
         {
             string jsonid = S(q, "jsonid");
-            string xml = Data.LevelXml(jsonid);
+            string xml = Data.LevelXml();
             if (xml == null)
                 throw new ApiException(404, "NotFound", "No XML for '" + jsonid + "'");
             return Result(Convert.ToBase64String(Encoding.UTF8.GetBytes(xml)));
