@@ -256,6 +256,8 @@ public class EventTests : Game
 		Run("tap /CSMain/BottomPanelButtons/MenuSection/EventButton");
 		Assert.Equal(Renmera_script.LEVELS.HOME, MainController.instance.currentScene);
 		Assert.True(RunUntil(() => Active("/Canvas/BottomPanelButtons/MenuSection/EventButton"), 10));
+		Assert.True(RunUntil(() => CanvasScreenCanvas_script.Instance.IsActive(), 5));
+		Assert.Equal(MainController.instance.PData.Profile.userdata.diamonds.ToString("N0"), TextAt("/Canvas/TopPanelButtons/DiamondButton/DiamondsText"));
 
 		// An hour away from the event.
 		Level.TimeOnPause -= 3600;

@@ -21,9 +21,16 @@ public abstract class Game : IDisposable
 		Environment.SetEnvironmentVariable("MAGNATE_SERVER", "http://127.0.0.1:1/");
 		UnityEngine.Debug.Quiet = true;
 		Engine.Reset();
-		// The game subscribes each scene's AnalyticController to the static login event and never takes it off
-		// (one login per process in the game): the earlier tests' games must not answer this one's login.
+		ClearGameEvents();
+	}
+
+	// The game subscribes each scene's AnalyticController to the static login event and never takes it off (one login
+	// per process in the game), and each social screen to the name popup's event until it is destroyed: the games
+	// ended here (Engine.Reset, as their process ends) must not answer the next one's.
+	protected static void ClearGameEvents()
+	{
 		typeof(RalreTroController).GetField("onLoginDone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		typeof(CanvasScreenInputText_Script).GetField("OnInputConfirmed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	protected void UseDataFolder(string folder)

@@ -368,7 +368,7 @@ public class ScreensMoreTests : Game
 		CanvasScreenInputText_Script.OnInputConfirmed += handler;
 		try
 		{
-			CanvasScreenInputText_Script.ShowCanvas("Your name?", "");   // no present file shows it: the game's own call
+			CanvasScreenInputText_Script.ShowCanvas("Your name?", "");   // the game's own call, as the friends screen makes it
 			const string Popup = "/CanvasScreenInputText/ImageMessage/";
 			Assert.Equal("Your name?", TextAt(Popup + "TextMessage"));
 			Run("tap " + Popup + "ButtonYes");
@@ -382,7 +382,7 @@ public class ScreensMoreTests : Game
 
 			Run("type " + Popup + "InputField  Tycoon_99 ", "tap " + Popup + "ButtonYes");
 			Assert.Equal("Tycoon_99", confirmed);
-			Assert.False(Active(Popup + "BGAlert"));
+			Assert.Equal(Language.GetText("no_operation"), TextAt(Popup + "BGAlert/TextAlert"));   // offline the friends screen can't check the name
 		}
 		finally { CanvasScreenInputText_Script.OnInputConfirmed -= handler; }
 	}

@@ -207,6 +207,21 @@ public class ScreensTests : Game
 		Assert.False(Active("/CanvasScreenRate"));
 		Assert.False(PData.IsAppRated);
 		Assert.InRange(PData.NextAppRateRemind - Renmera_script.GetSecondsNow(), 259190d, 259200d);
+
+		// Three days later (the reminder's time set as passed) the game started again asks again; once rated, never again.
+		Action threeDaysLater = () =>
+		{
+			PData.NextAppRateRemind = Renmera_script.GetSecondsNow() - 1;
+			Restart();
+			Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading && Active("/CanvasScreenSplash/BackGround_HOME/GuestButton"), 10f));
+			Run("tap /CanvasScreenSplash/BackGround_HOME/GuestButton");
+		};
+		threeDaysLater();
+		Assert.True(Active("/CanvasScreenRate"), "the rate popup did not come back");
+		Run("tap /CanvasScreenRate/ImageMessage/ButtonYes");
+		Assert.True(PData.IsAppRated);
+		threeDaysLater();
+		Assert.False(Active("/CanvasScreenRate"));
 	}
 
 	[Fact]

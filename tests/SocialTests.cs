@@ -17,6 +17,7 @@ public class SocialTests : Game
 	const string RANKINGS = "/CanvasScreenRankings/";
 	const string MESSAGE = "/CanvasScreenMessage/ImageMessage/TextMessage";
 	const string CONFIRM_YES = "/CanvasScreenConfirm_script/ImageMessage/ButtonYes";
+	const string NAME_POPUP = "/CanvasScreenInputText/ImageMessage/";
 
 	readonly List<string> _folders = new List<string>();
 
@@ -31,7 +32,7 @@ public class SocialTests : Game
 	}
 
 	// The player of FOLDER (a new phone when null) starts the game against the server and taps Play; the first
-	// time, it takes NAME (the name popup has no caller yet, so the name is set in its data and sent up).
+	// time, it takes NAME (set in its data and sent up, as the name popup does; null: it stays "Guest").
 	// Quits the player that was running first.
 	string PlayAs(string folder, string name)
 	{
@@ -39,6 +40,7 @@ public class SocialTests : Game
 		{
 			Run("quit");
 			Engine.Reset();
+			ClearGameEvents();
 			if (!_folders.Contains(DataFolder)) _folders.Add(DataFolder);
 			UseDataFolder(folder ?? Path.Combine(Path.GetTempPath(), "magnate-test-" + Guid.NewGuid().ToString("N")));
 		}
@@ -84,15 +86,36 @@ public class SocialTests : Game
 		return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
+	// The friends screen of a player still named Guest asks for a name: NAME is typed in the popup and confirmed.
+	void TypeName(string name)
+	{
+		Assert.True(Active("/CanvasScreenInputText"), "no name popup");
+		Run("type " + NAME_POPUP + "InputField " + name);
+		Tap(NAME_POPUP + "ButtonYes");
+	}
+
+	// A new player opens the friends screen and takes NAME in the name popup.
+	void NameNewPlayer(string name)
+	{
+		Tap("/Canvas/TopPanelButtons/SocialButton");
+		Assert.Equal("Your name: Guest", TextAt(FRIENDS + "txtYourID"));
+		TypeName(name);
+		Assert.True(RunUntil(() => !Active("/CanvasScreenInputText"), 5f), "the name popup did not close");
+		Assert.Equal("Your name: " + name, TextAt(FRIENDS + "txtYourID"));
+		int id = Main.PData.Profile.id;
+		Assert.True(RunUntil(() => Server.State.Players.Find(p => p.id == id).name == name, 5f), "the name did not reach the server");
+	}
+
 	[Fact]
 	public void AFriendRequestSentByNameIsSeenByTheOtherPlayerWhoAcceptsItAndBothAreFriends()
 	{
 		StartServer();
-		string alice = PlayAs(DataFolder, "Alice");
+		string alice = PlayAs(DataFolder, null);
+		NameNewPlayer("Alice");
 		int aliceId = Main.PData.Profile.id;
-		string bob = PlayAs(null, "Bob");
+		string bob = PlayAs(null, null);
+		NameNewPlayer("Bob");
 
-		Tap("/Canvas/TopPanelButtons/SocialButton");
 		Run("type " + FRIENDS + "AddFriendsTab/SearchText Alice");
 		Tap(FRIENDS + "AddFriendsTab/RequestButton");
 		Assert.Equal("Friend request sent.", WaitMessage("Friend request sent."));
@@ -110,6 +133,22 @@ public class SocialTests : Game
 
 		PlayAs(bob, null);
 		Assert.True(RunUntil(() => BackEnd.players_friendsList.Exists(f => f.id == aliceId), 5f), "Alice is not Bob's friend");
+	}
+
+	[Fact]
+	public void TheNamePopupRefusesAnEmptyNameAndOneThatAnotherPlayerHas()
+	{
+		StartServer();
+		PlayAs(DataFolder, "Alice");
+		PlayAs(null, null);
+		Tap("/Canvas/TopPanelButtons/SocialButton");
+		TypeName("");
+		Assert.Equal("The name needs at least 3 characters.", TextAt(NAME_POPUP + "BGAlert/TextAlert"));
+		TypeName("alice");
+		Assert.True(RunUntil(() => Active(NAME_POPUP + "BGAlert") && TextAt(NAME_POPUP + "BGAlert/TextAlert") == "That name is not valid.", 5f), "the taken name was not refused");
+		Assert.True(Active("/CanvasScreenInputText"));
+		Assert.Equal("Guest", Main.PData.Profile.name);
+		Assert.Equal("Guest", Server.State.Players.Find(p => p.id == Main.PData.Profile.id).name);
 	}
 
 	// Two players who are friends: BOB sends ALICE a request (by name) and Alice accepts it through the backend.
@@ -192,6 +231,8 @@ public class SocialTests : Game
 		int chips = Main.PData.Profile.userdata.chips;
 		Tap("/Canvas/TopPanelButtons/SocialButton");
 		Tap(SOCIAL + "ChipsButton");
+		ChipsGUI toBot = ChipRow("SendScroll", "Magnatus");
+		Assert.True(RunUntil(() => toBot.ChipRunning && !toBot.ChipButton.gameObject.activeSelf, 3f), "after the restart Magnatus can be sent a chip again at once");
 		ChipRow("CollectScroll", "Alice");
 		Assert.True(Engine.Find(CHIPS + "CollectScroll/ScrollContent/CollectLoanMagnatus").activeSelf, "Magnatus' chip is not there to collect");
 		Assert.True(RunUntil(() => Find<Button>(CHIPS + "BaseTitleCollectChips/CollectAllButton").interactable, 3f));
@@ -314,8 +355,8 @@ public class SocialTests : Game
 		Tap("/Canvas/TopPanelButtons/SocialButton");
 		Tap(SOCIAL + "DealsButton");
 		Deal_script[] rows = Engine.Find(SOCIAL + "DealsScreen/DealScroll").GetComponentsInChildren<Deal_script>(true);
-		Deal_script row = rows[0];
-		Deal deal = BackEnd.availableDealList[0];
+		Deal_script row = rows[1]; // the third room's
+		Deal deal = BackEnd.availableDealList[1];
 		Assert.True(row.gameObject.activeSelf);
 		Assert.Equal(deal.price.ToString(), row.DealTextPrice.text);
 		Assert.EndsWith("earns " + (deal.booster * 100) + "% more", row.DealTextDescription.text);
@@ -332,6 +373,14 @@ public class SocialTests : Game
 		Assert.Equal("x" + taken.Multiplier, room._cycleMultiplierText.text);
 		Assert.Equal(before * taken.Multiplier, AccountManager_Script.GetCurrentBenefit(deal.businesindex, 1), 6);
 		Assert.True(RunUntil(() => row.ExpireTimeText.text.Contains(":"), 3f));
+
+		PlayAs(DataFolder, null); // the game quit and started again: the boost and its badge stay
+		room = AccountManager_Script.instance.ArrGeneratorsScript[deal.businesindex];
+		Assert.Equal("x" + taken.Multiplier, room._cycleMultiplierText.text);
+		Assert.Equal(before * taken.Multiplier, AccountManager_Script.GetCurrentBenefit(deal.businesindex, 1), 6);
+		Tap("/Canvas/TopPanelButtons/SocialButton");
+		Tap(SOCIAL + "DealsButton");
+		row = Engine.Find(SOCIAL + "DealsScreen/DealScroll").GetComponentsInChildren<Deal_script>(true)[1];
 
 		row.DealExpireTime = Renmera_script.GetSecondsNow() - 1; // its time is over
 		Assert.True(RunUntil(() => !row.TimePanel.activeSelf, 3f), "the deal did not end");
@@ -376,6 +425,8 @@ public class SocialTests : Game
 		RankingElement bobRow = Engine.Find(RANKINGS + "SectionRanking/Base/Top100/ScrollPanel/ScrollContent").GetComponentsInChildren<RankingElement>()[0];
 		Assert.Same(AccountManager_Script.instance.RankingIndicatorsImgs[2], Find<Image>(PathOf(bobRow.transform) + "/imgLastPosition").sprite);
 		Assert.Equal("x200", TextAt(RANKINGS + "SectionRanking/Base/Top100/ScrollPanel/ScrollContent/WeeklyRewardElementGUI0/imgBGReward/txtPrizeValue"));
+		Assert.Equal("No reward", TextAt(RANKINGS + "SectionRanking/Base/Top100/ScrollPanel/ScrollContent/WeeklyRewardElementGUI3/txtReward"));
+		Assert.Equal("", TextAt(RANKINGS + "SectionRanking/Base/Top100/ScrollPanel/ScrollContent/WeeklyRewardElementGUI3/imgBGReward/txtPrizeValue"));
 		Assert.Contains(":", TextAt(RANKINGS + "SectionRanking/Base/Profile/Time/imgClock/txtTime"));
 
 		Tap(RANKINGS + "Background/MainButtons/btnRanking");
@@ -393,14 +444,15 @@ public class SocialTests : Game
 		PlayAs(DataFolder, "Hank");
 		Earn(3);
 		Assert.True(RunUntil(() => BackEnd.WeeklyRewardsList.Count > 0 && BackEnd.MainUserChallengesList.Count > 0, 5f));
-		// Last week Hank was first: the server keeps last week's ranking, and the new tournament starts now.
+		// Last week Hank was first: the server keeps last week's ranking, and the new tournament starts now (a week
+		// passing, stood for by the tournament Hank saw being last week's, as the server served it then).
 		DateTime now = DateTime.UtcNow;
 		int id = Main.PData.Profile.id;
 		Server.State.Rankings[Server.State.Data.RankingKey("global", now, true)] = new Dictionary<int, MagnateServer.Store.Score>
 		{
 			[id] = new MagnateServer.Store.Score { id = id, username = "Hank", amount = 3, eventgroup = 1 }
 		};
-		Main.PData.WeeklyID = Main.PData.WeeklyID - 1;
+		Main.PData.WeeklyID = Server.State.Data.DatesOf(Server.State.Data.FindEvent("global"), now.AddDays(-7)).Id;
 		Main.PData.LastRankingWeeklyPosition = 1;
 		int diamonds = Main.PData.Profile.userdata.diamonds;
 		Earn(3);

@@ -1,7 +1,8 @@
 // Stands in for the game server of Magnate: the data it serves but does not take from clients,
 // read from its data folder (MAGNATE_SERVER_DATA, or data/ beside the program):
 //   events.json        events and the weekly tournament; dates are days from today (UTC), so an
-//                      event is running whenever the server starts; "weekly" ones run Monday to Monday
+//                      event is running whenever the server starts; "weekly" ones run Monday to Monday,
+//                      each week its own, its id the Monday's date (yyyyMMdd)
 //   events/<jsonid>.json (or event_config.json when its jsonID is that theme) and levels/<jsonid>.xml
 //                      the configuration of an event level (config/event); levels/ holds the game's own
 //                      src/Assets/Resources/Levels/LEVEL_*.xml, copied there by Server.csproj
@@ -55,6 +56,7 @@ namespace MagnateServer
         //---------- events
         public sealed class EventDates
         {
+            public int Id;
             public DateTime Init, End;
             public string RankingKey;      // weekly events: one ranking a week
             public string PreviousRankingKey;
@@ -78,6 +80,7 @@ namespace MagnateServer
                 int sinceMonday = ((int)now.DayOfWeek + 6) % 7;
                 d.Init = now.Date.AddDays(-sinceMonday);
                 d.End = d.Init.AddDays(7);
+                d.Id = int.Parse(d.Init.ToString("yyyyMMdd"));
                 d.RankingKey = eventid + "@" + d.Init.ToString("yyyyMMdd");
                 d.PreviousRankingKey = eventid + "@" + d.Init.AddDays(-7).ToString("yyyyMMdd");
             }
@@ -85,6 +88,7 @@ namespace MagnateServer
             {
                 double start = ev["startdays"] != null ? (double)ev["startdays"] : -1;
                 double length = ev["durationdays"] != null ? (double)ev["durationdays"] : 7;
+                d.Id = (int?)ev["id"] ?? 0;
                 d.Init = Anchor.AddDays(start);
                 d.End = d.Init.AddDays(length);
                 d.RankingKey = eventid;
@@ -121,7 +125,7 @@ namespace MagnateServer
             EventDates d = DatesOf(ev, now);
             return new JsonObject
             {
-                ["id"] = (int?)ev["id"] ?? 0,
+                ["id"] = d.Id,
                 ["eventid"] = (string)ev["eventid"],
                 ["jsonid"] = (string)ev["jsonid"] ?? string.Empty,
                 ["jsonversion"] = (int?)ev["jsonversion"] ?? 1,

@@ -376,6 +376,7 @@ public class AccountManager_Script : MonoBehaviour
 
         CanvasScreenSplash_script.Instance.Hide();
         CanvasScreenCanvas_script.Instance.Show();
+        CanvasScreenCanvas_script.Instance.RefreshDiamondsAndBoosters();
         SetMultiplierText();
         AnalyticController.instance.FirstSteps(Renmera_script.FIRST_STEP_START_GAME);
 
@@ -387,6 +388,12 @@ public class AccountManager_Script : MonoBehaviour
         {
             //A new player: the intro comic, then the tutorial's first step
             CanvasScreenComicIntro_script.Instance.Play();
+        }
+
+        //"Later" on the rate popup: it comes back once its reminder is due, to a player who has not rated (nor declined)
+        if (!_MainController.PData.IsAppRated && _MainController.PData.NextAppRateRemind > 0 && Renmera_script.GetSecondsNow() > _MainController.PData.NextAppRateRemind)
+        {
+            CanvasScreenRate_script.Instance.Show();
         }
 
         if (LiveOpsController.instance != null)
@@ -1040,6 +1047,12 @@ public class AccountManager_Script : MonoBehaviour
                 userDeal.Multiplier = Convert.ToInt32(d["Multiplier"]);
                 userDeal.ExpireTime = Convert.ToDouble(d["ExpireTime"]);
                 userDealList.Add(userDeal);
+                if (userDeal.ExpireTime > Renmera_script.GetSecondsNow() && userDeal.GeneratorIndex >= 0 && userDeal.GeneratorIndex < ArrGeneratorsScript.Length)
+                {
+                    //its room's "xN" badge (the room takes its index here, before Initialization gives it)
+                    ArrGeneratorsScript[userDeal.GeneratorIndex].SetIndex(userDeal.GeneratorIndex);
+                    ArrGeneratorsScript[userDeal.GeneratorIndex].SetDealColor(true, isOnAwake: true);
+                }
             }
         }
 

@@ -149,6 +149,7 @@ public class CanvasScreenSocial_script : MonoBehaviour {
 
 		BackEndManager.onRequestLoaded += LoadAllRequests;
 		BackEndManager.onChipsLoaded += LoadChipsScreen;
+		CanvasScreenInputText_Script.OnInputConfirmed += SetName;
 
 		_trBackground = _myTransform.Find("Background");
 		_trBasePanel = _myTransform.Find("Background/Base");
@@ -521,6 +522,8 @@ public class CanvasScreenSocial_script : MonoBehaviour {
 			if (!_mySocialFriendsPanel.activeSelf) {
 				_mytxtYourID.text = Language.GetText("SOCIAL_YOUR_NAME_ID") + " " + _MainController.PData.Profile.name;
 				ShowPanel("friends");
+				if (_MainController.PData.Profile.name == "Guest")
+					CanvasScreenInputText_Script.ShowCanvas(Language.GetText("SOCIAL_YOUR_NAME_ID"), string.Empty);
 			}
 			
 			if(!Tutorial_script.instance.CheckStepState(8)){
@@ -529,6 +532,20 @@ public class CanvasScreenSocial_script : MonoBehaviour {
 		} catch (Exception e) {
 			Renmera_script.PopupAndLogError("no_operation", e.StackTrace + ", " + e.Message);
 		}
+	}
+
+	// The name typed in the name popup, once no other player has it.
+	private void SetName(string username) {
+		_MainController.BackEnd.SearchDuplicates(username, (int resultCode) => {
+			if (resultCode != 0) {
+				CanvasScreenInputText_Script.SetWarning(Language.GetText(resultCode == 1 ? "POPUP_ASKINPUT_ERROR2" : "no_operation"));
+				return;
+			}
+			_MainController.PData.Name = _MainController.PData.Profile.name = username;
+			_MainController.BackEnd.UpdateUserProfileDB(true);
+			CanvasScreenInputText_Script.HideCanvas();
+			_mytxtYourID.text = Language.GetText("SOCIAL_YOUR_NAME_ID") + " " + username;
+		});
 	}
 
 	public void NONPlayerFB() {
@@ -1232,5 +1249,6 @@ public class CanvasScreenSocial_script : MonoBehaviour {
 	void OnDestroy() {
 		BackEndManager.onRequestLoaded -= LoadAllRequests;
 		BackEndManager.onChipsLoaded -= LoadChipsScreen;
+		CanvasScreenInputText_Script.OnInputConfirmed -= SetName;
 	}
 }

@@ -344,6 +344,18 @@ public class BackEndManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Whether another player has the name already: 0 free, 1 taken, -1 it could not be checked.
+	/// </summary>
+	public void SearchDuplicates(string name, Action<int> callback)
+	{
+		AddCall(RalreTroAPIRequests.CallFunctions.SEARCH_DUPLICATES, new SearchDuplicateRequest { name = name }, (object result) =>
+		{
+			string word = ResultWord(result);
+			callback(word == "TRUE" ? 1 : word == "FALSE" ? 0 : -1);
+		}, (BackEndError error) => callback(-1));
+	}
+
+	/// <summary>
 	/// Keeps the whole player data (as JSON) on the server.
 	/// </summary>
 	public void UpdateUserProfileJSON()
@@ -733,7 +745,9 @@ public class BackEndManager : MonoBehaviour
 				return;
 			}
 			ReceivedChips = response.received != null ? response.received : new List<Chip>();
+			List<Chip> botChips = SentChips.FindAll((Chip c) => IsBot(c.destiny_id)); // the bots are not on the server: their chips stay
 			SentChips = response.sent != null ? response.sent : new List<Chip>();
+			SentChips.AddRange(botChips);
 			if (onChipsLoaded != null)
 				onChipsLoaded();
 			if (callback != null) callback(true);
@@ -1005,7 +1019,8 @@ public class BackEndManager : MonoBehaviour
 		if (callback != null) callback(success);
 	}
 
-	// The friends kept in the save (PData.ArrFriends), the bots among them: what the list shows before the server answers.
+	// The friends kept in the save (PData.ArrFriends), the bots among them with the time their last chip waits for: what the
+	// list shows before the server answers.
 	private void LoadLocalFriends()
 	{
 		if (_MainController.PData.ArrFriends == null)
@@ -1019,6 +1034,8 @@ public class BackEndManager : MonoBehaviour
 			friend.ImportFromDat(_MainController.PData.ArrFriends[i]);
 			Friend bot = BotById(friend.id);
 			list.Add(bot != null ? bot : friend);
+			if (bot != null && _MainController.PData.ArrFriends[i].ContainsKey("chip_expires"))
+				KeepSentChip(new Chip { destiny_id = bot.id, time_expires = Convert.ToDouble(_MainController.PData.ArrFriends[i]["chip_expires"]) });
 		}
 		players_friendsList = list;
 	}
@@ -1034,12 +1051,17 @@ public class BackEndManager : MonoBehaviour
 		return null;
 	}
 
-	/// <summary>The friends list as the save keeps it (PData.ArrFriends).</summary>
+	/// <summary>The friends list as the save keeps it (PData.ArrFriends), a bot's with the wait of the chip sent to it.</summary>
 	internal Dictionary<string, object>[] ExportFriends()
 	{
 		Dictionary<string, object>[] friends = new Dictionary<string, object>[players_friendsList.Count];
 		for (int i = 0; i < players_friendsList.Count; i++)
+		{
 			friends[i] = players_friendsList[i].ExportToDictionary();
+			Chip chip = IsBot(players_friendsList[i].id) ? SentChips.Find((Chip c) => c.destiny_id == players_friendsList[i].id) : null;
+			if (chip != null)
+				friends[i]["chip_expires"] = chip.time_expires;
+		}
 		return friends;
 	}
 	#endregion
