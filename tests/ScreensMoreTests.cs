@@ -348,31 +348,27 @@ public class ScreensMoreTests : Game
 	}
 
 	[Fact]
-	public void TheNamePopupRefusesAnEmptyOrOddNameAndHandsOnAValidOne()
+	public void TheNamePopupRefusesAnEmptyOrOddNameAndTakesAValidOne()
 	{
+		StartServer();
 		StartHome();
-		string confirmed = null;
-		CanvasScreenInputText_Script.InputConfirmed handler = name => confirmed = name;
-		CanvasScreenInputText_Script.OnInputConfirmed += handler;
-		try
-		{
-			CanvasScreenInputText_Script.ShowCanvas("Your name?", "");   // the game's own call, as the friends screen makes it
-			const string Popup = "/CanvasScreenInputText/ImageMessage/";
-			Assert.Equal("Your name?", TextAt(Popup + "TextMessage"));
-			Run("tap " + Popup + "ButtonYes");
-			Assert.True(Active(Popup + "BGAlert"));
-			Assert.Equal(Language.GetText("POPUP_ASKINPUT_ERROR3", "3"), TextAt(Popup + "BGAlert/TextAlert"));
-			Run("type " + Popup + "InputField Mr. Bond!", "tap " + Popup + "ButtonYes");
-			Assert.Equal(Language.GetText("POPUP_ASKINPUT_ERROR1"), TextAt(Popup + "BGAlert/TextAlert"));
-			Run("type " + Popup + "InputField " + new string('a', 21), "tap " + Popup + "ButtonYes");
-			Assert.Equal(Language.GetText("POPUP_ASKINPUT_ERROR4", "20"), TextAt(Popup + "BGAlert/TextAlert"));
-			Assert.Null(confirmed);
+		Assert.True(RunUntil(() => MainController.instance.BackEnd.availableDealList.Count > 0, 10f));
+		// a player still named Guest is asked for a name on the friends screen
+		Run("tap /Canvas/TopPanelButtons/SocialButton", "tap /CanvasScreenSocial/Background/Base/FriendsButton");
+		const string Popup = "/CanvasScreenInputText/ImageMessage/";
+		Assert.Equal("Your name:", TextAt(Popup + "TextMessage"));
+		Run("tap " + Popup + "ButtonYes");
+		Assert.True(Active(Popup + "BGAlert"));
+		Assert.Equal(Language.GetText("POPUP_ASKINPUT_ERROR3", "3"), TextAt(Popup + "BGAlert/TextAlert"));
+		Run("type " + Popup + "InputField Mr. Bond!", "tap " + Popup + "ButtonYes");
+		Assert.Equal(Language.GetText("POPUP_ASKINPUT_ERROR1"), TextAt(Popup + "BGAlert/TextAlert"));
+		Run("type " + Popup + "InputField " + new string('a', 21), "tap " + Popup + "ButtonYes");
+		Assert.Equal(Language.GetText("POPUP_ASKINPUT_ERROR4", "20"), TextAt(Popup + "BGAlert/TextAlert"));
+		Assert.Equal("Guest", PData.Profile.name);
 
-			Run("type " + Popup + "InputField  Tycoon_99 ", "tap " + Popup + "ButtonYes");
-			Assert.Equal("Tycoon_99", confirmed);
-			Assert.Equal(Language.GetText("no_operation"), TextAt(Popup + "BGAlert/TextAlert"));   // offline the friends screen can't check the name
-		}
-		finally { CanvasScreenInputText_Script.OnInputConfirmed -= handler; }
+		Run("type " + Popup + "InputField  Tycoon_99 ", "tap " + Popup + "ButtonYes");
+		Assert.True(RunUntil(() => !Active("/CanvasScreenInputText"), 5f));
+		Assert.Equal("Tycoon_99", PData.Profile.name);
 	}
 
 	[Fact]

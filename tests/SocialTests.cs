@@ -136,14 +136,12 @@ public class SocialTests : Game
 	}
 
 	[Fact]
-	public void TheNamePopupRefusesAnEmptyNameAndOneThatAnotherPlayerHas()
+	public void TheNamePopupRefusesANameThatAnotherPlayerHas()
 	{
 		StartServer();
 		PlayAs(DataFolder, "Alice");
 		PlayAs(null, null);
 		Tap("/Canvas/TopPanelButtons/SocialButton");
-		TypeName("");
-		Assert.Equal("The name needs at least 3 characters.", TextAt(NAME_POPUP + "BGAlert/TextAlert"));
 		TypeName("alice");
 		Assert.True(RunUntil(() => Active(NAME_POPUP + "BGAlert") && TextAt(NAME_POPUP + "BGAlert/TextAlert") == "That name is not valid.", 5f), "the taken name was not refused");
 		Assert.True(Active("/CanvasScreenInputText"));
