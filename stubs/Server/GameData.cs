@@ -6,7 +6,7 @@
 //   events/<jsonid>.json (or event_config.json when its jsonID is that theme) and event.xml
 //                      the configuration of an event level (config/event); event.xml, the level of every theme,
 //                      is the game's own src/Assets/Resources/Levels/event.xml, copied there by Server.csproj
-//   liveops.json, deals.json, appconf.json, shopinvestments.json
+//   liveops.json, deals.json
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,8 +21,7 @@ namespace MagnateServer
         public DateTime Anchor { get; private set; }
 
         readonly List<JsonObject> _events = new List<JsonObject>();
-        JsonArray _liveOps, _deals, _shopInvestments;
-        JsonObject _appConf;
+        JsonArray _liveOps, _deals;
 
         public static GameData Load(string folder)
         {
@@ -37,8 +36,6 @@ namespace MagnateServer
                         data._events.Add(o);
             data._liveOps = ReadJson("liveops.json") as JsonArray ?? new JsonArray();
             data._deals = ReadJson("deals.json") as JsonArray ?? new JsonArray();
-            data._shopInvestments = ReadJson("shopinvestments.json") as JsonArray ?? new JsonArray();
-            data._appConf = ReadJson("appconf.json") as JsonObject ?? new JsonObject();
             return data;
 
             JsonNode ReadJson(string name)
@@ -182,7 +179,5 @@ namespace MagnateServer
         //---------- the rest
         public JsonArray LiveOps() { return (JsonArray)_liveOps.DeepClone(); }
         public JsonArray Deals() { return (JsonArray)_deals.DeepClone(); }
-        public JsonArray ShopInvestments() { return (JsonArray)_shopInvestments.DeepClone(); }
-        public JsonObject AppConf() { return (JsonObject)_appConf.DeepClone(); }
     }
 }

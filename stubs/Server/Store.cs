@@ -25,8 +25,6 @@ namespace MagnateServer
             };
             public JsonArray liveops = new JsonArray();
             public string profile = "";
-            public JsonObject device = new JsonObject();
-            public JsonObject firstplay = new JsonObject();
             public Dictionary<string, Dictionary<string, int>> challenges = new Dictionary<string, Dictionary<string, int>>();
             public List<JsonObject> log = new List<JsonObject>();
         }
@@ -62,7 +60,6 @@ namespace MagnateServer
         public readonly List<ChipRecord> Chips = new List<ChipRecord>();
         public readonly List<FriendRequest> Requests = new List<FriendRequest>();
         readonly HashSet<(int, int)> _friendships = new HashSet<(int, int)>();
-        public readonly List<JsonObject> ErrorReports = new List<JsonObject>();
         int _nextPlayer = 1, _nextChip = 1, _nextRequest = 1;
         long _order;
 
@@ -104,28 +101,12 @@ namespace MagnateServer
                     case "user/get/challenges": return Challenges(me, q);
                     case "user/update/challenges": return UpdateChallenge(me, q);
                     case "config/event": return EventConf(q);
-                    case "config/xml": return AppXml(q);
                     // player data
                     case "user/get/data": return PlayerData(me);
                     case "user/update/data": return UpdatePlayerData(me, q);
                     case "user/init/priority": me.userdata["onlinePriority"] = false; return Ok();
-                    case "user/update/device": me.device = (JsonObject)q.DeepClone(); return Ok();
-                    case "user/update/firstplay":
-                        me.firstplay[S(q, "eventid") ?? string.Empty] = D(q, "firstplay");
-                        return Ok();
-                    case "user/update/fblogout": me.fbid = string.Empty; return Ok();
-                    case "user/delete/data": return DeleteUser(me, q);
                     case "user/duplicate": return Result(FindByName(S(q, "name"), me) != null ? "true" : "false");
-                    case "user/name/search":
-                        Player found = FindByName(S(q, "name"), me);
-                        return Result(found == null ? string.Empty : found.beuid);
                     case "profile/put": me.profile = S(q, "profile") ?? string.Empty; return Ok();
-                    case "profile/get":
-                        Player of = string.IsNullOrEmpty(S(q, "beuid")) ? me : Players.Find(p => p.beuid == S(q, "beuid"));
-                        return new JsonObject { ["profile"] = of == null ? string.Empty : of.profile };
-                    case "client/ReportError":
-                        ErrorReports.Add(Stamp(q, me, now));
-                        return new JsonObject();
                     case "saveActionLog":
                         me.log.Add(Stamp(q, me, now));
                         if (me.log.Count > 1000) me.log.RemoveAt(0);
@@ -135,15 +116,10 @@ namespace MagnateServer
                     case "chips/multiple": return SendChips(me, q);
                     case "chips/collect": return CollectChip(me, q);
                     case "chips/get": return GetChips(me);
-                    case "chips/deleteAll":
-                        Chips.RemoveAll(c => c.destiny_id == me.id);
-                        return Ok();
                     // friends
                     case "friend/request/send": return SendRequest(me, q);
                     case "friend/request/update": return UpdateRequest(me, q);
                     case "friend/request/get": return GetRequests(me);
-                    case "friend/info/get": return FriendsInfo(me, q);
-                    case "friend/get/id": return FriendIds(me, q);
                     // shop, live ops, deals
                     case "user/add/iap":
                     case "receipt/validate":
@@ -152,8 +128,6 @@ namespace MagnateServer
                     case "liveops/get": return LiveOps(me);
                     case "liveops/buy": return BuyLiveOp(me, q, now);
                     case "deals/get": return Deals(q, now);
-                    case "app/conf": return Data.AppConf();
-                    case "shopinvestments/get": return new JsonObject { ["investments"] = Data.ShopInvestments() };
                 }
                 throw new ApiException(404, "NotFound", "No such path: " + path);
             }
@@ -285,22 +259,6 @@ namespace MagnateServer
             if (q["userdata"] is JsonObject data)
                 foreach (var kv in data)
                     me.userdata[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
-            return Ok();
-        }
-
-        JsonNode DeleteUser(Player me, JsonObject q)
-        {
-            string beuid = S(q, "beuid");
-            if (!string.IsNullOrEmpty(beuid) && beuid != me.beuid)
-                return Result("FORBIDDEN");
-            foreach (var ranking in Rankings.Values) ranking.Remove(me.id);
-            Chips.RemoveAll(c => c.sender_id == me.id || c.destiny_id == me.id);
-            Requests.RemoveAll(r => r.sender_id == me.id || r.receiver_id == me.id);
-            _friendships.RemoveWhere(f => f.Item1 == me.id || f.Item2 == me.id);
-            var fresh = new Player();
-            me.name = Guest; me.fbid = me.gcuid = me.gpuid = me.email = string.Empty;
-            me.userdata = fresh.userdata; me.liveops = fresh.liveops; me.profile = string.Empty;
-            me.challenges.Clear(); me.firstplay = new JsonObject(); me.log.Clear();
             return Ok();
         }
 
@@ -452,15 +410,6 @@ namespace MagnateServer
             };
         }
 
-        JsonNode AppXml(JsonObject q)
-        {
-            string jsonid = S(q, "jsonid");
-            string xml = Data.LevelXml();
-            if (xml == null)
-                throw new ApiException(404, "NotFound", "No XML for '" + jsonid + "'");
-            return Result(Convert.ToBase64String(Encoding.UTF8.GetBytes(xml)));
-        }
-
         //---------- chips
         static JsonObject ChipJson(ChipRecord c)
         {
@@ -574,28 +523,6 @@ namespace MagnateServer
             var friends = new JsonArray();
             foreach (Player p in FriendsOf(me)) friends.Add(Friend(p));
             return new JsonObject { ["sent"] = sent, ["received"] = received, ["friends"] = friends };
-        }
-
-        JsonNode FriendsInfo(Player me, JsonObject q)
-        {
-            var ids = Ints(q, "ids");
-            IEnumerable<Player> players = ids.Count == 0 ? FriendsOf(me) : Players.Where(p => ids.Contains(p.id));
-            var friends = new JsonArray();
-            foreach (Player p in players) friends.Add(Friend(p));
-            return new JsonObject { ["friends"] = friends };
-        }
-
-        JsonNode FriendIds(Player me, JsonObject q)
-        {
-            var fbids = new HashSet<string>();
-            if (q["fbids"] is JsonArray a)
-                foreach (JsonNode n in a)
-                    if (n != null && !string.IsNullOrEmpty((string)n)) fbids.Add((string)n);
-            var ids = new JsonArray();
-            foreach (Player p in Players)
-                if (p != me && (AreFriends(me.id, p.id) || (!string.IsNullOrEmpty(p.fbid) && fbids.Contains(p.fbid))))
-                    ids.Add(p.id);
-            return new JsonObject { ["ids"] = ids };
         }
 
         //---------- live ops, deals
