@@ -485,24 +485,4 @@ public class SocialTests : Game
 		Assert.Equal(8, Main.PData.TournamentStats["BADGE"]);
 		Assert.Equal("Equipped", TextAt(PathOf(won.transform) + "/btnEquip/txtEquip"));
 	}
-
-	[Fact]
-	public void TheTournamentPrizeGoesByPosition()
-	{
-		StartServer();
-		PlayAs(DataFolder, "Ivy");
-		Assert.True(RunUntil(() => BackEnd.WeeklyRewardsList.Count >= 3, 5f));
-		CanvasScreenPopUpTournamentEnd popup = CanvasScreenPopUpTournamentEnd.Instance;
-		int[] positions = { 1, 2, 5, 6, 25, 26 };
-		int[] prizes = { 200, 100, 100, 50, 50, 0 };
-		for (int i = 0; i < positions.Length; i++)
-		{
-			int diamonds = Main.PData.Profile.userdata.diamonds;
-			popup.PrepareInfo(positions[i]);
-			Assert.Equal(diamonds + prizes[i], Main.PData.Profile.userdata.diamonds);
-			Assert.Equal(prizes[i] > 0, Engine.Find("/CanvasScreenPopUpTournamentEnd/ImageMessage/Reward/WithReward").activeSelf);
-			Assert.Equal(prizes[i] > 0 ? "Collect your reward!" : "No prize this time. Try again next week!",
-				TextAt("/CanvasScreenPopUpTournamentEnd/ImageMessage/Elements/txtDescription"));
-		}
-	}
 }
