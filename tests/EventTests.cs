@@ -130,21 +130,22 @@ public class EventTests : Game
 	{
 		JoinEvent();
 		Assert.Equal("0", TextAt("/CSMain/TopPanel/Amount/AmountText"));
-		Run("tap " + Gen + "0/_startCycleButton");
+		Run("tap " + Gen + "0/EnabledPanel/_startCycleButton");
 		Assert.True(RunUntil(() => NewLevelController.CurrentAmount > 0, 5));
 		Assert.True(RunUntil(() => TextAt("/CSMain/TopPanel/Amount/AmountText") == "1", 3));
 
 		NewLevelController.CurrentAmount = 1e12;
 		NewLevelController.TotalAmount = 1e12;
 		Run("wait 0.6");
-		Run("tap " + Gen + "0/_buyUpgradeButton");
+		Run("tap " + Gen + "0/EnabledPanel/_buyUpgradeButton");
 		Assert.Equal(2, NewLevelController.instance.ArrGenerators[0].TotalUpgrades);
 		Assert.Equal("2", TextAt(Gen + "0/_currentLevelText"));
 
-		Run("tap " + Gen + "0/_supervisorBuyButton");
+		Run("tap " + Gen + "0/EnabledPanel/_supervisorBuyButton");
 		Assert.True(NewLevelController.instance.ArrGenerators[0].SupervisorActive);
 
 		// Opening every business completes the OPEN challenge: its reward becomes a claim.
+		Assert.False(Find<GeneratorController>(Gen + "1")._startCycleButton.gameObject.activeInHierarchy); // a locked business can't be started
 		for (int i = 1; i < NewLevelController.instance.ArrGenerators.Length; i++)
 		{
 			Run("wait 0.6", "tap " + Gen + i + "/_lockedRoomUnlockButton");
@@ -155,7 +156,7 @@ public class EventTests : Game
 
 		// Menu > Boosters: the first cash upgrade is bought and doubles the profit of its business.
 		double before = NewLevelController.GetCurrentBenefit(0, 1);
-		Run("tap /CSMain/BottomPanelButtons/MenuSection/MenuButton", "tap /CSMenu/ScreenMenu/MenuScreenPanel/ButtonBoosters");
+		Run("tap /CSMain/BottomPanelButtons/MenuSection/MenuButton", "tap /CSMenu/ScreenMenu/MenuScreenPanel/ButtonBoosters", "wait 0.2");
 		Assert.True(CSCashUpgrades.instance.IsActive());
 		Upgrade first = NewLevelController.instance.ArrUpgrades.Values.First(u => u.GeneratorIndex == 0 && u.Target == Buyable.TargetType.CASH);
 		var rows = (BuyableController[])typeof(CSCashUpgrades).GetField("ArrUpgradesScript", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(CSCashUpgrades.instance);
@@ -165,7 +166,9 @@ public class EventTests : Game
 		Assert.True(NewLevelController.GetCurrentBenefit(0, 1) >= before);
 
 		// Menu > Event: the challenges list shows the OPEN challenge done.
-		Run("tap /CSCashUpgrades/_myButtonClose", "tap /CSMain/BottomPanelButtons/MenuSection/MenuButton", "tap /CSMenu/ScreenMenu/MenuScreenPanel/ButtonPrizes");
+		Run("tap /CSCashUpgrades/_myButtonClose");
+		Assert.False(Find<Canvas>("/CSCashUpgrades").enabled); // the screen itself is closed
+		Run("tap /CSMain/BottomPanelButtons/MenuSection/MenuButton", "tap /CSMenu/ScreenMenu/MenuScreenPanel/ButtonPrizes");
 		Assert.True(CSChallenges.instance.IsActive());
 		Assert.Empty(errors);
 	}
@@ -251,7 +254,7 @@ public class EventTests : Game
 	{
 		JoinEvent();
 		NewLevelController.CurrentAmount = 1e6;
-		Run("wait 0.6", "tap " + Gen + "0/_supervisorBuyButton");
+		Run("wait 0.6", "tap " + Gen + "0/EnabledPanel/_supervisorBuyButton");
 		Assert.True(NewLevelController.instance.ArrGenerators[0].SupervisorActive);
 		Run("tap /CSMain/BottomPanelButtons/MenuSection/EventButton");
 		Assert.Equal(Renmera_script.LEVELS.HOME, MainController.instance.currentScene);

@@ -69,7 +69,7 @@ public class HomeTests : Game
 		Run("wait 1.5");
 		Assert.Equal(0, AccountManager_Script.CurrentAmount); // nothing is earned before the room works
 
-		Run("tap " + Board + "Room0/_startCycleButton");
+		Run("tap " + Board + "Room0/EnabledPanel/_startCycleButton");
 		Assert.True(RunUntil(() => AccountManager_Script.CurrentAmount >= 1, 3f));
 		Assert.Equal(1, AccountManager_Script.CurrentAmount);
 		Assert.Equal(1, AccountManager_Script.TotalAmount);
@@ -82,6 +82,7 @@ public class HomeTests : Game
 	public void BuyARoomThenLevelsByOneTenAHundredAndMax()
 	{
 		Enter();
+		Assert.False(Level.ArrGeneratorsScript[1]._startCycleButton.gameObject.activeInHierarchy); // a locked room can't be started
 		SetCash(1000);
 		Run("tap " + Board + "Room1/_lockedRoomUnlockButton");
 		Assert.True(Level.ArrGenerators[1].Active);
@@ -90,7 +91,7 @@ public class HomeTests : Game
 		Generator room0 = Level.ArrGenerators[0];
 		Run("wait 0.6");
 		Assert.Equal("Open 1", TextAt(Board + "Room0/_buyUpgradeAmountText"));
-		Run("tap " + Board + "Room0/_buyUpgradeButton");
+		Run("tap " + Board + "Room0/EnabledPanel/_buyUpgradeButton");
 		Assert.Equal(2, room0.TotalUpgrades);
 		Assert.Equal(940 - 4 * 1.07, AccountManager_Script.CurrentAmount, 6);
 		Assert.Equal("2", TextAt(Board + "Room0/_currentLevelText"));
@@ -99,17 +100,17 @@ public class HomeTests : Game
 		Assert.Equal("x10", TextAt("/Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster/Text"));
 		Assert.Equal("Open 10", TextAt(Board + "Room0/_buyUpgradeAmountText"));
 		double before = AccountManager_Script.CurrentAmount;
-		Run("tap " + Board + "Room0/_buyUpgradeButton");
+		Run("tap " + Board + "Room0/EnabledPanel/_buyUpgradeButton");
 		Assert.Equal(12, room0.TotalUpgrades);
 		Assert.Equal(before - 4 * Math.Pow(1.07, 2) * (Math.Pow(1.07, 10) - 1) / 0.07, AccountManager_Script.CurrentAmount, 6);
 
 		Run("tap /Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster");
 		Assert.Equal("x100", TextAt("/Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster/Text"));
-		Assert.False(Interactable(Board + "Room0/_buyUpgradeButton")); // a hundred levels cost more than is left
+		Assert.False(Interactable(Board + "Room0/EnabledPanel/_buyUpgradeButton")); // a hundred levels cost more than is left
 
 		Run("tap /Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster");
 		Assert.Equal("MAX", TextAt("/Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster/Text"));
-		Run("tap " + Board + "Room0/_buyUpgradeButton");
+		Run("tap " + Board + "Room0/EnabledPanel/_buyUpgradeButton");
 		Assert.True(room0.TotalUpgrades > 12);
 		Assert.True(AccountManager_Script.CurrentAmount < 4 * Math.Pow(1.07, room0.TotalUpgrades)); // the next level can't be paid
 
@@ -117,16 +118,20 @@ public class HomeTests : Game
 		Assert.Equal("LvL", TextAt("/Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster/Text"));
 		Run("tap /Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster");
 		Assert.Equal("x1", TextAt("/Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster/Text"));
+
+		double cash = AccountManager_Script.CurrentAmount;
+		Run("tap " + Board + "Room1/EnabledPanel/_startCycleButton"); // the bought room works
+		Assert.True(RunUntil(() => AccountManager_Script.CurrentAmount >= cash + 60, 5f));
 	}
 
 	[Fact]
 	public void AHiredManagerRunsHisRoomByHimself()
 	{
 		Enter();
-		Assert.False(Interactable(Board + "Room0/_supervisorBuyButton"));
+		Assert.False(Interactable(Board + "Room0/EnabledPanel/_supervisorBuyButton"));
 		SetCash(1000);
-		Assert.True(Interactable(Board + "Room0/_supervisorBuyButton"));
-		Run("tap " + Board + "Room0/_supervisorBuyButton");
+		Assert.True(Interactable(Board + "Room0/EnabledPanel/_supervisorBuyButton"));
+		Run("tap " + Board + "Room0/EnabledPanel/_supervisorBuyButton");
 		Assert.True(Level.ArrGenerators[0].SupervisorActive);
 		Assert.Equal(0, AccountManager_Script.CurrentAmount);
 
@@ -166,6 +171,8 @@ public class HomeTests : Game
 		Assert.Equal(990, AccountManager_Script.CurrentClientsReclaimed);
 		Assert.Equal(187.2, AccountManager_Script.GetCurrentBenefit(0, 1), 4); // 9 + 990 x 2% x 9
 		Assert.StartsWith("187", TextAt(Board + "Room0/_cycleBarEarningsText"));
+		Run("tap /CanvasScreenCash/_myButtonClose");
+		Assert.True(RunUntil(() => !Active("/CanvasScreenCash"), 3f)); // the screen itself is closed
 	}
 
 	[Fact]
@@ -202,12 +209,21 @@ public class HomeTests : Game
 	{
 		Enter();
 		Assert.Equal(Renmera_script.TEAM.NONE, PData.Team);
-		AccountManager_Script.TotalAmount = 3e13;
+		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap " + Menu + "_myButtonProfile");
+		Assert.False(Active("/CanvasScreenBusiness")); // no side: the business map is locked
+		Run("tap " + Menu + "_myButtonClose");
+
+		AccountManager_Script.TotalAmount = AccountManager_Script.TeamChoiceCost / 2;
 		Run("tap /Canvas/BottomPanelButtons/BusinessSection/SliderBusinessProgress/ButtonSquirrellSelection", "wait 0.5");
+		Assert.False(Active("/CanvasScreenChoice/Unlocked")); // not paid for yet
+		AccountManager_Script.TotalAmount = AccountManager_Script.TeamChoiceCost;
+		Run("wait 0.5");
 		Assert.True(Active("/CanvasScreenChoice/Unlocked"));
 		Run("tap /CanvasScreenChoice/Unlocked/UnlockedContent/btnBadBot", "tap /CanvasScreenAdvice/ImageMessage/ButtonYes");
 		Assert.Equal(Renmera_script.TEAM.MAFIA, PData.Team);
 		Assert.False(Active("/CanvasScreenChoice"));
+		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap " + Menu + "_myButtonProfile");
+		Assert.True(Active("/CanvasScreenBusiness"));
 	}
 
 	[Fact]
@@ -239,7 +255,7 @@ public class HomeTests : Game
 	{
 		Enter();
 		SetCash(1000);
-		Run("tap " + Board + "Room0/_supervisorBuyButton");
+		Run("tap " + Board + "Room0/EnabledPanel/_supervisorBuyButton");
 		Restart();
 		PData.TimeOnPause -= 3600; // an hour away
 		Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading, 10f));
@@ -311,7 +327,7 @@ public class HomeTests : Game
 		Assert.Equal(59, AccountManager_Script.CurrentAmount);
 
 		SetCash(4);
-		Assert.False(Interactable(Board + "Room0/_buyUpgradeButton"));
+		Assert.False(Interactable(Board + "Room0/EnabledPanel/_buyUpgradeButton"));
 		Level.ArrGeneratorsScript[0].BuyUpgrade();
 		Assert.Equal(1, Level.ArrGenerators[0].TotalUpgrades);
 		Level.ArrGeneratorsScript[0].BuySupervisor();
@@ -333,7 +349,7 @@ public class HomeTests : Game
 	{
 		Enter();
 		SetCash(1000);
-		Run("tap " + Board + "Room0/_supervisorBuyButton");
+		Run("tap " + Board + "Room0/EnabledPanel/_supervisorBuyButton");
 		foreach (double away in new[] { -3600.0, 3000001.0 })
 		{
 			Restart();

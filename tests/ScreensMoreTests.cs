@@ -55,7 +55,7 @@ public class ScreensMoreTests : Game
 
 		// "LvL": the first business bought up to its next achievement, 25
 		for (int i = 0; i < 4; i++) Run("tap /Canvas/BottomPanelButtons/MultiplierSection/ButtonBooster");
-		Run("tap " + Board + "Room0/_buyUpgradeButton");
+		Run("tap " + Board + "Room0/EnabledPanel/_buyUpgradeButton");
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonRewards");
 		Assert.Equal("1/10", TextAt(Row(3) + "Active/ProgressBar/ProgressBarText"));
 		Run("tap /CanvasScreenAchievements/Title/SectionChallenges/Achievements");
@@ -198,7 +198,7 @@ public class ScreensMoreTests : Game
 		Run("tap /CanvasScreenHelp/Screen/ButtonLeft");
 		Assert.True(Active("/CanvasScreenHelp/Screen/ArrTuto1"));
 		Run("tap /CanvasScreenHelp/_myButtonClose");
-		Assert.False(Active("/CanvasScreenHelp/Screen"));
+		Assert.False(Active("/CanvasScreenHelp"));
 		Assert.True(Active("/Canvas"));
 	}
 
@@ -297,7 +297,7 @@ public class ScreensMoreTests : Game
 	public void TheProfileOpensThePrivacyPolicyAndTheCreditsAndSharesNoMoreThanOnceInFiveSeconds()
 	{
 		float started = Time.time;
-		StartHome();
+		StartHome(setup: () => AccountManager_Script.instance.TeamSelected(Renmera_script.TEAM.BUSINESS));   // the profile is reached through the business map
 		OpenProfile();
 		Assert.False(Active(Background + "ButtonRestorePurchases"));   // a developer's button only
 		Assert.Equal("[OpenURL] http://www.publisher.example/legal/privacy/", OpenedUrls(() => Run("tap " + Background + "PrivacyPolicy/ButtonPrivacy")));
@@ -320,7 +320,7 @@ public class ScreensMoreTests : Game
 	public void ADevelopersProfileRestoresPurchasesThroughTheStore()
 	{
 		StartServer();
-		StartHome(setup: () => PData.Profile.fbid = "DEVELOPER_FBID_1");
+		StartHome(setup: () => { PData.Profile.fbid = "DEVELOPER_FBID_1"; AccountManager_Script.instance.TeamSelected(Renmera_script.TEAM.BUSINESS); });
 		Assert.True(RunUntil(() => InAppPurchasesUnity.instance.shopItems != null, 5f));
 		OpenProfile();
 		Assert.True(Active(Background + "ButtonRestorePurchases"));
@@ -332,7 +332,7 @@ public class ScreensMoreTests : Game
 	public void FacebookLoginFromTheProfileIsRefusedWhenCancelledAndLogoutForgetsTheAccount()
 	{
 		StartServer();
-		StartHome();
+		StartHome(setup: () => AccountManager_Script.instance.TeamSelected(Renmera_script.TEAM.BUSINESS));
 		// the server's copy of the profile is read once after the backend login (it would overwrite an earlier login)
 		Assert.True(RunUntil(() => Server.State.Players.Count > 0, 5f));
 		Run("wait 1");

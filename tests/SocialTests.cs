@@ -296,6 +296,22 @@ public class SocialTests : Game
 	}
 
 	[Fact]
+	public void AtBusinessLevel1BillRatesAsksToBeAFriendAndIsAcceptedFromHisRow()
+	{
+		StartServer();
+		PlayAs(DataFolder, "Dave");
+		Main.PData.Team = Renmera_script.TEAM.BUSINESS;
+		Main.PData.BusinessLevel = 1;
+		Tap("/Canvas/TopPanelButtons/SocialButton");
+		BackEnd.GetFriendsRequest(null);
+		const string row = FRIENDS + "FriendsRequestPanel/Scroll/ScrollContent/RequestBillRates";
+		Assert.True(RunUntil(() => Engine.Find(row).activeSelf, 5f), "no request of Bill Rates");
+		Tap(row + "/Confirm");
+		Assert.Contains(BackEnd.players_friendsList, f => f.beuid == BackEnd.BillRates.beuid);
+		Assert.False(Engine.Find(row).activeSelf);
+	}
+
+	[Fact]
 	public void FacebookInviteIsDeclinedWithoutAFacebookLogin()
 	{
 		StartServer();

@@ -158,7 +158,7 @@ public class TutorialTests : Game
 		Run("tap /CanvasScreenChoice/ButtonClose");
 
 		// the next business level: its welcome, then its first room at work
-		PData.Team = Renmera_script.TEAM.BUSINESS;
+		AccountManager_Script.instance.TeamSelected(Renmera_script.TEAM.BUSINESS);   // the side chosen (CanvasScreenChoice_script.ChooseSelection)
 		AccountManager_Script.TotalAmount = 2e14;
 		Run("wait 1.1", "tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonProfile", "wait 1.1");
 		const string next = "/CanvasScreenBusiness/_myBusinessScrollTR/Business1/";

@@ -81,7 +81,7 @@ namespace MagnatePlayer
 			GameObject go = Engine.Find(path);
 			Button button = go == null ? null : go.GetComponents<Button>().FirstOrDefault();
 			if (button == null) { output.WriteLine("no button at " + path); return; }
-			if (!go.activeInHierarchy) { output.WriteLine("button " + path + " is not active"); return; }
+			if (!go.activeInHierarchy || !button.enabled) { output.WriteLine("button " + path + " is not active"); return; }
 			if (!button.interactable) { output.WriteLine("button " + path + " is not interactable"); return; }
 			button.OnPointerClick(null);
 			Engine.Step();

@@ -87,6 +87,27 @@ namespace MagnatePlayer
 			f.SetValue(c, array);
 		}
 
+		// The screen's own Inspector references FIELDS (_myGO, _myTransform, _myCanvas) point at the screen itself, which they show and hide.
+		static T Own<T>(T screen, params string[] fields) where T : Component
+		{
+			foreach (string name in fields)
+			{
+				FieldInfo f = typeof(T).GetField(name);
+				f.SetValue(screen, f.FieldType == typeof(GameObject) ? (object)screen.gameObject : screen.GetComponent(f.FieldType));
+			}
+			return screen;
+		}
+
+		// A room's (Generator_Script, GeneratorController) start, level and manager buttons sit in its EnabledPanel, which is
+		// closed until the room is bought (HandleRoomUnlocked): a locked room offers none of them.
+		static void EnabledPanel(Component room)
+		{
+			Transform panel = room.transform.Find("EnabledPanel");
+			panel.gameObject.SetActive(false);
+			foreach (string name in new[] { "_startCycleButton", "_buyUpgradeButton", "_supervisorBuyButton" })
+				room.GetType().GetField(name).SetValue(room, Child(panel, name).AddComponent<Button>());
+		}
+
 		// Sizes every Sprite[] and Color32[] Inspector array of C.
 		static void SizeArt(Component c, int count)
 		{
@@ -183,8 +204,7 @@ namespace MagnatePlayer
 				GameObject room = Child(board, "Room" + i);
 				Transform conveyor = Child(room.transform, "_conveyorTransform").transform;
 				for (int j = 0; j < 5; j++) Child(conveyor, "Item" + j).AddComponent<RoomConveyorItemController>();
-				Child(room.transform, "EnabledPanel").SetActive(false);   // a room opens when bought (Generator_Script.HandleRoomUnlocked)
-				room.AddComponent<Generator_Script>();
+				EnabledPanel(room.AddComponent<Generator_Script>());
 			}
 			OfficeController office = Child(board, "Office").AddComponent<OfficeController>();
 			Size(office, "_arrayOfficesParentGO", 4);
@@ -200,12 +220,16 @@ namespace MagnatePlayer
 			business.AddComponent<CanvasScreenBusiness_script>();
 
 			Root<CanvasScreenSplash_script>("CanvasScreenSplash");
-			Size(Root<CanvasScreenMenu_script>("CanvasScreenMenu"), "SpriteLevels", 4);
+			CanvasScreenMenu_script menu = Root<CanvasScreenMenu_script>("CanvasScreenMenu");
+			Size(menu, "SpriteLevels", 4);
+			// the "new" alerts and the map's lock are shown by the code (behind an activeSelf test): hidden at first
+			foreach (string alert in new[] { "_myNewRewardAlert", "_myNewUpgradesAlert", "_myNewLevelAlert", "_myNewSellEmpireAlert", "_myNewInvestmentAlert", "_myNewEventsAlert", "_myGOProfileLocked" })
+				menu.transform.Find(alert).gameObject.SetActive(false);
 			LiveOpElement(new GameObject("CanvasScreenShop")).AddComponent<CanvasScreenShop_script>();
 			// the investments that UnlockInvestment shows (with their NewAlert) once the one before is bought are hidden at first
 			foreach (string panel in new[] { "PanelMultix12", "PanelMultix27", "PanelMultix99", "PanelMultix501", "PanelTime7d", "PanelTime14d", "PanelChips1000" })
 				Engine.Find("/CanvasScreenShop").transform.Find("Investments/ScrollRect/ScrollContent/" + panel).gameObject.SetActive(false);
-			Root<CanvasScreenCash_script>("CanvasScreenCash");
+			Own(Root<CanvasScreenCash_script>("CanvasScreenCash"), "_myGO", "_myTransform", "_myCanvas");
 			Root<CanvasScreenSellEmpire_script>("CanvasScreenSellEmpire");
 			Root<CanvasScreenSellEmpireCongratz_script>("CanvasScreenSellEmpireCongratz");
 			Root<CanvasScreenRewards_script>("CanvasScreenAchievements");
@@ -222,7 +246,14 @@ namespace MagnatePlayer
 			// The friend search field: an InputField whose text is the Text the screen reads.
 			GameObject search = Engine.Find("/CanvasScreenSocial").transform.Find("Background/Base/FriendsScreen/AddFriendsTab/SearchText").gameObject;
 			search.AddComponent<InputField>().textComponent = search.AddComponent<Text>();
-			Engine.Find("/CanvasScreenSocial").AddComponent<CanvasScreenSocial_script>();
+			CanvasScreenSocial_script social = Engine.Find("/CanvasScreenSocial").AddComponent<CanvasScreenSocial_script>();
+			// each bot's request row accepts it with its Confirm button (AcceptBotFriendRequest: 1 Magnatus ... 6 Robofeller, any other the Squirrel)
+			string[] bots = { "Squirrel", "Magnatus", "BillRates", "MarkZuckthebill", "SteveBots", "QueenIsabot", "Robofeller" };
+			for (int i = 0; i < bots.Length; i++)
+			{
+				int index = i;
+				social.transform.Find("Background/Base/FriendsScreen/FriendsRequestPanel/Scroll/ScrollContent/Request" + bots[i] + "/Confirm").GetComponent<Button>().onClick.AddListener(() => social.AcceptBotFriendRequest(index));
+			}
 			Root<CanvasScreenProfile_script>("CanvasScreenProfile");
 			Root<CanvasScreenNewLevel>();
 			Root<CanvasScreenEvents_script>("CanvasScreenEvents");
@@ -232,7 +263,8 @@ namespace MagnatePlayer
 			Root<CanvasScreenPopupWonItem>();
 			Pool<DailyRewardGUI>("/CanvasScreenPopupDailyRewards/ImageMessage", 8);
 			Engine.Find("/CanvasScreenPopupDailyRewards").AddComponent<CanvasScreenPopupDailyRewards>();
-			Root<CanvasScreenChoice_script>("CanvasScreenChoice");
+			// the side is chosen on the Unlocked panel, which GameLoop opens once the lifetime cash reaches TeamChoiceCost
+			Root<CanvasScreenChoice_script>("CanvasScreenChoice").transform.Find("Unlocked").gameObject.SetActive(false);
 			Root<CanvasScreenAdvice_script>("CanvasScreenAdvice");
 			Root<CanvasScreenComicIntro_script>("CanvasScreenComicIntro");
 			Root<CanvasScreenComicChoice_script>("CanvasScreenComicChoice");
@@ -240,15 +272,14 @@ namespace MagnatePlayer
 			Root<CanvasScreenVideoBonds_script>("CanvasScreenVideoBonds");
 			Root<CanvasScreenRate_script>("CanvasScreenRate");
 			// The help screen holds the paged help: its pages, and arrows calling MoveStep(-1) and MoveStep(1).
-			CanvasScreenHelp_script help = Root<CanvasScreenHelp_script>("CanvasScreenHelp");
-			help._myGO = Child(help.transform, "Screen");
-			HelpCanvas_Script pages = help._myGO.AddComponent<HelpCanvas_Script>();
+			CanvasScreenHelp_script help = Own(Root<CanvasScreenHelp_script>("CanvasScreenHelp"), "_myGO");
+			HelpCanvas_Script pages = Child(help.transform, "Screen").AddComponent<HelpCanvas_Script>();
 			Size(pages, "ArrTuto", 3);
 			pages.ArrTuto[1].SetActive(false);
 			pages.ArrTuto[2].SetActive(false);
-			pages.ButtonLeft = Child(help._myGO.transform, "ButtonLeft");
+			pages.ButtonLeft = Child(pages.transform, "ButtonLeft");
 			pages.ButtonLeft.AddComponent<Button>().onClick.AddListener(() => pages.MoveStep(-1));
-			pages.ButtonRight = Child(help._myGO.transform, "ButtonRight");
+			pages.ButtonRight = Child(pages.transform, "ButtonRight");
 			pages.ButtonRight.AddComponent<Button>().onClick.AddListener(() => pages.MoveStep(1));
 			Root<CanvasScreenAdMessageConfirm_script>("CanvasScreenAdMessageConfirm");
 			Root<CanvasScreenConfirmDiamonds_script>("CanvasScreenConfirmDiamonds");
@@ -278,7 +309,7 @@ namespace MagnatePlayer
 			Root<CSLoading>();
 			Root<CSMenu>();
 			LiveOpElement(new GameObject("CSShop")).AddComponent<CSShop>();
-			Root<CSCashUpgrades>();
+			Own(Root<CSCashUpgrades>(), "_myGO", "_myTransform", "_myCanvas");
 			Root<CSAchievements>("CanvasScreenAchievements");
 			Root<CSChallenges>();
 			Pool<RankingElementGUI>("/CSRankEventLevel/Background/Base/Top100/ScrollPanel/ScrollContent", 100);
@@ -306,7 +337,7 @@ namespace MagnatePlayer
 				GameObject row = Child(generators, "GeneratorController" + i);
 				Transform conveyor = Child(row.transform, "_conveyorTransform").transform;
 				for (int j = 0; j < 5; j++) Child(conveyor, "Item" + j).AddComponent<RoomConveyorItemController>();
-				row.AddComponent<GeneratorController>();
+				EnabledPanel(row.AddComponent<GeneratorController>());
 			}
 			Pool<BuyableController>("/Pool/UpgradeCash", 16);
 			Pool<BuyableController>("/Pool/UpgradeBonds", 7);
