@@ -205,7 +205,7 @@ public class HomeTests : Game
 	}
 
 	[Fact]
-	public void ChooseATeam()
+	public void WithoutASideTheMapIsLockedAndTheSidesOpenOnlyAtTheirCost()
 	{
 		Enter();
 		Assert.Equal(Renmera_script.TEAM.NONE, PData.Team);
@@ -218,12 +218,7 @@ public class HomeTests : Game
 		Assert.False(Active("/CanvasScreenChoice/Unlocked")); // not paid for yet
 		AccountManager_Script.TotalAmount = AccountManager_Script.TeamChoiceCost;
 		Run("wait 0.5");
-		Assert.True(Active("/CanvasScreenChoice/Unlocked"));
-		Run("tap /CanvasScreenChoice/Unlocked/UnlockedContent/btnBadBot", "tap /CanvasScreenAdvice/ImageMessage/ButtonYes");
-		Assert.Equal(Renmera_script.TEAM.MAFIA, PData.Team);
-		Assert.False(Active("/CanvasScreenChoice"));
-		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap " + Menu + "_myButtonProfile");
-		Assert.True(Active("/CanvasScreenBusiness"));
+		Assert.True(Active("/CanvasScreenChoice/Unlocked"));   // the choice itself: ScreensMoreTests
 	}
 
 	[Fact]

@@ -90,7 +90,7 @@ namespace MagnatePlayer
 			foreach (string name in fields)
 			{
 				FieldInfo f = typeof(T).GetField(name);
-				f.SetValue(screen, f.FieldType == typeof(GameObject) ? (object)screen.gameObject : screen.GetComponent(f.FieldType));
+				f.SetValue(screen, f.FieldType == typeof(GameObject) ? (object)screen.gameObject : screen.gameObject.GetComponent(f.FieldType));
 			}
 			return screen;
 		}
