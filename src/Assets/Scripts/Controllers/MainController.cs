@@ -19,7 +19,7 @@ public class MainController : MonoBehaviour
 
 	private const string SAVE_FILE = "encPlayerInfo.dat";
 	private const string SAVE_FILE_AUX = "encPlayerInfo_aux.dat";
-	private const float TIME_CHECK_CONNECTION = 2f;
+	private const float TIME_CHECK_CONNECTION = 3f;	// past RalreTroController.CheckConnection's 2 s answer kept, so that each call checks
 
 	[Header("Debug")]
 	public bool DEBUGLOG = false;
