@@ -229,6 +229,11 @@ public class EventTests : Game
 		Run("tap /CSMain/BottomPanelButtons/MenuSection/Timer");
 		Assert.True(CSAdMessageConfirm.Instance.IsActive());
 		Run("tap /CSAdMessageConfirm/ButtonClose");
+
+		// the server's event offer: its box in the bottom bar opens it
+		Assert.True(RunUntil(() => Active("/CSMain/BottomPanelButtons/MenuSection/LiveOp"), 5));
+		Run("tap /CSMain/BottomPanelButtons/MenuSection/LiveOp/imgLiveOpBox");
+		Assert.True(Active("/CSLiveOp"));
 		Assert.Empty(errors);
 	}
 

@@ -105,6 +105,12 @@ namespace MagnatePlayer
 				room.GetType().GetField(name).SetValue(room, Child(panel, name).AddComponent<Button>());
 		}
 
+		// The objects at PATHS under PARENT start hidden: the code shows them (and wires them) behind an activeSelf test.
+		static void Hide(Transform parent, params string[] paths)
+		{
+			foreach (string path in paths) parent.Find(path).gameObject.SetActive(false);
+		}
+
 		// Sizes every Sprite[] and Color32[] Inspector array of C.
 		static void SizeArt(Component c, int count)
 		{
@@ -209,6 +215,8 @@ namespace MagnatePlayer
 			// the bottom bar's gift and live-op boxes start hidden: the home canvas shows them (and wires the box) when due
 			canvas.transform.Find("BottomPanelButtons/MenuSection/DailyReward").gameObject.SetActive(false);
 			canvas.transform.Find("BottomPanelButtons/MenuSection/LiveOp").gameObject.SetActive(false);
+			Hide(canvas.transform, "TopPanelButtons/NewAlertRanking", "TopPanelButtons/NewAlertSocial", "TopPanelButtons/NewAlertDiamonds",
+				"BottomPanelButtons/MenuSection/NewAlertMenu", "BottomPanelButtons/MenuSection/NewAlertVideoAd", "BottomPanelButtons/MenuSection/NewAlertEvent");
 			canvas.AddComponent<CanvasScreenCanvas_script>();
 
 			var business = new GameObject("CanvasScreenBusiness");
@@ -304,9 +312,11 @@ namespace MagnatePlayer
 			// the seven themes of NewLevelController.XmlMetrics share one event level
 			TextAsset eventLevel = Resources.Load<TextAsset>("Levels/event");
 			level.XmlMetrics = new[] { eventLevel, eventLevel, eventLevel, eventLevel, eventLevel, eventLevel, eventLevel };
-			Root<CSMain>();
+			Hide(Root<CSMain>().transform, "BottomPanelButtons/MenuSection/LiveOp", "TopPanel/TopPanelButtons/NewAlertDiamonds",
+				"BottomPanelButtons/MenuSection/NewAlertMenu", "BottomPanelButtons/NewAlertVideoAd");
 			Root<CSLoading>();
-			Root<CSMenu>();
+			Hide(Root<CSMenu>().transform, "ScreenMenu/MenuScreenPanel/NewAlertRewards", "ScreenMenu/MenuScreenPanel/NewAlertBoosters",
+				"ScreenMenu/MenuScreenPanel/NewAlertInvestments", "ScreenMenu/MenuScreenPanel/NewAlertChallenges");
 			LiveOpElement(new GameObject("CSShop")).AddComponent<CSShop>();
 			Own(Root<CSCashUpgrades>(), "_myGO", "_myTransform", "_myCanvas");
 			Root<CSAchievements>("CanvasScreenAchievements");
