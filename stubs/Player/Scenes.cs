@@ -105,7 +105,7 @@ namespace MagnatePlayer
 				room.GetType().GetField(name).SetValue(room, Child(panel, name).AddComponent<Button>());
 		}
 
-		// The objects at PATHS under PARENT start hidden: the code shows them (and wires them) behind an activeSelf test.
+		// The objects at PATHS under PARENT start hidden, as in the scene: the code shows them when due.
 		static void Hide(Transform parent, params string[] paths)
 		{
 			foreach (string path in paths) parent.Find(path).gameObject.SetActive(false);
@@ -186,8 +186,7 @@ namespace MagnatePlayer
 				welcome.gameObject.SetActive(false);
 			}
 			// the panels the script finds by path are closed until their step opens them
-			foreach (string panel in new[] { "Tutorial20Panel", "Tutorial24Panel", "Tutorial30-Reach30$", "Tutorial31-GetSupervisor", "Tutorial32-CashUpgrades", "Tutorial39Panel", "Tutorial40Panel" })
-				tutorial.transform.Find("Background/" + panel).gameObject.SetActive(false);
+			Hide(tutorial.transform.Find("Background"), "Tutorial20Panel", "Tutorial24Panel", "Tutorial30-Reach30$", "Tutorial31-GetSupervisor", "Tutorial32-CashUpgrades", "Tutorial39Panel", "Tutorial40Panel");
 			Root<CanvasScreenSceneSplash>();
 			Root<CanvasScreenConfirm_script>();
 		}
@@ -213,9 +212,8 @@ namespace MagnatePlayer
 			Size(office, "_arrayOfficesParentGO", 4);
 			Size(office, "_imgTeamIcon", 4);
 			// the bottom bar's gift and live-op boxes start hidden: the home canvas shows them (and wires the box) when due
-			canvas.transform.Find("BottomPanelButtons/MenuSection/DailyReward").gameObject.SetActive(false);
-			canvas.transform.Find("BottomPanelButtons/MenuSection/LiveOp").gameObject.SetActive(false);
-			Hide(canvas.transform, "TopPanelButtons/NewAlertRanking", "TopPanelButtons/NewAlertSocial", "TopPanelButtons/NewAlertDiamonds",
+			// and so do the "new" alerts, which the code shows and hides behind an activeSelf test
+			Hide(canvas.transform, "BottomPanelButtons/MenuSection/DailyReward", "BottomPanelButtons/MenuSection/LiveOp", "TopPanelButtons/NewAlertRanking", "TopPanelButtons/NewAlertSocial", "TopPanelButtons/NewAlertDiamonds",
 				"BottomPanelButtons/MenuSection/NewAlertMenu", "BottomPanelButtons/MenuSection/NewAlertVideoAd", "BottomPanelButtons/MenuSection/NewAlertEvent");
 			canvas.AddComponent<CanvasScreenCanvas_script>();
 
@@ -228,12 +226,10 @@ namespace MagnatePlayer
 			CanvasScreenMenu_script menu = Root<CanvasScreenMenu_script>("CanvasScreenMenu");
 			Size(menu, "SpriteLevels", 4);
 			// the "new" alerts and the map's lock are shown by the code (behind an activeSelf test): hidden at first
-			foreach (string alert in new[] { "_myNewRewardAlert", "_myNewUpgradesAlert", "_myNewLevelAlert", "_myNewSellEmpireAlert", "_myNewInvestmentAlert", "_myNewEventsAlert", "_myGOProfileLocked" })
-				menu.transform.Find(alert).gameObject.SetActive(false);
+			Hide(menu.transform, "_myNewRewardAlert", "_myNewUpgradesAlert", "_myNewLevelAlert", "_myNewSellEmpireAlert", "_myNewInvestmentAlert", "_myNewEventsAlert", "_myGOProfileLocked");
 			LiveOpElement(new GameObject("CanvasScreenShop")).AddComponent<CanvasScreenShop_script>();
 			// the investments that UnlockInvestment shows (with their NewAlert) once the one before is bought are hidden at first
-			foreach (string panel in new[] { "PanelMultix12", "PanelMultix27", "PanelMultix99", "PanelMultix501", "PanelTime7d", "PanelTime14d", "PanelChips1000" })
-				Engine.Find("/CanvasScreenShop").transform.Find("Investments/ScrollRect/ScrollContent/" + panel).gameObject.SetActive(false);
+			Hide(Engine.Find("/CanvasScreenShop").transform.Find("Investments/ScrollRect/ScrollContent"), "PanelMultix12", "PanelMultix27", "PanelMultix99", "PanelMultix501", "PanelTime7d", "PanelTime14d", "PanelChips1000");
 			Own(Root<CanvasScreenCash_script>("CanvasScreenCash"), "_myGO", "_myTransform", "_myCanvas");
 			Root<CanvasScreenSellEmpire_script>("CanvasScreenSellEmpire");
 			Root<CanvasScreenSellEmpireCongratz_script>("CanvasScreenSellEmpireCongratz");
@@ -325,9 +321,7 @@ namespace MagnatePlayer
 			Engine.Find("/CSRankEventLevel").AddComponent<CSRankEventLevel>();
 			Root<CSWelcome>("CanvasScreenWelcomeMessage");
 			// The tutorial's panels are closed in the scene until ShowTutorial opens them.
-			Transform tutorial = Root<CSTutorial>().transform;
-			tutorial.Find("Background/Tutorial1_Welcome").gameObject.SetActive(false);
-			tutorial.Find("Background/Tutorial2_SellEmpire").gameObject.SetActive(false);
+			Hide(Root<CSTutorial>().transform, "Background/Tutorial1_Welcome", "Background/Tutorial2_SellEmpire");
 			Root<CSEventHelp>();
 			Root<CSLiveOp>();
 			Root<CSAdMessageConfirm>();
