@@ -48,8 +48,7 @@ public class ScreensMoreTests : Game
 		Assert.Equal("Open 1 minigame boxes", TextAt(Row(6) + "Texts/txtDescription"));
 		Assert.Equal("0/1", TextAt(Row(6) + "Active/ProgressBar/ProgressBarText"));
 		Assert.False(Find<UnityEngine.UI.Button>(Row(6) + "btnCollect").interactable);
-		// the achievements tab: the first business has no level yet
-		Run("tap /CanvasScreenAchievements/Title/SectionChallenges/Achievements");
+		// the screen opened on the achievements tab (no new reward): the first business has no level yet
 		Assert.Equal("1/25", TextAt("/CanvasScreenAchievements/Achievement/ScrollRect/Content/AchievementController0/SellersProgress/SellersTxt"));
 		Run("tap /CanvasScreenAchievements/ButtonClose");
 
@@ -65,7 +64,7 @@ public class ScreensMoreTests : Game
 
 		// all 225 bills of a round: the big prize, a box
 		PlayMakeItRain(225);
-		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonRewards");
+		Run("tap " + Rain + "UI/CloseButton", "tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonRewards");
 		Assert.True(Active(Row(6) + "Done/txtComplete"));
 		Assert.True(Find<UnityEngine.UI.Button>(Row(6) + "btnCollect").interactable);
 		Assert.True(Active(Row(7) + "Active"));                                             // the next one of its kind

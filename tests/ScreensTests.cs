@@ -184,7 +184,7 @@ public class ScreensTests : Game
 	[Fact]
 	public void TheProfileIsReachedThroughTheBusinessMapAndTurnsTheSoundOff()
 	{
-		StartHome();
+		StartHome(setup: () => AccountManager_Script.instance.TeamSelected(Renmera_script.TEAM.BUSINESS));   // the profile opens once a side is chosen
 		Run("tap /Canvas/BottomPanelButtons/MenuSection/MenuButton", "tap /CanvasScreenMenu/_myButtonProfile", "tap /CanvasScreenBusiness/_btnProfile");
 		Assert.True(Active("/CanvasScreenProfile/ScreenProfile"));
 		Assert.True(SoundManager.instance.SoundEnabled);

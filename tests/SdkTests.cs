@@ -146,7 +146,7 @@ public class SdkTests : Game
 		Run("tap " + Shop + "PanelD115/Button");
 		Assert.True(RunUntil(() => !MainController.instance.doingIAP, 5f));
 		Assert.True(Active("/CanvasScreenMessage/ImageMessage"));
-		Run("tap /CanvasScreenMessage/ImageMessage/ButtonYes", "tap /Canvas/BottomPanelButtons/ShopSection/ShopButton");
+		Run("tap /CanvasScreenMessage/ImageMessage/ButtonYes");   // the shop stays open
 		card._btnBuy.OnPointerClick(null);
 		Assert.True(RunUntil(() => !MainController.instance.doingIAP, 5f));
 		Assert.True(Active("/CanvasScreenMessage/ImageMessage"));

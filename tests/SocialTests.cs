@@ -45,8 +45,10 @@ public class SocialTests : Game
 			UseDataFolder(folder ?? Path.Combine(Path.GetTempPath(), "magnate-test-" + Guid.NewGuid().ToString("N")));
 		}
 		Boot();
-		Assert.True(RunUntil(() => Main.InternetAvailable && Main.PData.Profile.id != 0 && BackEnd.availableDealList.Count > 0, 10f), "no login");
-		Run("tap /CanvasScreenSplash/BackGround_HOME/PlayButton", "wait 0.3");
+		Assert.True(RunUntil(() => Main.InternetAvailable && Main.PData.Profile.id != 0 && BackEnd.availableDealList.Count > 0
+			&& AccountManager_Script.FinishFirstLoading, 10f), "no login");
+		// Play on a new phone; once the first tutorial step is done the splash offers Facebook or Guest
+		Run("tap /CanvasScreenSplash/BackGround_HOME/" + (Active("/CanvasScreenSplash/BackGround_HOME/PlayButton") ? "PlayButton" : "GuestButton"), "wait 0.3");
 		if (name != null && Main.PData.Profile.name != name)
 		{
 			Main.PData.Profile.name = Main.PData.Name = name;

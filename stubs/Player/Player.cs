@@ -81,7 +81,7 @@ namespace MagnatePlayer
 			GameObject go = Engine.Find(path);
 			Button button = go == null ? null : go.GetComponents<Button>().FirstOrDefault();
 			if (button == null) { output.WriteLine("no button at " + path); return; }
-			if (!go.activeInHierarchy || !button.enabled) { output.WriteLine("button " + path + " is not active"); return; }
+			if (!OnScreen(go) || !button.enabled) { output.WriteLine("button " + path + " is not active"); return; }
 			if (!button.interactable) { output.WriteLine("button " + path + " is not interactable"); return; }
 			button.OnPointerClick(null);
 			Engine.Step();
@@ -94,6 +94,7 @@ namespace MagnatePlayer
 			GameObject go = Engine.Find(parts[0]);
 			InputField field = go == null ? null : go.GetComponents<InputField>().FirstOrDefault();
 			if (field == null) { output.WriteLine("no input field at " + parts[0]); return; }
+			if (!OnScreen(go)) { output.WriteLine("input field " + parts[0] + " is not active"); return; }
 			field.text = parts.Length > 1 ? parts[1] : "";
 			field.onEndEdit.Invoke(field.text);
 			Engine.Step();
@@ -121,7 +122,16 @@ namespace MagnatePlayer
 			}
 			GameObject go = Engine.Find(path);
 			if (go == null) output.WriteLine("nothing at " + path);
-			else Show(go, path.StartsWith("/") ? path : "/" + path, 0);
+			else if (OnScreen(go)) Show(go, path.StartsWith("/") ? path : "/" + path, 0);
+		}
+
+		// On screen: active in the hierarchy, and no Canvas on the object or above it disabled.
+		static bool OnScreen(GameObject go)
+		{
+			if (!go.activeInHierarchy) return false;
+			for (Transform t = go.transform; t != null; t = t.parent)
+				if (t.gameObject.GetComponents<Canvas>().Any(c => !c.enabled)) return false;
+			return true;
 		}
 
 		void Show(GameObject go, string path, int depth)
