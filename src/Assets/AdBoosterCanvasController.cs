@@ -172,6 +172,8 @@ public class CanvasScreenAdMessageConfirm_script : MonoBehaviour
             SoundManager.instance.PauseMusic(true);
             _MainController.doingAd = true;
 
+            IronSourceEvents.onRewardedVideoAdRewardedEvent -= onAdFinished;
+            IronSourceEvents.onRewardedVideoAdShowFailedEvent -= onAdFailed;
             IronSourceEvents.onRewardedVideoAdRewardedEvent += onAdFinished;
             IronSourceEvents.onRewardedVideoAdShowFailedEvent += onAdFailed;
 
@@ -318,6 +320,7 @@ public class CanvasScreenAdMessageConfirm_script : MonoBehaviour
         {
             _firstAdPanel.SetActive(true);
             _multiAdPanel.SetActive(false);
+            _buttonBoosterbyDiamondFirstPanel.interactable = true;
 
             _textMessageFirstAd.text = Language.GetText("FIRST_AD_MESSAGE",
                                                         new string[] { "XXX", "YYY" },
