@@ -140,6 +140,8 @@ public class CSWelcome : MonoBehaviour
 			SoundManager.instance.PauseMusic(true);
 
 			MainController.instance.doingAd = true;
+			IronSourceEvents.onRewardedVideoAdRewardedEvent -= onAdFinished;
+			IronSourceEvents.onRewardedVideoAdShowFailedEvent -= onAdFailed;
 			IronSourceEvents.onRewardedVideoAdRewardedEvent += onAdFinished;
 			IronSourceEvents.onRewardedVideoAdShowFailedEvent += onAdFailed;
 			AdControllerIronSource.Instance.doAdReward ();
