@@ -197,7 +197,7 @@ namespace MagnatePlayer
 			BuildCommon();
 			Root<MPlatform_Achievements>();
 			Root<BackgroundManager>("CanvasBackground");
-			Root<AccountManager_Script>("AccountManager");
+			Size(Root<AccountManager_Script>("AccountManager"), "RankingIndicatorsImgs", 3);
 
 			var canvas = new GameObject("Canvas");
 			Transform board = canvas.transform.Find("BoardGame/Content");

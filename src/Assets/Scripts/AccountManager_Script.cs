@@ -263,7 +263,7 @@ public class AccountManager_Script : MonoBehaviour
 
         if (RankingIndicatorsImgs == null || RankingIndicatorsImgs.Length < 3)
         {
-            RankingIndicatorsImgs = new Sprite[] { new Sprite(), new Sprite(), new Sprite() };
+            RankingIndicatorsImgs = new Sprite[3];
         }
     }
 
@@ -1673,7 +1673,24 @@ public class AccountManager_Script : MonoBehaviour
             }
         }
 
+        csCurrentCost = PriceReduction(instance.ArrUpgradesBonds, dicArrUpgradesBonds[10], csCurrentCost);
+        csCurrentCost = PriceReduction(instance.ArrUpgrades, dicArrUpgrades[10], csCurrentCost);
+
         return csCurrentCost;
+    }
+
+    //cost less the reductions of the active price upgrades of the list
+    private static double PriceReduction(Dictionary<int, Upgrade> arrUpgrades, List<int> indexes, double cost)
+    {
+        for (int i = 0, max = indexes.Count; i < max; i++)
+        {
+            Upgrade upgrade = arrUpgrades[indexes[i]];
+            if (upgrade.Active && upgrade.Target == Buyable.TargetType.PRICE)
+            {
+                cost -= (float)upgrade.Multiplier * cost / 100;
+            }
+        }
+        return cost;
     }
 
     public static float CalcClientRatio()
