@@ -592,6 +592,8 @@ public class CSMain : MonoBehaviour {
             PinataMinigameController.instance.Show();
         }
 
+        CancelInvoke("TimeMiniGameVisible");
+        _timeVisible = 0;
         HideMiniGameButton();
         Hide();
     }
