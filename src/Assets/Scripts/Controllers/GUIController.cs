@@ -333,6 +333,7 @@ public class GUIController : MonoBehaviour {
         _txtSecondsToFuture.text = string.Empty;
         _txtTotalScore.gameObject.SetActive(false);
         CancelInvoke("WarningScreen");
+        UnSubscribeEvents();
 
         if (MainController.instance.currentScene == Renmera_script.LEVELS.HOME)
         {
@@ -518,6 +519,8 @@ public class GUIController : MonoBehaviour {
             MainController.instance.doingAd = true;
 
             //Subscribe to the events when the video ad gets closed and the reward is set
+            IronSourceEvents.onRewardedVideoAdRewardedEvent -= onAdFinished;
+            IronSourceEvents.onRewardedVideoAdShowFailedEvent -= onAdFailed;
             IronSourceEvents.onRewardedVideoAdRewardedEvent += onAdFinished;
             IronSourceEvents.onRewardedVideoAdShowFailedEvent += onAdFailed;
             AdControllerIronSource.Instance.doAdReward();
