@@ -110,6 +110,8 @@ public class CanvasScreenWelcome_script : MonoBehaviour {
 
             MainController.instance.doingAd = true;
 
+            IronSourceEvents.onRewardedVideoAdRewardedEvent -= onAdFinished;
+            IronSourceEvents.onRewardedVideoAdShowFailedEvent -= onAdFailed;
             IronSourceEvents.onRewardedVideoAdRewardedEvent += onAdFinished;
             IronSourceEvents.onRewardedVideoAdShowFailedEvent += onAdFailed;
 
