@@ -638,7 +638,7 @@ public class NewLevelController : MonoBehaviour
                 else
                     ArrAchievements[i].Target = Achievement.TargetType.CASH;
 
-                if (p != ArrAchievements[i].generatorIndex || i + 1 == max)
+                if (p != ArrAchievements[i].generatorIndex)
                 {
                     DicArrAchievement.Add(p, new List<int>(DicListAchievement));
                     DicListAchievement.Clear();
@@ -646,6 +646,12 @@ public class NewLevelController : MonoBehaviour
                 }
 
                 DicListAchievement.Add(i);
+
+                if (i + 1 == max)
+                {
+                    DicArrAchievement.Add(p, new List<int>(DicListAchievement));
+                    DicListAchievement.Clear();
+                }
 
             }
         }
