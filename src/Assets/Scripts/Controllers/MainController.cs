@@ -20,6 +20,7 @@ public class MainController : MonoBehaviour
 	private const string SAVE_FILE = "encPlayerInfo.dat";
 	private const string SAVE_FILE_AUX = "encPlayerInfo_aux.dat";
 	private const float TIME_CHECK_CONNECTION = 3f;	// past RalreTroController.CheckConnection's 2 s answer kept, so that each call checks
+	private const float TIME_FIRST_ANSWER = 0.5f;
 
 	[Header("Debug")]
 	public bool DEBUGLOG = false;
@@ -79,7 +80,8 @@ public class MainController : MonoBehaviour
 			RalreTroController.LOGIN_ID = SystemInfo.deviceUniqueIdentifier;
 		}
 		CheckConnection();
-		InvokeRepeating("CheckConnection", TIME_CHECK_CONNECTION, TIME_CHECK_CONNECTION);
+		// the health check answers later: a look within RalreTroController's 2 s takes the first answer
+		InvokeRepeating("CheckConnection", TIME_FIRST_ANSWER, TIME_CHECK_CONNECTION);
 	}
 
 	T GetOrAdd<T>() where T : Component

@@ -100,10 +100,19 @@ public class RalreTroController : MonoBehaviour {
 	private static bool CheckInternetConnection() {
 		try { 
             _webRequest = (HttpWebRequest)WebRequest.Create(BackEndSettings.GetFullUrl("health"));
-            using (var response = (HttpWebResponse)_webRequest.GetResponse())
-                return response.StatusCode < HttpStatusCode.OK || (int)response.StatusCode >= 299 ? false : true;
+            _webRequest.BeginGetResponse(OnHealthResponse, _webRequest);
+            return _isInternetConnection;
 		} catch {
 			return false;
+		}
+	}
+	private static void OnHealthResponse(System.IAsyncResult ar) {
+		var request = (HttpWebRequest)ar.AsyncState;
+		try {
+            using (var response = (HttpWebResponse)request.EndGetResponse(ar))
+                _isInternetConnection = response.StatusCode < HttpStatusCode.OK || (int)response.StatusCode >= 299 ? false : true;
+		} catch {
+			_isInternetConnection = false;
 		}
 	}
 	public static bool IsProduction(){
