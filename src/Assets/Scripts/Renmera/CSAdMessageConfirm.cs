@@ -157,6 +157,8 @@ public class CSAdMessageConfirm : MonoBehaviour
 		if (_MainController.InternetAvailable) {
 			SoundManager.instance.PauseMusic(true);
 			_MainController.doingAd = true;
+			IronSourceEvents.onRewardedVideoAdRewardedEvent -= onAdFinished;
+			IronSourceEvents.onRewardedVideoAdShowFailedEvent -= onAdFailed;
 			IronSourceEvents.onRewardedVideoAdRewardedEvent += onAdFinished;
 			IronSourceEvents.onRewardedVideoAdShowFailedEvent += onAdFailed;
 			AdControllerIronSource.Instance.doAdReward();
@@ -280,6 +282,7 @@ public class CSAdMessageConfirm : MonoBehaviour
 		if (_MainController.PData.EventLevels[_MainController.levelID].TimeFinishAdBooster < Renmera_script.GetSecondsNow()) {
 			_firstAdPanel.SetActive(true);
 			_multiAdPanel.SetActive(false);
+			_buttonBoosterbyDiamondFirstPanel.interactable = true;
 			_textMessageFirstAd.text = Language.GetText("FIRST_AD_MESSAGE", new string[] {"XXX", "YYY"},
 				new string [] {_MainController.PData.EventLevels[_MainController.levelID].ExtraMultiplierAdBooster.ToString(), _MainController.PData.EventLevels[_MainController.levelID].adBoosterLength.ToString()});
 			_textHours.text = "00 : 00 : 00";
