@@ -380,7 +380,7 @@ public class Tutorial_script : MonoBehaviour {
     {
         for (int i = 1; i < _totalTutorialSteps; i++)
         {
-            if (CheckOldStepShown((int)Mathf.Pow(2, i)))
+            if (i < 32 && CheckOldStepShown(1 << i))
             {
                 tutorialStepsState[i] = true;
             }
