@@ -103,7 +103,7 @@ public class CanvasScreenPopUpTournamentEnd : MonoBehaviour
 		{
 			if (_MainController.BackEnd.MainUserChallengesList[c].value > _MainController.BackEnd.MainUserChallengesList[c].currentvalue)
 			{
-				if (_MainController.BackEnd.MainUserChallengesList[c].challengeid == "T_WIN_POS100")
+				if (_lastPosition <= 100 && _MainController.BackEnd.MainUserChallengesList[c].challengeid == "T_WIN_POS100")
 				{
 					CheckChallenge(_MainController.BackEnd.MainUserChallengesList[c]);
 				}
