@@ -85,6 +85,9 @@ public class ClaimElementGUI : MonoBehaviour
 
 		rewardType = claimModel.rewardType;
 
+		_myClaimButton.onClick.RemoveAllListeners();
+		_myClaimButton.onClick.AddListener(ClaimAction);
+
 		if (rewardType == EventRewardModel.RewardType.DIAMONDS.ToString())
 		{
 			_myClaimRewardImage.sprite = ImageBank.Instance.RewardDiamonds;
