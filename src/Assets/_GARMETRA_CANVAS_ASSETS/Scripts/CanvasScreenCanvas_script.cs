@@ -337,6 +337,7 @@ public class CanvasScreenCanvas_script : MonoBehaviour
     void HideMiniGameButton()
     {
         CancelInvoke("TimeMiniGameVisible");
+        _timeVisible = 0;
 
         _miniGameAnimator.SetTrigger(Renmera_script.anim_hide);
         _PData.MinigameSelector = !_PData.MinigameSelector;
