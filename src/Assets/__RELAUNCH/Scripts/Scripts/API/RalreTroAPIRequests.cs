@@ -179,6 +179,11 @@ public class RalreTroAPIRequests : MonoBehaviour
                     });
 
                     _totalReservedPositions = _requestLine.Count;
+
+                    if (_flag_IsRunning && _priorityPosition <= _currentRequestIndex)
+                    {
+                        _currentRequestIndex++;
+                    }
                 }
 
             }
@@ -187,7 +192,7 @@ public class RalreTroAPIRequests : MonoBehaviour
                 //looking for any free position at the list
                 while (_newRequestIndex < _totalReservedPositions)
                 {
-                    if (_requestLine[_newRequestIndex].ID == -1 || (_requestLine[_newRequestIndex].ID != -1 && _requestLine[_newRequestIndex].functionName == function) && _newRequestIndex != _currentRequestIndex)
+                    if (_requestLine[_newRequestIndex].ID == -1)
                     {
                         _requestLine[_newRequestIndex].ID = _callIDCounter++;
                         _requestLine[_newRequestIndex].functionName = function;
@@ -242,7 +247,10 @@ public class RalreTroAPIRequests : MonoBehaviour
             }
         }
         else
+        {
+            StopAllCoroutines();
             Initialize();
+        }
         
     }
 
