@@ -168,6 +168,7 @@ public class Business_Script : MonoBehaviour
 			return;
 		}
 		_buttonGo.interactable = false;
+		_isPrixShown = true;
 		_buttonGoGO.SetActive (false);
 		CanvasScreenBusiness_script.Instance.EnableButtons (false);
 		//The present opens and CanvasScreenBusiness_script.ShowScore calls ShowPrix on this level.
