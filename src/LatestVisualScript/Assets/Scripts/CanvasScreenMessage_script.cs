@@ -31,6 +31,7 @@ public class CanvasScreenMessage_script : MonoBehaviour {
 	public void Show (string message, Action callback = null) {
 		_textMessage.text=message;
 		_buttonYes.gameObject.SetActive(true);
+		_buttonYes.onClick.RemoveAllListeners();
 		_buttonYes.onClick.AddListener(() => {
 			if (callback != null) {
 				callback();
