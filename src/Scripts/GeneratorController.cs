@@ -588,7 +588,7 @@ public class GeneratorController : MonoBehaviour
             available = CalcAvailalbleMultipliers();
         } else if (NewLevelController.GlobalMultiplier == -1) {
             available = _nextAchievementRewardNumber - _generatorModel.TotalUpgrades;
-            if (available < 0) {
+            if (available <= 0) {
                 // last achievement reached
                 available = CalcAvailalbleMultipliers();
             }
@@ -712,6 +712,8 @@ public class GeneratorController : MonoBehaviour
                     lCurrentAmount += benefitCycle;
                     lTotalAmount += benefitCycle;
                     _generatorModel.Progress = 0;
+                    _generatorModel.StartTime = endTimeGamePlay;
+                    _generatorModel.FinishTime = _generatorModel.StartTime;
                 } else {
                     if (timeTravel == 0) {
                         _generatorModel.StartTime += WorkCycleTime * cycles;

@@ -668,7 +668,7 @@ public class Generator_Script : MonoBehaviour
 		else if (AccountManager_Script.GlobalMultiplier == -1)
 		{
 			available = _nextAchievementRewardNumber - _generatorModel.TotalUpgrades;
-			if (available < 0)
+			if (available <= 0)
 			{
 				available = CalcAvailalbleMultipliers();
 			}
