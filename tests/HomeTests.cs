@@ -263,6 +263,37 @@ public class HomeTests : Game
 		Assert.True(AccountManager_Script.CurrentAmount >= AccountManager_Script.TotalAmountInPause);
 	}
 
+	// A room's cycle left running ends while the player is away: it is paid on the return, and only then.
+	[Fact]
+	public void ACycleLeftRunningIsPaidOnceForTheTimeAway()
+	{
+		Enter();
+		Run("tap " + Board + "Room0/EnabledPanel/_startCycleButton", "wait 0.3");
+		Assert.InRange(Level.ArrGenerators[0].Progress, 1, 99);
+		Restart();
+		PData.TimeOnPause -= 3600;
+		Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading, 10f));
+		Run("wait 0.2", Play, "wait 1.5");
+		Assert.Equal(1, AccountManager_Script.TotalAmountInPause);
+		Assert.Equal(1, AccountManager_Script.CurrentAmount);
+	}
+
+	// Away for an hour with a manager, the ad booster (x2) for its first half and a deal (x2) still running:
+	// the first half earns both multipliers, the second the deal's.
+	[Fact]
+	public void AwayWithADealThatOutlastsTheAdBoosterBothCount()
+	{
+		Enter();
+		SetCash(1000);
+		Run("tap " + Board + "Room0/EnabledPanel/_supervisorBuyButton");
+		AccountManager_Script.userDealList.Add(new UserDeal { DealId = "deal", GeneratorIndex = 0, Multiplier = 2, ExpireTime = Renmera_script.GetSecondsNow() + 7200 });
+		Restart();
+		PData.TimeOnPause -= 3600;
+		PData.TimeFinishAdBooster = PData.TimeOnPause + 1800;
+		Assert.True(RunUntil(() => AccountManager_Script.FinishFirstLoading, 10f));
+		Assert.InRange(AccountManager_Script.TotalAmountInPause, 4 * 1800 + 2 * 1790, 4 * 1800 + 2 * 1810);
+	}
+
 	// ---- the rules ----
 
 	[Fact]

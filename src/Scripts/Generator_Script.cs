@@ -770,7 +770,7 @@ public class Generator_Script : MonoBehaviour
 				if (_MainController.PData.TimeOnPause + timeTravel < AccountManager_Script.userDealList[i].ExpireTime)
 				{
 					dealCycles = elapsedCycles;
-					dealMultiplier = AccountManager_Script.userDealList[i].Multiplier;
+					dealMultiplier = 1f;	// still running: CalcCurrentBenefit counts it
 				}
 				else if (_MainController.PData.TimeOnPause < AccountManager_Script.userDealList[i].ExpireTime)
 				{
@@ -803,6 +803,10 @@ public class Generator_Script : MonoBehaviour
 					AccountManager_Script.TotalAmount += benefit;
 					AccountManager_Script.TotalAmountInPause += benefit;
 					_generatorModel.Progress = 0.0;
+					_generatorModel.StartTime = secondsNow;
+					_generatorModel.FinishTime = _generatorModel.StartTime;
+					TurnOffRoomLights();
+					PauseConveyorHangerAnimator();
 				}
 				else if (timeTravel == 0.0)
 				{
@@ -825,7 +829,7 @@ public class Generator_Script : MonoBehaviour
 					}
 					else if (dealCycles == adBoostedCycles)
 					{
-						boostedEarnings += benefit * adBoostedCycles;
+						boostedEarnings += benefit * adBoostedCycles * (double)dealMultiplier;
 					}
 					boostedEarnings += benefit * Math.Abs(adBoostedCycles - dealCycles);
 				}
@@ -843,14 +847,17 @@ public class Generator_Script : MonoBehaviour
 						}
 						else if (dealCycles == adBoostedCycles)
 						{
-							boostedEarnings += benefit * adBoostedCycles;
+							boostedEarnings += benefit * adBoostedCycles * (double)dealMultiplier;
 							remainingCycles -= adBoostedCycles;
 						}
 						else
 						{
+							boostedEarnings += benefit * adBoostedCycles * (double)dealMultiplier;
+							AccountManager_Script.AdMultiplier = 0;
+							normalEarnings += CalcCurrentBenefit(overrideBenefit: false) * (dealCycles - adBoostedCycles) * (double)dealMultiplier;
 							remainingCycles -= dealCycles;
 						}
-						boostedEarnings += benefit * Math.Abs(adBoostedCycles - dealCycles);
+						boostedEarnings += benefit * Math.Max(adBoostedCycles - dealCycles, 0.0);
 					}
 					else if (dealCycles > 0.0 && dealCycles < elapsedCycles)
 					{
