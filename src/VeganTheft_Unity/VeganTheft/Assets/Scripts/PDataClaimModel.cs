@@ -91,15 +91,16 @@ public class PDataClaimModel
         {
             this.eventTheme = d["eventTheme"].ToString();
         }
-        bool flag4 = d.ContainsKey("rewardValue") && d["rewardValue"] != null;
+        bool flag4 = d.ContainsKey("rewardType") && d["rewardType"] != null;
         if (flag4)
         {
-            this.rewardType = d["rewardValue"].ToString();
+            this.rewardType = d["rewardType"].ToString();
         }
-        bool flag5 = d.ContainsKey("value") && d["value"] != null;
+        string valueKey = d.ContainsKey("rewardValue") ? "rewardValue" : "value";
+        bool flag5 = d.ContainsKey(valueKey) && d[valueKey] != null;
         if (flag5)
         {
-            this.rewardValue = int.Parse(d["value"].ToString());
+            this.rewardValue = int.Parse(d[valueKey].ToString());
         }
     }
 }
