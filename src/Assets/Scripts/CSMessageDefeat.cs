@@ -77,6 +77,8 @@ public class CSMessageDefeat : MonoBehaviour
 			SoundManager.instance.PauseMusic(true);
 			MainController.instance.doingAd = true;
 
+			IronSourceEvents.onRewardedVideoAdRewardedEvent -= onAdFinished;
+			IronSourceEvents.onRewardedVideoAdShowFailedEvent -= onAdFailed;
 			IronSourceEvents.onRewardedVideoAdRewardedEvent += onAdFinished;
 			IronSourceEvents.onRewardedVideoAdShowFailedEvent += onAdFailed;
 

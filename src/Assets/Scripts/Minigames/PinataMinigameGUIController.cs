@@ -419,6 +419,7 @@ public class PinataMinigameGUIController : MonoBehaviour {
 		_txtTotalScore.gameObject.SetActive (false);
 		CancelInvoke ("WarningScreen");
 		CancelInvoke ("CustomUpdate");
+		UnSubscribeEvents ();
 		PinataMinigameController.instance.CancelInvoke ("UpdateTime");
 
 		if (MainController.instance.currentScene == Renmera_script.LEVELS.HOME) {
@@ -568,6 +569,8 @@ public class PinataMinigameGUIController : MonoBehaviour {
 
 			SoundManager.instance.PauseMusic (true);
 			MainController.instance.doingAd = true;
+			IronSourceEvents.onRewardedVideoAdRewardedEvent -= onAdFinished;
+			IronSourceEvents.onRewardedVideoAdShowFailedEvent -= onAdFailed;
 			IronSourceEvents.onRewardedVideoAdRewardedEvent += onAdFinished;
 			IronSourceEvents.onRewardedVideoAdShowFailedEvent += onAdFailed;
 			AdControllerIronSource.Instance.doAdReward ();
