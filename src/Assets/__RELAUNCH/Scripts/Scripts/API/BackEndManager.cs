@@ -129,41 +129,6 @@ public class BackEndManager : MonoBehaviour
 		return true;
 	}
 
-	// The queue keeps one waiting call per function (a newer call takes the place of the waiting one and its
-	// callbacks), so the calls that each carry their own item (a chip to send or collect, a challenge's progress)
-	// go one after another: the next is queued when the one before has answered.
-	private readonly Dictionary<RalreTroAPIRequests.CallFunctions, Queue<Action>> _itemCalls = new Dictionary<RalreTroAPIRequests.CallFunctions, Queue<Action>>();
-
-	private void AddItemCall(RalreTroAPIRequests.CallFunctions function, object request, Action<object> result, Action<BackEndError> error = null)
-	{
-		Queue<Action> waiting;
-		if (!_itemCalls.TryGetValue(function, out waiting))
-			_itemCalls[function] = waiting = new Queue<Action>();
-		waiting.Enqueue(() =>
-		{
-			AddCall(function, request, (object r) =>
-			{
-				try { result(r); }
-				finally { NextItemCall(function); }
-			}, (BackEndError e) =>
-			{
-				try { if (error != null) error(e); }
-				finally { NextItemCall(function); }
-			});
-		});
-		if (waiting.Count == 1)
-			waiting.Peek()();
-	}
-
-	private void NextItemCall(RalreTroAPIRequests.CallFunctions function)
-	{
-		Queue<Action> waiting = _itemCalls[function];
-		if (waiting.Count > 0)
-			waiting.Dequeue();
-		if (waiting.Count > 0)
-			waiting.Peek()();
-	}
-
 	private static bool IsOK(object result)
 	{
 		return ResultWord(result) == RESULT_OK;
@@ -726,7 +691,7 @@ public class BackEndManager : MonoBehaviour
 		Challenge challenge = MainUserChallengesList.Find((Challenge c) => c.challengeid == challengeId);
 		if (challenge != null)
 			challenge.currentvalue = value;
-		AddItemCall(RalreTroAPIRequests.CallFunctions.UPDATE_USER_CHALLENGE, new UpdateChallengeRequest { beuid = MyBeuid, eventid = eventId, challengeid = challengeId, value = value }, (object result) => { });
+		AddCall(RalreTroAPIRequests.CallFunctions.UPDATE_USER_CHALLENGE, new UpdateChallengeRequest { beuid = MyBeuid, eventid = eventId, challengeid = challengeId, value = value }, (object result) => { });
 	}
 	#endregion
 
@@ -771,7 +736,7 @@ public class BackEndManager : MonoBehaviour
 			return;
 		}
 		chip.sender_id = _MainController.PData.Profile.id;
-		AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND, chip, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_SEND, chip, (object result) =>
 		{
 			string word = ResultWord(result);
 			if (word == RESULT_OK)
@@ -868,7 +833,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void CollectChip(int chipId, Action<bool> callback)
 	{
-		AddItemCall(RalreTroAPIRequests.CallFunctions.CHIPS_COLLECT, new CollectChipRequest { id = chipId }, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.CHIPS_COLLECT, new CollectChipRequest { id = chipId }, (object result) =>
 		{
 			bool ok = IsOK(result);
 			if (ok)
@@ -1104,7 +1069,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void ValidateReceipt(string productId, string transactionId, string receipt, Action<bool?> callback)
 	{
-		AddItemCall(RalreTroAPIRequests.CallFunctions.VALIDATE_RECEIPT, new ValidateReceiptRequest { productid = productId, transactionid = transactionId, receipt = receipt }, (object result) =>
+		AddCall(RalreTroAPIRequests.CallFunctions.VALIDATE_RECEIPT, new ValidateReceiptRequest { productid = productId, transactionid = transactionId, receipt = receipt }, (object result) =>
 		{
 			callback(result is CommonResult ? IsOK(result) : (bool?)null);
 		}, (BackEndError error) => callback(null));
@@ -1115,7 +1080,7 @@ public class BackEndManager : MonoBehaviour
 	/// </summary>
 	public void AddIAPReceipt(string productId, string transactionId, string receipt, double price, string currency)
 	{
-		AddItemCall(RalreTroAPIRequests.CallFunctions.ADD_IAP_RECEIPT, new AddIAPReceiptRequest { productid = productId, transactionid = transactionId, receipt = receipt, price = price, currency = currency }, (object result) => { });
+		AddCall(RalreTroAPIRequests.CallFunctions.ADD_IAP_RECEIPT, new AddIAPReceiptRequest { productid = productId, transactionid = transactionId, receipt = receipt, price = price, currency = currency }, (object result) => { });
 	}
 
 	/// <summary>
