@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 9: event levels, from the player's start with the game-server stand-in running LEVEL_PIRATES_1.
+// Event levels, from the player's start with the game-server stand-in running LEVEL_PIRATES_1.
 public class EventTests : Game
 {
 	const string EventId = "LEVEL_PIRATES_1";

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rest of the home screens around the level (issue 7): main challenges and achievements, tutorial and comic
+// The rest of the home screens around the level: main challenges and achievements, tutorial and comic
 // choice, adviser, help, the remaining investments, the minigame double, profile and settings, name popup, rate, push prompt.
 public class ScreensMoreTests : Game
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The home screens around the level (issue 7): menu, investments shop, live ops, daily rewards, minigames,
+// The home screens around the level: menu, investments shop, live ops, daily rewards, minigames,
 // challenges, tutorial, profile, rate; each reached from the player's start, then the rules they rest on.
 public class ScreensTests : Game
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The home tutorial's first steps as the home controller shows them (issue 7), and the business objective (/Canvas/Quest).
+// The home tutorial's first steps as the home controller shows them, and the business objective (/Canvas/Quest).
 public class TutorialTests : Game
 {
 	const string Steps = "/Tutorial_script/Background/";
