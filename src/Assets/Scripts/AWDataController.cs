@@ -24,8 +24,7 @@ public class AWDataModel
     {
         try
         {
-            bool flag = !File.Exists(Application.persistentDataPath + "/encAWData.dat");
-            if (flag)
+            if (!File.Exists(Application.persistentDataPath + "/encAWData.dat"))
             {
                 this.CreateFile();
             }
@@ -74,13 +73,11 @@ public class AWDataModel
 
     public void CheckDataChanges()
     {
-        bool flag = !this.awCheckChanges;
-        if (!flag)
+        if (this.awCheckChanges)
         {
             AccountManager_Script.CurrentClientsReclaimed += this.awEarnedBonds;
             AnalyticController.instance.SaveAppleWatchIsUsed();
-            bool flag2 = this.awEarnedBonds > 0.0;
-            if (flag2)
+            if (this.awEarnedBonds > 0.0)
             {
                 CanvasScreenMessage_script.Instance.Show(Language.GetText("BOND_AW_CONGRATS", new object[]
                 {
@@ -102,8 +99,7 @@ public class AWDataModel
     public AWDataModel ToObject(string myJson)
     {
         this._myJSONDecrypt = this.DecryptJSON(myJson);
-        bool flag = string.Compare(this._myJSONDecrypt, "FALSE") != 0;
-        if (flag)
+        if (string.Compare(this._myJSONDecrypt, "FALSE") != 0)
         {
             return JsonUtility.FromJson<AWDataModel>(this._myJSONDecrypt);
         }

@@ -65,13 +65,11 @@ public class Buyable
 
     public void ImportFromDictionary(Dictionary<string, object> d)
     {
-        bool flag = d.ContainsKey("Active");
-        if (flag)
+        if (d.ContainsKey("Active"))
         {
             this.Active = Convert.ToBoolean(d["Active"]);
         }
-        bool flag2 = d.ContainsKey("ID");
-        if (flag2)
+        if (d.ContainsKey("ID"))
         {
             this.ID = Convert.ToInt32((long)d["ID"]);
         }

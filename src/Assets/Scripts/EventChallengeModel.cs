@@ -47,8 +47,7 @@ public class EventChallengeModel
     {
         for (int i = 0; i < this.rewards.Length; i++)
         {
-            bool flag = this.rewards[i].challengeID == this.ID;
-            if (flag)
+            if (this.rewards[i].challengeID == this.ID)
             {
                 Dictionary<string, string> values = new Dictionary<string, string>
                 {
@@ -84,8 +83,7 @@ public class EventChallengeModel
     {
         this.isDone = true;
         this.isVisible = true;
-        bool flag = !MainController.instance.PData.EventLevels[MainController.instance.levelID].ArrChallengesDone.Exists((string item) => item == this.ID);
-        if (flag)
+        if (!MainController.instance.PData.EventLevels[MainController.instance.levelID].ArrChallengesDone.Exists((string item) => item == this.ID))
         {
             MainController.instance.PData.EventLevels[MainController.instance.levelID].ArrChallengesDone.Add(this.ID);
         }

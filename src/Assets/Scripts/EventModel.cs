@@ -45,8 +45,7 @@ public class EventModel
     {
         for (int i = 0; i < this.challenges.Length; i++)
         {
-            bool flag = this.challenges[i].ID == challengeID;
-            if (flag)
+            if (this.challenges[i].ID == challengeID)
             {
                 return this.challenges[i].ExportReward();
             }
@@ -57,12 +56,10 @@ public class EventModel
     public double CalculateBonds(bool getNewBondsToClaim = true)
     {
         this._availableBonds = Math.Round(150.0 * Math.Sqrt(NewLevelController.TotalAmount / 1000000000000000.0));
-        bool flag = getNewBondsToClaim;
-        if (flag)
+        if (getNewBondsToClaim)
         {
             this._availableBonds -= MainController.instance.PData.EventLevels[this.EventData.eventid].BondsClaimedLifeTime;
-            bool flag2 = this._availableBonds < 0.0;
-            if (flag2)
+            if (this._availableBonds < 0.0)
             {
                 this._availableBonds = 0.0;
             }
@@ -72,8 +69,7 @@ public class EventModel
 
     public void CalculateNextSellEmpire(int numsellempire)
     {
-        bool flag = MainController.instance.PData.EventLevels[this.EventData.eventid].BondsClaimedLifeTime == 0.0;
-        if (flag)
+        if (MainController.instance.PData.EventLevels[this.EventData.eventid].BondsClaimedLifeTime == 0.0)
         {
             this.neededBondsNextSellEmpire = (double)this.sellEmpireInitialBonds;
         }

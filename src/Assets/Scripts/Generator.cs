@@ -67,33 +67,27 @@ public class Generator
 
     public void ImportFromDictionary(Dictionary<string, object> d)
     {
-        bool flag = d.ContainsKey("StartTime");
-        if (flag)
+        if (d.ContainsKey("StartTime"))
         {
             this.StartTime = double.Parse(d["StartTime"].ToString());
         }
-        bool flag2 = d.ContainsKey("FinishTime");
-        if (flag2)
+        if (d.ContainsKey("FinishTime"))
         {
             this.FinishTime = double.Parse(d["FinishTime"].ToString());
         }
-        bool flag3 = d.ContainsKey("Active");
-        if (flag3)
+        if (d.ContainsKey("Active"))
         {
             this.Active = Convert.ToBoolean(d["Active"]);
         }
-        bool flag4 = d.ContainsKey("Progress");
-        if (flag4)
+        if (d.ContainsKey("Progress"))
         {
             this.Progress = double.Parse(d["Progress"].ToString());
         }
-        bool flag5 = d.ContainsKey("TotalSeller");
-        if (flag5)
+        if (d.ContainsKey("TotalSeller"))
         {
             this.TotalUpgrades = int.Parse(d["TotalSeller"].ToString());
         }
-        bool flag6 = d.ContainsKey("SupervisorActive");
-        if (flag6)
+        if (d.ContainsKey("SupervisorActive"))
         {
             this.SupervisorActive = Convert.ToBoolean(d["SupervisorActive"]);
         }

@@ -47,28 +47,23 @@ public class PDataClaimModel
 
     public void ImportFromDat(Dictionary<string, object> d)
     {
-        bool flag = d.ContainsKey("ID");
-        if (flag)
+        if (d.ContainsKey("ID"))
         {
             this.ID = (string)d["ID"];
         }
-        bool flag2 = d.ContainsKey("eventID");
-        if (flag2)
+        if (d.ContainsKey("eventID"))
         {
             this.eventID = (string)d["eventID"];
         }
-        bool flag3 = d.ContainsKey("eventTheme");
-        if (flag3)
+        if (d.ContainsKey("eventTheme"))
         {
             this.eventTheme = (string)d["eventTheme"];
         }
-        bool flag4 = d.ContainsKey("rewardType");
-        if (flag4)
+        if (d.ContainsKey("rewardType"))
         {
             this.rewardType = (string)d["rewardType"];
         }
-        bool flag5 = d.ContainsKey("rewardValue");
-        if (flag5)
+        if (d.ContainsKey("rewardValue"))
         {
             this.rewardValue = (int)d["rewardValue"];
         }
@@ -76,29 +71,24 @@ public class PDataClaimModel
 
     public void ImportClaimsDataFromDictionary(Dictionary<string, object> d)
     {
-        bool flag = d.ContainsKey("ID") && d["ID"] != null;
-        if (flag)
+        if (d.ContainsKey("ID") && d["ID"] != null)
         {
             this.ID = d["ID"].ToString();
         }
-        bool flag2 = d.ContainsKey("eventID") && d["eventID"] != null;
-        if (flag2)
+        if (d.ContainsKey("eventID") && d["eventID"] != null)
         {
             this.eventID = d["eventID"].ToString();
         }
-        bool flag3 = d.ContainsKey("eventTheme") && d["eventTheme"] != null;
-        if (flag3)
+        if (d.ContainsKey("eventTheme") && d["eventTheme"] != null)
         {
             this.eventTheme = d["eventTheme"].ToString();
         }
-        bool flag4 = d.ContainsKey("rewardType") && d["rewardType"] != null;
-        if (flag4)
+        if (d.ContainsKey("rewardType") && d["rewardType"] != null)
         {
             this.rewardType = d["rewardType"].ToString();
         }
         string valueKey = d.ContainsKey("rewardValue") ? "rewardValue" : "value";
-        bool flag5 = d.ContainsKey(valueKey) && d[valueKey] != null;
-        if (flag5)
+        if (d.ContainsKey(valueKey) && d[valueKey] != null)
         {
             this.rewardValue = int.Parse(d[valueKey].ToString());
         }
