@@ -279,16 +279,16 @@ public class ShopController : MonoBehaviour
                 case "timetravel_7d":
                 case "timetravel_14d":
                     {
-                        bool flag = false;
+                        bool anySupervisor = false;
                         for (int i = 0; i < AccountManager_Script.instance.ArrGeneratorsScript.Length; i++)
                         {
                             if (AccountManager_Script.instance.ArrGeneratorsScript[i].GetGenerator().SupervisorActive)
                             {
-                                flag = true;
+                                anySupervisor = true;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (anySupervisor)
                         {
                             if (elementId == "timetravel_24")
                             {
@@ -471,7 +471,7 @@ public class ShopController : MonoBehaviour
         {
             double currentAmount = NewLevelController.CurrentAmount;
             _PData.Profile.userdata.diamonds -= BOOSTER_TRAVEL24H_PRICE;
-            double num = 86400.0;
+            double seconds = 86400.0;
             if (!fromTutorial)
             {
                 CSShop.Instance.UnlockInvestment("timetravel_7d");
@@ -479,7 +479,7 @@ public class ShopController : MonoBehaviour
             _PData.EventLevels[MainController.instance.levelID].TimeOnPause = Renmera_script.GetSecondsNow();
             for (int i = 0; i < NewLevelController.instance.ArrGenerators.Length; i++)
             {
-                CSMain.instance.ArrGeneratorsScript[i].ResumeGameGenerator(num, updateClick: false);
+                CSMain.instance.ArrGeneratorsScript[i].ResumeGameGenerator(seconds, updateClick: false);
             }
             CanvasScreenPopupWonItem.Instance.Show(Renmera_script.niceNumber(NewLevelController.CurrentAmount - currentAmount, true, true, true, string.Empty, true), ImageBank.Instance.RewardTime);
             AnalyticController.instance.SaveInvestments(_PData.BusinessLevel, "Time travel 24h", text);
@@ -489,12 +489,12 @@ public class ShopController : MonoBehaviour
         {
             double currentAmount2 = NewLevelController.CurrentAmount;
             _PData.Profile.userdata.diamonds -= BOOSTER_TRAVEL7D_PRICE;
-            double num2 = 604800.0;
+            double seconds2 = 604800.0;
             CSShop.Instance.UnlockInvestment("timetravel_14d");
             _PData.EventLevels[MainController.instance.levelID].TimeOnPause = Renmera_script.GetSecondsNow();
             for (int j = 0; j < NewLevelController.instance.ArrGenerators.Length; j++)
             {
-                CSMain.instance.ArrGeneratorsScript[j].ResumeGameGenerator(num2, updateClick: false);
+                CSMain.instance.ArrGeneratorsScript[j].ResumeGameGenerator(seconds2, updateClick: false);
             }
             CanvasScreenPopupWonItem.Instance.Show(Renmera_script.niceNumber(NewLevelController.CurrentAmount - currentAmount2, true, true, true, string.Empty, true), ImageBank.Instance.RewardTime);
             AnalyticController.instance.SaveInvestments(_PData.BusinessLevel, "Time travel 7 days", text);
@@ -504,11 +504,11 @@ public class ShopController : MonoBehaviour
         {
             double currentAmount3 = NewLevelController.CurrentAmount;
             _PData.Profile.userdata.diamonds -= BOOSTER_TRAVEL14D_PRICE;
-            double num3 = 1209600.0;
+            double seconds3 = 1209600.0;
             _PData.EventLevels[MainController.instance.levelID].TimeOnPause = Renmera_script.GetSecondsNow();
             for (int k = 0; k < NewLevelController.instance.ArrGenerators.Length; k++)
             {
-                CSMain.instance.ArrGeneratorsScript[k].ResumeGameGenerator(num3, updateClick: false);
+                CSMain.instance.ArrGeneratorsScript[k].ResumeGameGenerator(seconds3, updateClick: false);
             }
             CanvasScreenPopupWonItem.Instance.Show(Renmera_script.niceNumber(NewLevelController.CurrentAmount - currentAmount3, true, true, true, string.Empty, true), ImageBank.Instance.RewardTime);
             AnalyticController.instance.SaveInvestments(_PData.BusinessLevel, "Time travel 14 days", text);
@@ -616,16 +616,16 @@ public class ShopController : MonoBehaviour
                 case "timetravel_7d":
                 case "timetravel_14d":
                     {
-                        bool flag = false;
+                        bool anySupervisor = false;
                         for (int i = 0; i < CSMain.instance.ArrGeneratorsScript.Length; i++)
                         {
                             if (CSMain.instance.ArrGeneratorsScript[i].GetGenerator().SupervisorActive)
                             {
-                                flag = true;
+                                anySupervisor = true;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (anySupervisor)
                         {
                             if (elementId == "timetravel_24")
                             {
@@ -774,41 +774,41 @@ public class ShopController : MonoBehaviour
 
     public void BuyLiveOP(object ID = null)
     {
-        bool flag = true;
+        bool canBuy = true;
         _liveOPNoRestart = false;
         DeltaDNA.Product product = new DeltaDNA.Product();
-        int num = 0;
-        int num2 = 1000;
+        int rewardValue = 0;
+        int rewardDiamondIndex = 1000;
         for (int i = 0; i < LiveOpsController.instance.currentLiveOp.rewards.Count; i++)
         {
-            num = LiveOpsController.instance.currentLiveOp.rewards[i].pivot.value;
+            rewardValue = LiveOpsController.instance.currentLiveOp.rewards[i].pivot.value;
             switch (LiveOpsController.instance.currentLiveOp.rewards[i].type)
             {
                 case "DIAMONDS":
                     {
-                        _PData.Profile.userdata.diamonds += num;
-                        product.AddItem("Diamonds", "Currency", num);
-                        num2 = i;
+                        _PData.Profile.userdata.diamonds += rewardValue;
+                        product.AddItem("Diamonds", "Currency", rewardValue);
+                        rewardDiamondIndex = i;
                         break;
                     }
                 case "CHIPS":
-                    _PData.Profile.userdata.chips += num;
-                    product.AddItem("Chips", "Currency", num);
+                    _PData.Profile.userdata.chips += rewardValue;
+                    product.AddItem("Chips", "Currency", rewardValue);
                     break;
                 case "MULTIPLIER":
                     if (MainController.instance.currentScene == Renmera_script.LEVELS.HOME)
                     {
-                        _PData.Profile.userdata.multiplier += num;
+                        _PData.Profile.userdata.multiplier += rewardValue;
                     }
                     else
                     {
-                        MainController.instance.PData.EventLevels[MainController.instance.levelID].Boosters += num;
+                        MainController.instance.PData.EventLevels[MainController.instance.levelID].Boosters += rewardValue;
                     }
-                    product.AddItem("Multiplier", "Booster", num);
+                    product.AddItem("Multiplier", "Booster", rewardValue);
                     break;
                 case "HOURS_FUTURE":
                     {
-                        double seconds = num * 60 * 60;
+                        double seconds = rewardValue * 60 * 60;
                         _PData.TimeOnPause = Renmera_script.GetSecondsNow();
                         if (MainController.instance.currentScene == Renmera_script.LEVELS.HOME)
                         {
@@ -824,7 +824,7 @@ public class ShopController : MonoBehaviour
                                 CSMain.instance.ArrGeneratorsScript[l].ResumeGameGenerator(seconds, updateClick: false);
                             }
                         }
-                        product.AddItem("Time", "Seconds", num * 60 * 60);
+                        product.AddItem("Time", "Seconds", rewardValue * 60 * 60);
                         break;
                     }
                 case "NO_RESTART":
@@ -844,7 +844,7 @@ public class ShopController : MonoBehaviour
                             CanvasScreenMessage_script.Instance.Show(Language.GetText("POPUP_WARNING_NOCASHRESET"));
                             if (LiveOpsController.instance.currentLiveOp.rewards.Count == 1)
                             {
-                                flag = false;
+                                canBuy = false;
                             }
                         }
                     }
@@ -860,7 +860,7 @@ public class ShopController : MonoBehaviour
                         CSMessage.Instance.Show(Language.GetText("POPUP_WARNING_NOCASHRESET"));
                         if (LiveOpsController.instance.currentLiveOp.rewards.Count == 1)
                         {
-                            flag = false;
+                            canBuy = false;
                         }
                     }
 
@@ -868,17 +868,17 @@ public class ShopController : MonoBehaviour
                 case "HOURS_AD":
                     if (MainController.instance.currentScene == Renmera_script.LEVELS.HOME)
                     {
-                        AccountManager_Script.instance.AdBoosterTimeLength = num;
+                        AccountManager_Script.instance.AdBoosterTimeLength = rewardValue;
                     }
                     else
                     {
                         _PData.EventLevels[MainController.instance.levelID].adBoosterLength = 12;
                     }
-                    product.AddItem("Ad booster", "time", num);
+                    product.AddItem("Ad booster", "time", rewardValue);
                     break;
             }
         }
-        if (!flag)
+        if (!canBuy)
         {
             return;
         }
@@ -890,7 +890,7 @@ public class ShopController : MonoBehaviour
         else
         {
             _PData.Profile.userdata.liveop_howmuch += InAppPurchasesUnity.instance.Tiers[LiveOpsController.instance.currentLiveOp.price.tier];
-            AnalyticController.instance.SaveIAPLiveOP(_PData.BusinessLevel, LiveOpsController.instance.currentLiveOp.liveop_id, product, num2);
+            AnalyticController.instance.SaveIAPLiveOP(_PData.BusinessLevel, LiveOpsController.instance.currentLiveOp.liveop_id, product, rewardDiamondIndex);
         }
         string text;
         if (_liveOPNoRestart)

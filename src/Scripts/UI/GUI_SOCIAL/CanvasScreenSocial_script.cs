@@ -572,16 +572,16 @@ public class CanvasScreenSocial_script : MonoBehaviour {
 			Renmera_script.ShowMessage("POPUP_FRIEND_LIMIT");
 			return;
 		}
-		bool flag = false;
+		bool alreadySent = false;
 		if (_MainController.BackEnd.requestListSent != null && _MainController.BackEnd.requestListSent.Count > 0) {
 			for (int i = 0, n = _MainController.BackEnd.requestListSent.Count; i < n; i++) {
 				if (_MainController.BackEnd.requestListSent[i].receiver.name.ToLower() == username.ToLower()) {
-					flag = true;
+					alreadySent = true;
 					break;
 				}
 			}
 		}
-		if (!flag) {
+		if (!alreadySent) {
 			Renmera_script.ShowLoader(true);
 			
 			_MainController.BackEnd.SaveRequestToServer (username, (int resultCode) => {
