@@ -1655,24 +1655,8 @@ public class AccountManager_Script : MonoBehaviour
         List<int>[] dicArrUpgradesBonds = instance.DicArrUpgradesBonds;
         List<int>[] dicArrUpgrades = instance.DicArrUpgrades;
 
-        for (int i = 0, max = dicArrUpgradesBonds[gIndex].Count; i < max; i++)
-        {
-            Upgrade upgrade = instance.ArrUpgradesBonds[dicArrUpgradesBonds[gIndex][i]];
-            if (upgrade.Active && upgrade.Target == Buyable.TargetType.PRICE)
-            {
-                csCurrentCost -= (float)upgrade.Multiplier * csCurrentCost / 100;
-            }
-        }
-
-        for (int i = 0, max = dicArrUpgrades[gIndex].Count; i < max; i++)
-        {
-            Upgrade upgrade = instance.ArrUpgrades[dicArrUpgrades[gIndex][i]];
-            if (upgrade.Active && upgrade.Target == Buyable.TargetType.PRICE)
-            {
-                csCurrentCost -= (float)upgrade.Multiplier / 100 * csCurrentCost;
-            }
-        }
-
+        csCurrentCost = PriceReduction(instance.ArrUpgradesBonds, dicArrUpgradesBonds[gIndex], csCurrentCost);
+        csCurrentCost = PriceReduction(instance.ArrUpgrades, dicArrUpgrades[gIndex], csCurrentCost);
         csCurrentCost = PriceReduction(instance.ArrUpgradesBonds, dicArrUpgradesBonds[10], csCurrentCost);
         csCurrentCost = PriceReduction(instance.ArrUpgrades, dicArrUpgrades[10], csCurrentCost);
 
