@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RalreTro.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -219,7 +220,11 @@ public class EventTests : Game
 		Run("tap /CSMain/TopPanel/TopPanelButtons/RankingButton");
 		Assert.True(CSRankEventLevel.Instance.IsActive());
 		Assert.Equal("#1", TextAt("/CSRankEventLevel/Background/Base/Profile/PositionText"));
-		Run("tap /CSRankEventLevel/Background/Base/Profile/FriendListButton", "tap /CSRankEventLevel/ButtonClose");
+		Run("tap /CSRankEventLevel/Background/Base/Profile/FriendListButton", "tap /CSRankEventLevel/Background/Base/Profile/Top100ListButton");
+		MainController.instance.BackEnd.FriendsRankEventLevelList = new List<RankingItemResult>(); // not answered yet
+		Run("tap /CSRankEventLevel/Background/Base/Profile/FriendListButton");
+		Assert.DoesNotContain(CSRankEventLevel.Instance.GetComponentsInChildren<RankingElementGUI>(), r => r.gameObject.activeSelf);
+		Run("tap /CSRankEventLevel/ButtonClose");
 		Assert.True(CSMain.instance.IsActive());
 
 		Run("tap /CSMain/BottomPanelButtons/ShopSection/ShopButton");
@@ -294,6 +299,13 @@ public class EventTests : Game
 		WaitForEventLevel();
 		Assert.Equal(EventId, MainController.instance.levelID);
 		Assert.Equal("Rum Tavern", TextAt(Gen + "0/_lockedRoomRoomNameText"));
+
+		// a save without the level's event id: the running event is found on the server and downloaded again
+		Level.CurrentEventID = string.Empty;
+		Restart();
+		Assert.True(RunUntil(() => Active("/CanvasScreenSplash/BackGround_HOME/PlayButton"), 15), "no Play button");
+		Run(Play);
+		Assert.True(RunUntil(() => EventController.instance.currentLevelsEvent.ContainsKey(EventId) && Event.isLoaded && Level.CurrentEventID == EventId, 15), "the event was not downloaded");
 
 		Environment.SetEnvironmentVariable("MAGNATE_SERVER", "http://127.0.0.1:1/");
 		Restart();

@@ -191,7 +191,7 @@ public class EventLevelController
         if (EventController.instance.levelEvents != null && _MainController.PData.EventLevels != null)
         {
             _tempEventModel = new EventModel();
-            _tempEventModel = Array.Find(EventController.instance.levelEvents, item => item.EventData.eventid == _MainController.PData.EventLevels[_levelID].CurrentEventID);
+            _tempEventModel = Array.Find(EventController.instance.levelEvents, item => item.EventData.eventid == _levelID);
         }
     }
 
