@@ -291,20 +291,20 @@ public class CSRankEventLevel : MonoBehaviour
 
     void ListFriends()
     {
+        for (int i = 0, count = _usersList.Length; i < count; i++)
+        {
+            if (_usersList[i].IsActive())
+            {
+                _usersList[i].PrepareForList();
+            }
+            else
+            {
+                break;
+            }
+        }
+
         if (_MainController.BackEnd.FriendsRankEventLevelList != null && _MainController.BackEnd.FriendsRankEventLevelList.Count > 0)
         {
-            for (int i = 0, count = _usersList.Length; i < count; i++)
-            {
-                if (_usersList[i].IsActive())
-                {
-                    _usersList[i].PrepareForList();
-                }
-                else
-                {
-                    break;
-                }
-            }
-
             bool isPlayer = false;
             int count2 = _MainController.BackEnd.FriendsRankEventLevelList.Count;
             for (int i = 0; i < count2; i++)

@@ -451,6 +451,13 @@ public class SocialTests : Game
 		Tap(RANKINGS + "SectionRanking/Base/Profile/GlobalRankButtons/FriendListButton");
 		Assert.Equal(new[] { "Bob" }, RankRows("NameText")); // no friends yet
 		Assert.Equal("#1", TextAt(RANKINGS + "SectionRanking/Base/Profile/bgPosition/txtPositionValue"));
+
+		// a friends ranking not answered yet: the message alone, not the global rows left beneath it
+		Tap(RANKINGS + "SectionRanking/Base/Profile/GlobalRankButtons/Top100ListButton");
+		BackEnd.FriendsRankList = new List<RankingItemResult>();
+		Tap(RANKINGS + "SectionRanking/Base/Profile/GlobalRankButtons/FriendListButton");
+		Assert.Empty(RankRows("NameText"));
+		Assert.Equal(Language.GetText("RANKING_TXTMESSAGE_GOTOCHIPS"), TextAt(RANKINGS + "SectionRanking/Base/txtMessage"));
 	}
 
 	[Fact]

@@ -527,17 +527,17 @@ public class CanvasScreenRankings_script:MonoBehaviour {
 	//defined on Awake to be filled, with player name, a badge, and the amount (in numbers string)
 	private void ListRanking(List<RankingItemResult> top100List,bool isTournament=false)
 	{
+		//Reset UI elements
+		for(int i=0,max=_usersList.Length;i<max;i++)
+		{
+			if(_usersList[i].IsActive())
+				_usersList[i].PrepareForList();
+			else
+				break;
+		}
+
 		if(top100List!=null && top100List.Count>0)
 		{
-			//Reset UI elements
-			for(int i=0,max=_usersList.Length;i<max;i++)
-			{
-				if(_usersList[i].IsActive())
-					_usersList[i].PrepareForList();
-				else
-					break;
-			}
-
 			for(int i=0,max=top100List.Count;i<max;i++)
 			{
 				//Show no more than the first 100 positions
